@@ -1,0 +1,20 @@
+using UnityEngine;
+using Call911.General;
+using UnityEngine.UI;
+
+namespace Call911.GUI{
+	public class UnitsTab : Singleton<UnitsTab>
+	{
+		private TabScrollController tabController;
+
+		public TabScrollController TabController{
+			// Each get looks up TabScrollController on this object.
+			get{ return this.GetComponent<TabScrollController> (); }
+			set{ tabController = value; }
+		}
+
+		// Use this for initialization
+		void Start () {
+		}	
+	}
+}

@@ -1,0 +1,9 @@
+namespace Call911.GameLogic
+{
+    /// <summary>
+    /// The medical squad.
+    /// </summary>
+    public class MedicalSquad
+    {
+    }
+}

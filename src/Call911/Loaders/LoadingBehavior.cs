@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Call911.Loaders
+{
+    /// <summary>
+    /// Loading behavior.
+    /// </summary>
+    public class LoadingBehavior : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using Call911.General;
+
+namespace Call911.Managers
+{
+    /// <summary>
+    /// Singleton with an empty initialization hook. It adds no behaviour of its own.
+    /// </summary>
+    public class DebugManager : Singleton<DebugManager>
+    {
+        protected override void InitializeSingleton()
+        {
+            //not used atm.
+        }
+    }
+
+}
