@@ -3,7 +3,7 @@ namespace Call911.GameLogic
     using System.Collections;
     using System.Collections.Generic;
 
-    using Assets.Scripts.GameLogic;
+    using global::Assets.Scripts.GameLogic;
 
     using Call911.Behaviour;
     using Call911.General;

@@ -4,7 +4,7 @@ namespace Call911.GameLogic
     using System.Collections.Generic;
     using System.IO;
 
-    using Assets.Scripts.GameLogic;
+    using global::Assets.Scripts.GameLogic;
 
     using Call911.General;
     using Call911.Managers;

@@ -2,7 +2,7 @@ namespace Call911.GameLogic
 {
     using System.Collections;
 
-    using Assets.Scripts.GameLogic;
+    using global::Assets.Scripts.GameLogic;
 
     using Call911.General;
     using Call911.Managers;

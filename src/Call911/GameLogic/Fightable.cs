@@ -1,0 +1,10 @@
+namespace Call911.GameLogic
+{
+	/// <summary>
+	/// Someone who takes part in a fight on site (team member, criminal).
+	/// </summary>
+	public interface Fightable
+	{
+		OnSiteElementUI getOnSiteElement();
+	}
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Call911.GameLogic
+{
+	/// <summary>
+	/// A building the player placed on the map.
+	/// </summary>
+	[Serializable]
+	public class InfrastructureInst : GameLogicObject
+	{
+		private InfrastructureType type;
+		/// <summary>
+		/// Where it stands.
+		/// </summary>
+		public MapPlace mp;
+
+		/// <summary>
+		/// Looked up from ofTypeId after loading, so it is the shared type object.
+		/// </summary>
+		[XmlIgnore]
+		public InfrastructureType ofType {
+			get { return type ?? (type = GameContent.instance.getInfastructureTypeById (ofTypeId)); }
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace Call911.GameLogic
+{
+	/// <summary>
+	/// A building that can be placed on the map (hard-coded in GameContent).
+	/// </summary>
+	public class InfrastructureType : GameLogicObject
+	{
+		public string name;
+		/// <summary>
+		/// Vehicle type housed there ("police", "medical", "fire", "" = none).
+		/// </summary>
+		public string homeFor;
+		public Sprite icon;
+
+		/// <param name="description">Not used (always "").</param>
+		public InfrastructureType (string id, string name, string description, int price, string homeFor)
+		{
+			ofTypeId = id;
+			this.name = name;
+			this.price = price;
+			this.homeFor = homeFor;
+			icon = Resources.Load<Sprite> ("Icons/Infrastructure/" + id);
+		}
+
+		public override string getName ()
+		{
+			return name;
+		}
+
+		public override bool canSell ()
+		{
+			return false;
+		}
+	}
+}

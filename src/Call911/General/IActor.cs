@@ -1,0 +1,9 @@
+namespace Call911.General
+{
+	/// <summary>
+	/// Something on the map that can be attacked (BaseLivingThing).
+	/// </summary>
+	public interface IActor
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Call911.General
+{
+	public interface IInfo
+	{
+		string Name { get; }
+	}
+}
