@@ -10,52 +10,42 @@ using System.Text;
 
 namespace UnityEngine
 {
+    /// <summary>Resources/&lt;path&gt;.xml/.txt/.json/.bytes as TextAsset, .png as Sprite or Texture2D,
+    /// .wav/.ogg/.mp3 as AudioClip; null when missing. One object per asset, as in the engine.</summary>
     public static class Resources
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
-        static readonly string[] textExt = { ".xml", ".txt", ".json", ".bytes", ".csv", ".html", ".htm", ".yaml" };
-        static readonly string[] imageExt = { ".png", ".jpg", ".jpeg" };
-        static readonly string[] audioExt = { ".wav", ".ogg", ".mp3" };
 
-        static string Folder => Path.Combine(Application.dataPath, "Resources");
-        static string FindFile(string path, string[] exts)
-            => exts.Select(e => Path.Combine(Folder, path + e)).FirstOrDefault(File.Exists);
+        static string FindFile(string path, params string[] exts)
+            => exts.Select(e => Path.Combine(Application.dataPath, "Resources", path + e)).FirstOrDefault(File.Exists);
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
-            string key = type.Name + ":" + path;
+            string key = type.Name + ":" + path, file;
             if (loaded.TryGetValue(key, out Object cached) && cached) return cached;
             Object result = null;
-            string file;
-            if (type.IsAssignableFrom(typeof(TextAsset)) && (file = FindFile(path, textExt)) != null)
+            if (type.IsAssignableFrom(typeof(TextAsset)) && (file = FindFile(path, ".xml", ".txt", ".json", ".bytes")) != null)
                 result = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
-            else if (type.IsAssignableFrom(typeof(Texture2D)) && (file = FindFile(path, imageExt)) != null)
+            else if (type.IsAssignableFrom(typeof(Texture2D)) && (file = FindFile(path, ".png")) != null)
                 result = Texture2D.FromFile(file);
-            else if (type == typeof(Sprite) && (file = FindFile(path, imageExt)) != null)
-                result = Sprite.Create(Texture2D.FromFile(file));
-            else if (type.IsAssignableFrom(typeof(AudioClip)) && (file = FindFile(path, audioExt)) != null)
+            else if (type == typeof(Sprite) && (file = FindFile(path, ".png")) != null)
+            {
+                Texture2D t = Texture2D.FromFile(file);
+                result = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
+            }
+            else if (type.IsAssignableFrom(typeof(AudioClip)) && FindFile(path, ".wav", ".ogg", ".mp3") != null)
                 result = new AudioClip { name = Path.GetFileName(path) };
             if (result != null) loaded[key] = result;
             return result;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(Folder, path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)))
-                .Distinct().Select(p => Load<T>(p)).Where(x => x != null).ToArray();
-        }
-        public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_done = true };
         internal static void Reset() => loaded.Clear();
     }
 
     public class TextAsset : Object
     {
         readonly byte[] m_bytes;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
         public byte[] bytes => m_bytes;
@@ -64,23 +54,12 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-    }
-
     /// <summary>Knows its size only: LoadImage reads the PNG header, EncodeToPNG writes a blank PNG.</summary>
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
+        public int width { get; private set; }
+        public int height { get; private set; }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
         internal static Texture2D FromFile(string file)
         {
@@ -89,8 +68,7 @@ namespace UnityEngine
             return t;
         }
 
-        public bool LoadImage(byte[] data) => LoadImage(data, false);
-        public bool LoadImage(byte[] data, bool markNonReadable)
+        public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P') return false;
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
@@ -98,12 +76,7 @@ namespace UnityEngine
             return true;
         }
         public bool Resize(int width, int height) { this.width = width; this.height = height; return true; }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) => Resize(width, height);
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) => Color.clear;
-        public void ReadPixels(Rect source, int destX, int destY) { }
 
         /// <summary>A valid PNG of this size, all pixels transparent black.</summary>
         public byte[] EncodeToPNG()
@@ -148,185 +121,88 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-            => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name };
-        internal static Sprite Create(Texture2D t) => Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
+        /// <summary>Named after its texture.</summary>
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+            => new Sprite { texture = texture, rect = rect, name = texture?.name };
     }
 
     /// <summary>Placeholder sound: a name and no samples.</summary>
-    public class AudioClip : Object
-    {
-        public float length => 0f;
-        public int samples => 0;
-        public int channels => 1;
-        public int frequency => 44100;
-    }
+    public class AudioClip : Object { }
 
-    public class Renderer : Component
-    {
-        public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public Material material { get; set; } = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
-    }
-
-    public class Material : Object
-    {
-        public Color color { get; set; } = Color.white;
-    }
-
-    public sealed class SpriteRenderer : Renderer
+    public sealed class SpriteRenderer : Component
     {
         public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX, flipY;
+        public Color color = new Color(1, 1, 1);
+        public bool enabled { get; set; } = true;
     }
 
     /// <summary>Keeps its points (no drawing).</summary>
-    public sealed class LineRenderer : Renderer
+    public sealed class LineRenderer : Component
     {
         public Vector3[] points = new Vector3[0];
-        public float startWidth = 1, endWidth = 1;
-        public Color startColor = Color.white, endColor = Color.white;
-        public bool useWorldSpace = true;
-        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
-        public int numPositions { get { return positionCount; } set { positionCount = value; } }
-        public void SetVertexCount(int count) => positionCount = count;
+        public void SetVertexCount(int count) => Array.Resize(ref points, count);
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] positions) => points = positions.ToArray();
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     /// <summary>An orthographic camera for coordinate conversions; draws nothing.</summary>
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
-        public float depth;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
-        public static Camera main => Engine.FindObjects(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera");
-        public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
+        public static Camera main => Engine.FindObjects(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
 
-        float UnitsPerPixel => 2f * orthographicSize / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
+            float unitsPerPixel = 2f * orthographicSize / Screen.height;
             Vector3 c = transform.position;
-            return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
+            return new Vector3(c.x + (p.x - Screen.width / 2f) * unitsPerPixel, c.y + (p.y - Screen.height / 2f) * unitsPerPixel, c.z + p.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 c = transform.position;
-            return new Vector3((w.x - c.x) / UnitsPerPixel + Screen.width / 2f, (w.y - c.y) / UnitsPerPixel + Screen.height / 2f, w.z - c.z);
-        }
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(p), Vector3.forward);
+        public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(p), new Vector3(0, 0, 1));
     }
 
-    /// <summary>Remembers the state last played and the parameters set; no animation runs.</summary>
+    /// <summary>Remembers the state last played; no animation runs.</summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public string currentState { get; private set; }
-        public float speed { get; set; } = 1f;
         public void Play(string stateName) => currentState = stateName;
-        public void Play(string stateName, int layer) => currentState = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => currentState = stateName;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
+        public void PlayInFixedTime(string stateName, int layer, float fixedTime) => currentState = stateName;
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
     }
 
-    /// <summary>Silent: Play marks it playing until Stop (clips have no length).</summary>
+    /// <summary>Silent: Play marks it playing until stopped.</summary>
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, time;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop;
         bool playing;
         public bool isPlaying => playing && isActiveAndEnabled;
         public void Play() { playing = true; }
-        public void Play(ulong delay) { playing = true; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
-        public void UnPause() { playing = true; }
-        /// <summary>An end time of now or earlier (no mixer clock here) stops the sound.</summary>
+        /// <summary>There is no mixer clock: the sound ends now.</summary>
         public void SetScheduledEndTime(double time) { playing = false; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-    }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
-    public class SphereCollider : Collider { public float radius = 0.5f; public Vector3 center; }
-    public class Rigidbody : Component
-    {
-        public bool isKinematic, useGravity = true;
-        public Vector3 velocity;
-    }
+    public class Collider : Component { }
+    public class Rigidbody : Component { }
     public class Collision
     {
         public Collider collider { get; set; }
         public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
+        public Rigidbody rigidbody => collider?.GetComponentInParent<Rigidbody>();
     }
 
     /// <summary>No physics world: rays hit nothing.</summary>
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo);
-        public static bool Raycast(Vector3 origin, Vector3 direction) => false;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+        public bool interactable = true, blocksRaycasts = true;
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public sealed class Canvas : Behaviour
-    {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public float scaleFactor = 1f;
-        public int sortingOrder;
-        public bool overrideSorting;
-    }
-
-    public class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }

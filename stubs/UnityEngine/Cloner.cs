@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -31,14 +32,13 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var dst = new GameObject(src.name, src.transform is RectTransform) { tag = src.tag, layer = src.layer };
+            var dst = new GameObject(src.name, src.transform is RectTransform) { tag = src.tag };
             dst.m_active = src.m_active;
             map[src] = dst;
             map[src.transform] = dst.transform;
             pairs.Add(new KeyValuePair<Component, Component>(src.transform, dst.transform));
             dst.transform.m_localPosition = src.transform.m_localPosition;
             dst.transform.localScale = src.transform.localScale;
-            dst.transform.localRotation = src.transform.localRotation;
             foreach (Component c in src.components.Skip(1).Where(c => !c.m_destroyed))
             {
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
@@ -62,16 +62,25 @@ namespace UnityEngine
         static bool IsBookkeeping(Type t) => t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
             || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == null;
 
+        static readonly object Skip = new object();
+
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (Type t = src.GetType(); !IsBookkeeping(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                     if (t.Assembly == engine || Serialized(f))
-                        f.SetValue(dst, CopyValue(f.GetValue(src), map, 0, t.Assembly == engine));
+                    {
+                        object v = CopyValue(f.GetValue(src), map, 0, t.Assembly == engine);
+                        if (v != Skip) f.SetValue(dst, v);
+                    }
         }
 
+        /// <summary>A class the engine serializes by value: [Serializable], not generic, not from System.</summary>
+        static bool Plain(Type t) => !t.IsAbstract && !t.IsGenericType && !t.IsArray && t.IsDefined(typeof(SerializableAttribute), false)
+            && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
+
         static bool Serialized(FieldInfo f)
-            => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly
+            => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
                && !f.IsLiteral && SerializableType(f.FieldType);
 
         static bool SerializableType(Type t)
@@ -84,7 +93,7 @@ namespace UnityEngine
         static bool SerializableElement(Type t)
             => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
                || typeof(UnityEventBase).IsAssignableFrom(t) || (t.IsValueType && t.Assembly == engine)
-               || (!t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsArray);
+               || Plain(t);
 
         static object CopyValue(object v, Dictionary<object, object> map, int depth, bool engineState)
         {
@@ -97,27 +106,35 @@ namespace UnityEngine
                 case Array a:
                     {
                         Array n = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                        for (int i = 0; i < a.Length; i++) n.SetValue(CopyValue(a.GetValue(i), map, depth + 1, engineState), i);
+                        for (int i = 0; i < a.Length; i++) n.SetValue(Element(CopyValue(a.GetValue(i), map, depth + 1, engineState)), i);
                         return n;
                     }
                 case IList l when v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>):
                     {
                         var n = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (object x in l) n.Add(CopyValue(x, map, depth + 1, engineState));
+                        foreach (object x in l) n.Add(Element(CopyValue(x, map, depth + 1, engineState)));
                         return n;
                     }
             }
             Type t = v.GetType();
-            if (t.IsValueType || engineState || depth > 7 || !t.IsDefined(typeof(SerializableAttribute), false)) return v;
-            return CopyPlain(v, map, depth + 1, false);
+            if (t.IsValueType) return v;
+            if (depth <= 7 && Plain(t)) return CopyPlain(v, map, depth + 1, false);
+            return engineState ? Skip : v;
         }
+        static object Element(object v) => v == Skip ? null : v;
 
         static object CopyPlain(object src, Dictionary<object, object> map, int depth, bool all)
         {
-            object dst = Activator.CreateInstance(src.GetType(), true);
-            for (Type t = src.GetType(); t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+            Type type = src.GetType();
+            object dst = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+            for (Type t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
-                    if (all || Serialized(f)) f.SetValue(dst, CopyValue(f.GetValue(src), map, depth, false));
+                    if (all || Serialized(f))
+                    {
+                        object v = CopyValue(f.GetValue(src), map, depth, false);
+                        if (v != Skip) f.SetValue(dst, v);
+                    }
             return dst;
         }
     }

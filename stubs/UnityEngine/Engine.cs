@@ -21,7 +21,6 @@ namespace UnityEngine
         internal float waitUntil;
         internal int lastFrame;
         internal bool done;
-        internal string invoke;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -29,7 +28,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     /// <summary>Waits while keepWaiting; a coroutine runs it as a nested routine.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -37,34 +35,14 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
+        public void Reset() { }
     }
 
     public class AsyncOperation : YieldInstruction
     {
         internal volatile bool m_done;
         public bool isDone => m_done;
-        public virtual float progress => m_done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
+        public float progress => m_done ? 1f : 0f;
     }
 
     internal static class Engine
@@ -89,25 +67,30 @@ namespace UnityEngine
             if (byName.TryGetValue(name, out MethodInfo m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethod);
+                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 0 && !x.IsGenericMethod);
             return byName[name] = m;
         }
 
         /// <summary>Calls a script's method by name; an exception is logged and play goes on.</summary>
-        internal static void CallMagic(MonoBehaviour mb, string name, object arg = null)
+        internal static void CallMagic(MonoBehaviour mb, string name)
         {
             MethodInfo m = Magic(mb.GetType(), name);
             if (m == null) return;
             try
             {
-                object r = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
+                object r = m.Invoke(mb, null);
                 if (r is IEnumerator e) mb.StartCoroutine(e);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
         }
 
         // ---- life cycle ----
-        static bool InPrefab(GameObject go) => go.transform.root.gameObject.isPrefab;
+        static bool InPrefab(GameObject go)
+        {
+            Transform t = go.transform;
+            while (t.m_parent != null) t = t.m_parent;
+            return t.gameObject.isPrefab;
+        }
 
         internal static void Added(Component c)
         {
@@ -295,18 +278,6 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerator InvokeLater(MonoBehaviour mb, string method, float time, float repeat)
-        {
-            yield return time > 0 ? new WaitForSeconds(time) : null;
-            do
-            {
-                CallMagic(mb, method);
-                if (repeat > 0) yield return new WaitForSeconds(repeat);
-            } while (repeat > 0);
-        }
-
-        internal static void MarkInvoke(Coroutine c, string method) { if (c != null) c.invoke = method; }
-
         // ---- the frame ----
         static bool Runs(MonoBehaviour mb) => !mb.m_destroyed && mb.m_awoken && mb.isActiveAndEnabled;
 
@@ -327,7 +298,6 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (Runs(mb) && mb.m_started) CallMagic(mb, "LateUpdate");
             EndOfFrame();
-            Input.EndFrame();
         }
 
         internal static void EndOfFrame()

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -17,7 +16,7 @@ namespace UnityEngine
         /// <summary>Loads a scene now (for the first scene; scripts use SceneManager.LoadScene).</summary>
         public static void LoadScene(string name) => Engine.LoadSceneNow(name);
 
-        /// <summary>Runs code that makes objects the way a scene loads them: Awake/OnEnable after it returns.</summary>
+        /// <summary>Makes objects the way a scene loads them: Awake/OnEnable run after the builder returns.</summary>
         public static void Build(Action builder) => Engine.Build(builder);
 
         /// <summary>Makes a root object a prefab: outside every scene, never woken, only copied by Instantiate.</summary>
@@ -29,79 +28,101 @@ namespace UnityEngine
             return root;
         }
 
-        /// <summary>An inspector-wired listener: Instantiate copies it, pointing it at the copied target.</summary>
-        public static void AddPersistentListener(UnityEventBase unityEvent, Delegate call) => unityEvent.persistent.Add(call);
+        /// <summary>An inspector-wired listener (a method of an object, e.g. new UnityAction(x.Method)), called with
+        /// the event's arguments or with the fixed ones given (as the inspector's static arguments). Instantiate
+        /// copies it, pointing the target and object arguments at their copies.</summary>
+        public static void AddPersistentListener(UnityEventBase unityEvent, Delegate call, params object[] fixedArguments)
+            => unityEvent.persistent.Add(new UnityEventBase.PersistentCall { call = call, args = fixedArguments.Length > 0 ? fixedArguments : null });
 
-        /// <summary>One frame: input edges, queued callbacks, Start, Update, coroutines, LateUpdate, then end-of-frame destroys and scene loads.</summary>
+        /// <summary>One frame: input edges, queued callbacks, Start, Update, coroutines, LateUpdate, then
+        /// end-of-frame destroys and scene loads. Time.time advances by Time.FrameStep * timeScale.</summary>
         public static void Frame() => Engine.Frame();
 
-        /// <summary>Frames for that much game time (at least one).</summary>
-        public static void RunFor(float gameSeconds)
+        /// <summary>Frames for that many seconds at Time.FrameStep each (at least one; stops on quit).</summary>
+        public static void RunFor(float seconds)
         {
-            float end = Time.time + gameSeconds - Time.FrameStep * Time.timeScale / 2;
-            do Frame(); while (Time.time < end && !Application.quitRequested);
+            int frames = Math.Max(1, (int)Math.Round(seconds / Time.FrameStep));
+            for (int i = 0; i < frames && !Application.quitRequested; i++) Frame();
         }
 
+        /// <summary>Every root object, in order (the scene's and the DontDestroyOnLoad ones; not prefabs).</summary>
+        public static GameObject[] RootObjects => Engine.roots.Select(t => t.gameObject).ToArray();
+
+        /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested => Application.quitRequested;
 
         // ---- input ----
         /// <summary>Down in the next frame, up in the frame after.</summary>
         public static void PressKey(KeyCode key) => Input.pressOnce.Add(key);
+        /// <summary>Held down from the next frame until released.</summary>
         public static void HoldKey(KeyCode key, bool held) { if (held) Input.setHeld.Add(key); else Input.setHeld.Remove(key); }
         public static void SetMouseButton(int button, bool held) => HoldKey(KeyCode.Mouse0 + button, held);
-        public static void ClickMouse(int button) => PressKey(KeyCode.Mouse0 + button);
         public static Vector3 MousePosition { get { return Input.mousePosition; } set { Input.mousePosition = value; } }
-        public static void SetTouches(params Touch[] touches) => Input.m_touches = touches;
+        public static void SetTouches(params Touch[] touches) => Input.touches = touches;
         public static Vector3 Acceleration { get { return Input.acceleration; } set { Input.acceleration = value; } }
         public static DeviceOrientation DeviceOrientation { get { return Input.deviceOrientation; } set { Input.deviceOrientation = value; } }
         /// <summary>Whether the user allows location (default no) and where the device is.</summary>
         public static void SetLocation(bool enabledByUser, float latitude = 0, float longitude = 0)
         {
             Input.location.enabledByUser = enabledByUser;
-            Input.location.data = new LocationInfo { latitude = latitude, longitude = longitude, timestamp = Time.realtimeSinceStartup };
+            Input.location.data = new LocationInfo { latitude = latitude, longitude = longitude };
         }
         public static void SetScreen(int width, int height, float dpi = 96f) { Screen.width = width; Screen.height = height; Screen.dpi = dpi; }
+        /// <summary>Application.isMobilePlatform (default false).</summary>
         public static bool IsMobilePlatform { get { return Application.mobile; } set { Application.mobile = value; } }
-        /// <summary>What EventSystem.IsPointerOverGameObject answers.</summary>
+        /// <summary>What EventSystem.IsPointerOverGameObject answers (default false).</summary>
         public static bool PointerOverUI { get { return EventSystem.pointerOverGameObject; } set { EventSystem.pointerOverGameObject = value; } }
 
-        // ---- UI events (exceptions from the game's handlers are logged) ----
-        static PointerEventData Pointer(GameObject target) => new PointerEventData(EventSystem.current)
+        // ---- UI events; an exception from a game handler is logged ----
+        /// <summary>Calls T's handlers on the nearest object, from target up through its parents, that has
+        /// enabled ones (all such objects when everyLevel); false if none did.</summary>
+        static bool Send<T>(GameObject target, Action<T> call, bool everyLevel = false)
         {
-            position = MousePosition, pressPosition = MousePosition, pointerEnter = target, pointerPress = target,
-            rawPointerPress = target, pointerCurrentRaycast = new RaycastResult { gameObject = target }, eligibleForClick = true
-        };
-
-        static bool Send<T>(GameObject target, BaseEventData data, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
-        {
-            try { return ExecuteEvents.ExecuteHierarchy(target, data, f) != null; }
-            catch (Exception e) { Debug.LogException(e); return true; }
+            bool any = false;
+            if (target == null || !target.activeInHierarchy) return false;
+            for (Transform t = target.transform; t != null && (everyLevel || !any); t = t.parent)
+                foreach (T h in t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled))
+                {
+                    any = true;
+                    try { call(h); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
+            return any;
         }
 
-        /// <summary>Pointer down, up and click on the object (or the nearest parent handling each); false if nothing took the click.</summary>
-        public static bool Click(GameObject target)
+        static PointerEventData Pointer(GameObject target)
+            => new PointerEventData(EventSystem.current) { position = MousePosition, pointerEnter = target };
+
+        /// <summary>A left click (clickCount 2: the second of a double click) on the object, or the nearest
+        /// parent handling clicks; false if nothing took it.</summary>
+        public static bool Click(GameObject target, int clickCount = 1)
         {
             PointerEventData data = Pointer(target);
-            Send(target, data, ExecuteEvents.pointerDownHandler);
-            Send(target, data, ExecuteEvents.pointerUpHandler);
-            return Send(target, data, ExecuteEvents.pointerClickHandler);
+            data.clickCount = clickCount;
+            return Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
         }
 
-        public static bool Hover(GameObject target) => Send(target, Pointer(target), ExecuteEvents.pointerEnterHandler);
+        /// <summary>Pointer enter on the object and its parents.</summary>
+        public static bool Hover(GameObject target)
+        {
+            PointerEventData data = Pointer(target);
+            return Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data), true);
+        }
 
-        /// <summary>Begin drag on source, drag, drop on target, end drag on source.</summary>
+        /// <summary>Begin drag, drag, drop on the target (or its nearest parent handling drops), end drag.</summary>
         public static void Drag(GameObject source, GameObject target)
         {
             PointerEventData data = Pointer(source);
-            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source) ?? ExecuteEvents.GetEventHandler<IBeginDragHandler>(source) ?? source;
+            for (Transform t = source.transform; t != null && data.pointerDrag == null; t = t.parent)
+                if (t.GetComponents<IDragHandler>().Any()) data.pointerDrag = t.gameObject;
+            data.pointerDrag = data.pointerDrag ?? source;
             data.dragging = true;
-            Send(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+            Send<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
             data.pointerEnter = target;
-            data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
-            Send(data.pointerDrag, data, ExecuteEvents.dragHandler);
-            if (target != null) Send(target, data, ExecuteEvents.dropHandler);
+            Send<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
+            Send<IDropHandler>(target, h => h.OnDrop(data));
             data.dragging = false;
-            Send(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+            Send<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
         }
 
         /// <summary>Focuses the field, sets its text (onValueChanged) and ends the edit (onEndEdit).</summary>
@@ -117,7 +138,8 @@ namespace UnityEngine
         }
 
         // ---- tests ----
-        /// <summary>Destroys every object and clears the engine's state (scenes, time, input, prefs cache, paths).</summary>
+        /// <summary>Destroys every object and clears the engine's state: scenes, time, input, loaded
+        /// resources, social and store state, the PlayerPrefs cache and the data paths (re-read from the environment).</summary>
         public static void Reset()
         {
             Engine.Reset();
@@ -131,7 +153,7 @@ namespace UnityEngine
             Application.ResetPaths();
             Application.quitRequested = false;
             Application.mobile = false;
-            Screen.width = 1280; Screen.height = 720; Screen.dpi = 96f;
+            SetScreen(1280, 720);
             Screen.orientation = ScreenOrientation.LandscapeLeft;
         }
     }

@@ -4,20 +4,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
     public class Object
     {
         internal bool m_destroyed;
-        string m_name;
-        static int nextId;
-        readonly int m_id = ++nextId;
-
-        public virtual string name { get { return m_name; } set { m_name = value; } }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => m_id;
+        public virtual string name { get; set; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_destroyed;
         public static bool operator ==(Object a, Object b)
@@ -28,13 +21,14 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && m_destroyed;
-        public override int GetHashCode() => m_id;
+        public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-        public static void DestroyObject(Object obj) => Engine.Destroy(obj, 0f);
+        /// <summary>Destroyed at the end of the frame (after t game seconds).</summary>
+        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void DestroyObject(Object obj, float t = 0f) => Engine.Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+        /// <summary>A root object (or a component's root object) survives scene loads.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -44,32 +38,11 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = (T)Cloner.Clone(original, null, false);
-            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            Engine.ActivateTree(t?.gameObject);
-            return copy;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T copy = (T)Cloner.Clone(original, parent, false);
-            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            Engine.ActivateTree(t?.gameObject);
-            return copy;
-        }
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent);
 
+        /// <summary>The first such component on an active object.</summary>
         public static Object FindObjectOfType(Type type) => Engine.FindObjects(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type).ToArray();
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
     }
-
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
 
     public class Component : Object
     {
@@ -78,23 +51,20 @@ namespace UnityEngine
         public Transform transform => m_gameObject?.transform;
         public override string name { get { return m_gameObject?.name; } set { m_gameObject.name = value; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public bool CompareTag(string tag) => m_gameObject.tag == tag;
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_gameObject.GetComponentsInChildren(type, includeInactive);
         public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
+        public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_gameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => m_gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
     {
         internal bool m_enabled = true;
+        /// <summary>Enabling/disabling an awake script calls OnEnable/OnDisable.</summary>
         public bool enabled
         {
             get { return m_enabled; }
@@ -113,18 +83,11 @@ namespace UnityEngine
         internal bool m_awoken, m_enableCalled, m_started;
         internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 
+        /// <summary>Runs to the first yield now; stops when the object is deactivated or destroyed.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName)
-            => StartCoroutine((IEnumerator)Engine.Magic(GetType(), methodName).Invoke(this, null));
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, c => c.routine == routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, c => c == routine);
         public void StopAllCoroutines() => Engine.StopCoroutine(this, c => true);
-        public void Invoke(string methodName, float time) => Engine.MarkInvoke(StartCoroutine(Engine.InvokeLater(this, methodName, time, -1f)), methodName);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.MarkInvoke(StartCoroutine(Engine.InvokeLater(this, methodName, time, repeatRate)), methodName);
-        public void CancelInvoke() => Engine.StopCoroutine(this, c => c.invoke != null);
-        public void CancelInvoke(string methodName) => Engine.StopCoroutine(this, c => c.invoke == methodName);
-        public bool IsInvoking(string methodName) => m_coroutines.Any(c => c.invoke == methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class GameObject : Object
@@ -132,13 +95,12 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool m_active = true;
         internal bool dontDestroyOnLoad, isPrefab;
-        internal Scene m_scene;
 
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
+        /// <summary>typeof(RectTransform) among the types makes a UI object.</summary>
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)))
         {
             foreach (Type t in components)
@@ -150,16 +112,13 @@ namespace UnityEngine
             Transform t = rect ? new RectTransform() : new Transform();
             t.m_gameObject = this;
             this.components.Add(t);
-            m_scene = SceneManager.GetActiveScene();
             Engine.roots.Add(t);
         }
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
-        public Scene scene => m_scene;
         public bool activeSelf => m_active;
         public bool activeInHierarchy => m_active && (transform.m_parent == null || transform.m_parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -169,12 +128,12 @@ namespace UnityEngine
             Engine.ActiveChanged(this, was);
         }
 
+        /// <summary>Adds [RequireComponent] types first; on an active object Awake and OnEnable run now.</summary>
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform)) return transform is RectTransform r ? r : Engine.MakeRect(this);
+            if (type == typeof(RectTransform)) return transform as RectTransform ?? Engine.MakeRect(this);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
             components.Add(c);
@@ -186,34 +145,26 @@ namespace UnityEngine
         internal IEnumerable<Component> Live(Type type) => components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c));
         public Component GetComponent(Type type) => Live(type).FirstOrDefault();
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type);
         public T[] GetComponents<T>() => Live(typeof(T)).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => Live(type).ToArray();
 
-        IEnumerable<GameObject> Tree(bool includeInactive)
+        internal IEnumerable<GameObject> Tree(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) yield break;
             yield return this;
             foreach (Transform child in transform.m_children.ToList())
                 foreach (GameObject g in child.gameObject.Tree(includeInactive)) yield return g;
         }
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+        /// <summary>This object and its descendants, depth first; inactive ones only if asked.</summary>
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren(typeof(T)).Cast<T>().ToArray();
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
             => Tree(includeInactive).SelectMany(g => g.Live(type)).ToArray();
-        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        public T GetComponentInParent<T>()
         {
-            var list = new List<T>();
             for (Transform t = transform; t != null; t = t.m_parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.Live(typeof(T)).Cast<T>());
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
-                Engine.CallMagic(mb, methodName, value);
+                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(typeof(T)) is Component c) return (T)(object)c;
+            return default(T);
         }
 
         /// <summary>An active object by name, or by path ("a/b/c", "/root/child") through the hierarchy.</summary>
@@ -221,8 +172,8 @@ namespace UnityEngine
         {
             bool rooted = name.StartsWith("/");
             string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-            var candidates = Engine.roots.Where(r => !r.m_destroyed).Select(r => r.gameObject);
-            if (!rooted) candidates = candidates.Concat(candidates.SelectMany(g => g.Tree(false).Skip(1))).ToList();
+            var roots = Engine.roots.Where(r => !r.m_destroyed).Select(r => r.gameObject).ToList();
+            var candidates = rooted ? roots : roots.Concat(roots.SelectMany(g => g.Tree(false).Skip(1)));
             foreach (GameObject g in candidates)
             {
                 if (g.name != parts[0] || !g.activeInHierarchy) continue;
@@ -232,33 +183,14 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => Engine.roots.Where(r => !r.m_destroyed).SelectMany(r => r.gameObject.Tree(false)).Where(g => g.tag == tag).ToArray();
     }
 
     public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }

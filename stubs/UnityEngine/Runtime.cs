@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -18,14 +19,10 @@ namespace UnityEngine
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => FrameStep;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad => time - levelStart;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        internal static float levelStart;
 
         internal static void BeginFrame()
         {
@@ -34,26 +31,26 @@ namespace UnityEngine
             time += deltaTime;
             unscaledTime += FrameStep;
         }
-        internal static void Reset() { timeScale = 1f; deltaTime = 0; time = 0; unscaledTime = 0; frameCount = 0; levelStart = 0; }
+        internal static void Reset() { timeScale = 1f; deltaTime = 0; time = 0; unscaledTime = 0; frameCount = 0; }
     }
 
+    /// <summary>One line each to standard error.</summary>
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception: ", exception);
         public static void LogException(Exception exception, Object context) => Write("Exception: ", exception);
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
 
+        /// <summary>An exception is written with its stack, without the reflection frames that called it.</summary>
         static void Write(string level, object message)
         {
-            string text = (message == null ? "Null" : message.ToString()).Replace("\r", "").Replace("\n", " | ");
+            string text = message == null ? "Null" : message.ToString();
+            if (message is Exception)
+                text = string.Join("\n", text.Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains("--- End of stack")));
+            text = text.Replace("\r", "").Replace("\n", " |");
             lock (typeof(Debug)) Console.Error.WriteLine(level + text);
         }
     }
@@ -65,32 +62,27 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         BackQuote = 96, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, KeypadEnter = 271, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt, Print = 316, Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2
+        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, Print = 316, Mouse0 = 323, Mouse1, Mouse2
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position, deltaPosition;
+        public Vector2 position;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
     public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
 
     public struct LocationInfo
     {
-        public float latitude, longitude, altitude, horizontalAccuracy, verticalAccuracy;
-        public double timestamp;
+        public float latitude, longitude;
     }
 
     /// <summary>Device location; the host decides whether the user enabled it and where the device is.</summary>
@@ -103,28 +95,22 @@ namespace UnityEngine
         public LocationServiceStatus status => m_status;
         public LocationInfo lastData => data;
         public void Start() { m_status = enabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) => Start();
         public void Stop() { m_status = LocationServiceStatus.Stopped; }
     }
 
     /// <summary>Keyboard, mouse, touch and sensors as the host sets them (see EngineHost).</summary>
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> pressOnce = new HashSet<KeyCode>(), releaseNext = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> setHeld = new HashSet<KeyCode>();
-        internal static Touch[] m_touches = new Touch[0];
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> pressOnce = new HashSet<KeyCode>(), setHeld = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> releaseNext = new HashSet<KeyCode>();
+        internal static Touch[] touches = new Touch[0];
 
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; internal set; }
         public static DeviceOrientation deviceOrientation { get; internal set; }
         public static LocationService location { get; internal set; } = new LocationService();
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static int touchCount => m_touches.Length;
-        public static Touch[] touches => m_touches.ToArray();
-        public static Touch GetTouch(int index) => m_touches[index];
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
+        public static int touchCount => touches.Length;
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
@@ -133,6 +119,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
+        /// <summary>Turns the host's presses and holds into this frame's down/up edges.</summary>
         internal static void BeginFrame()
         {
             down.Clear(); up.Clear();
@@ -143,11 +130,10 @@ namespace UnityEngine
             foreach (KeyCode k in pressOnce) { held.Add(k); down.Add(k); releaseNext.Add(k); }
             pressOnce.Clear();
         }
-        internal static void EndFrame() { }
         internal static void Reset()
         {
             held.Clear(); down.Clear(); up.Clear(); pressOnce.Clear(); releaseNext.Clear(); setHeld.Clear();
-            m_touches = new Touch[0]; mousePosition = Vector3.zero; acceleration = Vector3.zero;
+            touches = new Touch[0]; mousePosition = Vector3.zero; acceleration = Vector3.zero;
             deviceOrientation = DeviceOrientation.Unknown; location = new LocationService();
         }
     }
@@ -158,23 +144,14 @@ namespace UnityEngine
         public static int height { get; internal set; } = 720;
         public static float dpi { get; internal set; } = 96f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum SystemLanguage { English = 10, Polish = 30, Unknown = 42 }
 
     public static class Application
     {
         static string persistent, cache;
-        internal static bool quitRequested;
-        internal static bool mobile;
+        internal static bool quitRequested, mobile;
 
         /// <summary>The build output folder, holding Resources/ and StreamingAssets/.</summary>
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
@@ -195,28 +172,23 @@ namespace UnityEngine
         internal static void ResetPaths() { persistent = null; cache = null; }
 
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static bool isMobilePlatform => mobile;
         public static bool isConsolePlatform => false;
         public static bool isWebPlayer => false;
-        public static RuntimePlatform platform => mobile ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string version => "1.0";
-        public static string identifier => "com.example.call911";
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
 
         public static string loadedLevelName => SceneManager.GetActiveScene().name;
         public static void LoadLevel(string name) => SceneManager.LoadScene(name);
+        /// <summary>Sets the flag the host reads (EngineHost.QuitRequested).</summary>
         public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
+        /// <summary>Only logged.</summary>
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
         /// <summary>Writes a blank PNG of the screen's size (relative names go to persistentDataPath).</summary>
         public static void CaptureScreenshot(string filename)
             => File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new Texture2D(Screen.width, Screen.height).EncodeToPNG());
     }
 
-    /// <summary>Key-value settings kept in persistentDataPath/PlayerPrefs.txt (one "type key value" line each, tab-separated).</summary>
+    /// <summary>Kept in persistentDataPath/PlayerPrefs.txt: one "type TAB key TAB value" line each (i, f, s), written on every change.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
@@ -229,18 +201,23 @@ namespace UnityEngine
                 if (values != null) return values;
                 values = new Dictionary<string, object>();
                 if (File.Exists(FilePath))
-                    foreach (string line in File.ReadAllLines(FilePath))
+                    foreach (string[] p in File.ReadAllLines(FilePath).Select(l => l.Split('\t')).Where(p => p.Length == 3))
                     {
-                        string[] p = line.Split('\t');
-                        if (p.Length != 3) continue;
-                        string key = Unescape(p[1]), v = Unescape(p[2]);
-                        values[key] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+                        string v = Unescape(p[2]);
+                        values[Unescape(p[1])] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                     }
                 return values;
             }
         }
         static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n");
-        static string Unescape(string s) => s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
+        static string Unescape(string s)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+                if (s[i] == '\\' && i + 1 < s.Length) { i++; sb.Append(s[i] == 't' ? '\t' : s[i] == 'n' ? '\n' : s[i]); }
+                else sb.Append(s[i]);
+            return sb.ToString();
+        }
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
@@ -248,19 +225,12 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
-        public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
-            var sb = new StringBuilder();
-            foreach (var kv in Values)
-            {
-                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string v = kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
-                sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
-            }
-            File.WriteAllText(FilePath, sb.ToString());
+            File.WriteAllLines(FilePath, Values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t"
+                + Escape(kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : kv.Value.ToString())));
         }
         internal static void Forget() { values = null; }
     }
@@ -269,20 +239,15 @@ namespace UnityEngine
     {
         public static string deviceModel => "Desktop stand-in";
         public static string operatingSystem => Environment.OSVersion.ToString();
-        public static string deviceUniqueIdentifier => "call911-standin";
-        public static string deviceName => Environment.MachineName;
     }
 
     /// <summary>Android bridge: inert; every call answers the type's default (a new object for Java objects).</summary>
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        static T Answer<T>() => typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)(object)new AndroidJavaObject("") : default(T);
+        static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T);
         public T Call<T>(string methodName, params object[] args) => Answer<T>();
-        public void Call(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
-        public void CallStatic(string methodName, params object[] args) { }
-        public T Get<T>(string fieldName) => Answer<T>();
         public T GetStatic<T>(string fieldName) => Answer<T>();
         public void Dispose() { }
     }

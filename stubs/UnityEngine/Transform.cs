@@ -13,12 +13,10 @@ namespace UnityEngine
         internal readonly List<Transform> m_children = new List<Transform>();
         internal Vector3 m_localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
 
         internal Transform() { }
 
         public Transform parent { get { return m_parent; } set { SetParent(value); } }
-        public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
         public IEnumerator GetEnumerator() => m_children.ToList().GetEnumerator();
@@ -29,12 +27,6 @@ namespace UnityEngine
             get { return m_parent == null ? localPosition : m_parent.position + localPosition; }
             set { localPosition = m_parent == null ? value : value - m_parent.position; }
         }
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 lossyScale => localScale;
-        public Vector3 right => Vector3.right;
-        public Vector3 up => Vector3.up;
-        public Vector3 forward => Vector3.forward;
-        public void Translate(Vector3 translation) => localPosition += translation;
 
         public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -58,13 +50,6 @@ namespace UnityEngine
             s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (Transform c in m_children.ToList()) c.SetParent(null); }
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true;
-            return false;
-        }
 
         /// <summary>A child by name, or a descendant by path "a/b"; inactive ones included.</summary>
         public Transform Find(string name)
@@ -96,7 +81,6 @@ namespace UnityEngine
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
         public Vector2 offsetMin
         {
             get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
@@ -104,12 +88,12 @@ namespace UnityEngine
             {
                 Vector2 d = value - offsetMin;
                 sizeDelta -= d;
-                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
+                anchoredPosition += Vector2.Scale(d, new Vector2(1, 1) - pivot);
             }
         }
         public Vector2 offsetMax
         {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+            get { return anchoredPosition + Vector2.Scale(sizeDelta, new Vector2(1, 1) - pivot); }
             set
             {
                 Vector2 d = value - offsetMax;
@@ -122,17 +106,10 @@ namespace UnityEngine
         {
             get
             {
-                Vector2 p = m_parent is RectTransform pr ? pr.rect.size : new Vector2(Screen.width, Screen.height);
+                Vector2 p = m_parent is RectTransform r ? r.rect.size : new Vector2(Screen.width, Screen.height);
                 Vector2 size = sizeDelta + Vector2.Scale(anchorMax - anchorMin, p);
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Vector2 p = m_parent is RectTransform pr ? pr.rect.size : new Vector2(Screen.width, Screen.height);
-            if (axis == Axis.Horizontal) sizeDelta.x = size - (anchorMax.x - anchorMin.x) * p.x;
-            else sizeDelta.y = size - (anchorMax.y - anchorMin.y) * p.y;
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }
