@@ -1,13 +1,25 @@
 using System;
+using UnityEngine;
 
 namespace Call911.Example
 {
-	// The start: does the engine's part (builds the scenes, runs frames, reads input commands).
+	/// <summary>
+	/// The start: does the engine's part. Builds the scenes, loads "Menu", lets it settle, then runs
+	/// the input commands read from standard input (one a line) until quit or the end of input.
+	/// </summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
 		{
-			Console.Error.WriteLine("Call911: the scenes are not built yet.");
+			Scenes.Register();
+			EngineHost.LoadScene("Menu");
+			Play.Settle();
+			string line;
+			while (!EngineHost.QuitRequested && (line = Console.In.ReadLine()) != null)
+			{
+				if (!Play.Execute(line))
+					break;
+			}
 			return 0;
 		}
 	}

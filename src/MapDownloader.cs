@@ -30,14 +30,14 @@ public class MapDownloader : Singleton<MapDownloader>{
     /// moved.
     /// </summary>
     internal bool quietDownloading = false;
-    static public string serviceVer;
+    static public string serviceVer = "3.4";
     /// <summary>
     /// serviceAddr is switched between serviceAddrDef and serviceAddrBack by switchServer;
     /// storageAddr follows it.
     /// </summary>
-    static public string serviceAddr = null;
-    static public string serviceAddrDef;
-    static public string serviceAddrBack;
+    static public string serviceAddr = "http://maps.mapservice.example:8080";
+    static public string serviceAddrDef = serviceAddr;
+    static public string serviceAddrBack = serviceAddr;
     private string storageAddr = "http://maps.mapstorage.example/911maps/";
     private string storageAddrDef = "http://maps.mapstorage.example/911maps/";
     private string storageAddrBack = "http://maps2.mapstorage.example/911maps/";

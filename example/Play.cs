@@ -1,0 +1,152 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Call911.Example
+{
+	/// <summary>
+	/// The player's side: frames at the engine's pace and the input commands of the start.
+	/// </summary>
+	public static class Play
+	{
+		public static TextWriter Out = Console.Out;
+
+		static readonly Stopwatch clock = Stopwatch.StartNew();
+		static double due;
+
+		/// <summary>One frame, paced to real time, so the game's timeouts counted in game time keep
+		/// step with the network.</summary>
+		public static void Frame()
+		{
+			EngineHost.Frame();
+			due = Math.Max(due + Time.FrameStep, clock.Elapsed.TotalSeconds - Time.FrameStep);
+			double ahead = due - clock.Elapsed.TotalSeconds;
+			if (ahead > 0)
+				Thread.Sleep(TimeSpan.FromSeconds(ahead));
+		}
+
+		public static void Frames(float seconds)
+		{
+			int frames = Math.Max(1, (int)Math.Round(seconds / Time.FrameStep));
+			for (int i = 0; i < frames && !EngineHost.QuitRequested; i++)
+				Frame();
+		}
+
+		/// <summary>Frames until the menu's loader is gone and no map download runs (at least half a
+		/// second, at most maxSeconds of game time).</summary>
+		public static void Settle(float maxSeconds = 30f)
+		{
+			for (int frame = 0; frame * Time.FrameStep < maxSeconds && !EngineHost.QuitRequested; frame++)
+			{
+				Frame();
+				if (frame >= 15 && !Busy())
+					return;
+			}
+		}
+
+		static bool Busy()
+		{
+			TipManager tips = TipManager.instance;
+			MapDownloader maps = MapDownloader.instance;
+			return tips != null && (tips.loader.activeSelf || tips.loaderMobile.activeSelf) || maps != null && maps.isRunning;
+		}
+
+		/// <summary>Runs one input command, then a frame; false when the game should end.</summary>
+		public static bool Execute(string line)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				return true;
+			string arg = words.Length > 1 ? words[1].Trim() : "";
+			Out.WriteLine("> " + line.Trim());
+			switch (words[0])
+			{
+				case "quit":
+					return false;
+				case "show":
+					if (arg.Length == 0)
+						foreach (GameObject root in EngineHost.RootObjects)
+							Show(root, 0);
+					else if (Find(arg) is GameObject shown)
+						Show(shown, 0);
+					break;
+				case "click":
+					if (Find(arg) is GameObject clicked && !EngineHost.Click(clicked))
+						Out.WriteLine("nothing to click at " + arg);
+					break;
+				case "hover":
+					if (Find(arg) is GameObject hovered)
+						EngineHost.Hover(hovered);
+					break;
+				case "type":
+					string[] typed = arg.Split(new[] { ' ' }, 2);
+					InputField field = Find(typed[0])?.GetComponent<InputField>();
+					if (field != null)
+						EngineHost.Type(field, typed.Length > 1 ? typed[1] : "");
+					else
+						Out.WriteLine("no input field at " + typed[0]);
+					break;
+				case "key":
+					if (Enum.TryParse(arg, true, out KeyCode key))
+					{
+						EngineHost.PressKey(key);
+						Frame(); // down this frame, up the next
+					}
+					else
+						Out.WriteLine("unknown key " + arg);
+					break;
+				case "drag":
+					string[] ends = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					if (ends.Length == 2 && Find(ends[0]) is GameObject from && Find(ends[1]) is GameObject to)
+						EngineHost.Drag(from, to);
+					break;
+				case "wait":
+					if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+						Frames(seconds);
+					else
+						Out.WriteLine("wait needs seconds");
+					break;
+				default:
+					Out.WriteLine("unknown command " + words[0] + " (click, hover, type, key, drag, wait, show, quit)");
+					return true;
+			}
+			Frame();
+			return !EngineHost.QuitRequested;
+		}
+
+		static GameObject Find(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go == null)
+				Out.WriteLine("no active object " + path);
+			return go;
+		}
+
+		/// <summary>The active tree: each Text's text, Image sprite, Button interactable, Toggle isOn.</summary>
+		public static void Show(GameObject go, int depth)
+		{
+			if (!go.activeInHierarchy)
+				return;
+			StringBuilder line = new StringBuilder(new string(' ', depth * 2)).Append(go.name);
+			if (go.GetComponent<Text>() is Text text)
+				line.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+			if (go.GetComponent<Image>() is Image image && image.sprite != null)
+				line.Append(" [sprite ").Append(string.IsNullOrEmpty(image.sprite.name) ? "(no name)" : image.sprite.name).Append(']');
+			if (go.GetComponent<Button>() is Button button)
+				line.Append(button.interactable ? " [button]" : " [button, not interactable]");
+			if (go.GetComponent<Toggle>() is Toggle toggle)
+				line.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+			if (go.GetComponent<InputField>() is InputField field)
+				line.Append(" [input \"").Append(field.text).Append("\"]");
+			Out.WriteLine(line);
+			foreach (Transform child in go.transform)
+				Show(child.gameObject, depth + 1);
+		}
+	}
+}
