@@ -16,6 +16,20 @@ namespace Call911.GameLogic
 		public MapPlace mp;
 
 		/// <summary>
+		/// For serialization
+		/// </summary>
+		public InfrastructureInst ()
+		{
+		}
+
+		public InfrastructureInst (InfrastructureType ofType)
+		{
+			type = ofType;
+			ofTypeId = ofType.ofTypeId;
+			price = ofType.price;
+		}
+
+		/// <summary>
 		/// Looked up from ofTypeId after loading, so it is the shared type object.
 		/// </summary>
 		[XmlIgnore]

@@ -1,4 +1,6 @@
 using UnityEngine;
+using Call911.General;
+using Call911.Managers;
 
 namespace Call911.GameLogic
 {
@@ -27,6 +29,19 @@ namespace Call911.GameLogic
 		public override string getName ()
 		{
 			return name;
+		}
+
+		/// <summary>
+		/// The bought building waits in getInfra for its place on the map (assignment screen), whose
+		/// return button takes it back (AssignmentManager.doNotBuyThis).
+		/// </summary>
+		public override void buyThisType ()
+		{
+			InfrastructureInst infra = new InfrastructureInst (this);
+			Singleton<GameManager>.instance.levelData.infrastructure.Add (infra);
+			Singleton<ManagmentManager>.instance.getInfra = infra;
+			Singleton<ManagmentManager>.instance.UIRootAssignment.GetComponent<AssignmentManager> ().Show ();
+			Singleton<ManagmentManager>.instance.Hide ();
 		}
 
 		public override bool canSell ()

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
 
@@ -69,17 +70,78 @@ namespace Call911.GameLogic
 		}
 
 		/// <summary>
-		/// Saves to Career/, Stories/ or FreeGames/&lt;cityID&gt;.xml under the persistent data path.
+		/// Career/, Stories/ or FreeGames/&lt;cityID&gt;.xml under the persistent data path.
+		/// </summary>
+		public static string savePath()
+		{
+			string folder = careerMode ? (careerShort ? "Stories" : "Career") : "FreeGames";
+			return Application.persistentDataPath + "/" + folder + "/" + Preferences.cityID + ".xml";
+		}
+
+		/// <summary>
+		/// The city's save, else its base save Resources/Scenarios/&lt;cityID&gt;, else a new level.
+		/// </summary>
+		public static LevelData Load()
+		{
+			XmlSerializer serializer = new XmlSerializer(typeof(LevelData));
+			TextAsset baseSave = Resources.Load<TextAsset>("Scenarios/" + Preferences.cityID);
+			LevelData ld;
+			if (File.Exists(savePath())) {
+				using (StreamReader reader = new StreamReader(savePath())) {
+					ld = (LevelData)serializer.Deserialize(reader);
+				}
+			} else if (baseSave != null) {
+				ld = (LevelData)serializer.Deserialize(new StringReader(baseSave.text));
+			} else {
+				return newLevel();
+			}
+			// The links back from vehicles, members and equipment are not saved.
+			foreach (PoliceSquad squad in ld.squads) {
+				squad.vehicles.ForEach(v => v.assignedTo = squad);
+				squad.members.ForEach(m => m.assignedTo = squad);
+			}
+			foreach (TeamMember member in ld.squads.SelectMany(sq => sq.members).Concat(ld.unassignedPoliceman)) {
+				if (member.equipment1 != null) member.assignEquipmentToMember(member.equipment1);
+				if (member.equipment2 != null) member.assignEquipmentToMember(member.equipment2);
+			}
+			return ld;
+		}
+
+		/// <summary>
+		/// Starting cash, the base game's vehicles and equipment in the shop, a few recruits and one
+		/// full squad per service (its cheapest vehicle).
+		/// </summary>
+		static LevelData newLevel()
+		{
+			LevelData ld = new LevelData();
+			ld.cash = 100000;
+			ld.reportTimesMin = 30;
+			ld.reportTimesMax = 60;
+			ld.callTimesMin = 30f;
+			ld.callTimesMax = 60f;
+			List<PoliceVehicleType> vehicles = GameContent.instance.allTypeVehicle.Values.Where(v => v.dlc == string.Empty).OrderBy(v => v.price).ToList();
+			ld.buyableVehicle = vehicles.Select(v => v.id).ToList();
+			// The add-on items are added by GameContent.getUnlockedEquipment.
+			ld.buyableEquipent = new List<string> { "e_tonfa", "e_pistol", "e_rifle", "e_vest", "e_firstmedkit", "e_techtools", "e_terminal" };
+			ld.recruitablePoliceman = new List<TeamMember> { new Policeman(), new Policeman(), new Policeman(), new Medic(), new Medic(), new Fireman(), new Fireman() };
+			foreach (string service in new[] { "police", "medical", "fire" }) {
+				ld.squads.Add(ld.generateUnassignedRandomSquad(vehicles.First(v => v.type == service).id));
+			}
+			return ld;
+		}
+
+		/// <summary>
+		/// Saves to savePath().
 		/// </summary>
 		public void SaveXML()
 		{
-			string folder = careerMode ? (careerShort ? "Stories" : "Career") : "FreeGames";
-			Save(Application.persistentDataPath + "/" + folder + "/" + Preferences.cityID + ".xml");
+			Save(savePath());
 		}
 
 		public void Save(string path)
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(LevelData));
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			using (StreamWriter writer = new StreamWriter(path)) {
 				serializer.Serialize(writer, this);
 			}

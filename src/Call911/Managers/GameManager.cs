@@ -43,6 +43,20 @@ namespace Call911.Managers
 		public List<ReportInstance> queuedReportsList = new List<ReportInstance>();
 		public List<ObjectBase> infastructureList = new List<ObjectBase>();
 
+		/// <summary>
+		/// Loads the city of Preferences.cityID, scans its roads into the path finder, then loads
+		/// the level; the management screen shows it from its Start.
+		/// </summary>
+		protected override void InitializeSingleton()
+		{
+			cityData = new CityData();
+			cityData.LoadMapOpt();
+			AstarPath astar = FindObjectOfType<AstarPath>();
+			(astar.graphs[0] as RoadGraph).cityData = cityData;
+			astar.Scan();
+			levelData = LevelData.Load();
+		}
+
 		public float getGameTimeDelta()
 		{
 			return Time.deltaTime * gameSpeed;

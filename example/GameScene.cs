@@ -1,0 +1,164 @@
+using System;
+using System.Reflection;
+using Call911.Assets;
+using Call911.Managers;
+using Unitycoding.UIWidgets;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Call911.Example
+{
+	// The "Game" scene as the Unity scene holds it: managers, path finder, the management screen
+	// ("UIRoot (Management)"), the assignment screen and the prefabs the management code spawns.
+	public static class GameScene
+	{
+		// The object at path under parent (a Transform, GameObject or null for a root), made where
+		// missing, with the components added.
+		static GameObject N(object parent, string path, params Type[] types)
+		{
+			Transform t = (parent as Component)?.transform ?? (parent as GameObject)?.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform c = t == null ? GameObject.Find("/" + name)?.transform : t.Find(name);
+				if (c == null)
+				{
+					c = new GameObject(name, typeof(RectTransform)).transform;
+					c.SetParent(t, false);
+				}
+				t = c;
+			}
+			foreach (Type type in types) t.gameObject.AddComponent(type);
+			return t.gameObject;
+		}
+
+		static T C<T>(object parent, string path) where T : Component => N(parent, path, typeof(T)).GetComponent<T>();
+
+		static GameObject Off(GameObject go) { go.SetActive(false); return go; }
+
+		static Button Btn(object parent, string path, params Delegate[] calls)
+		{
+			Button b = C<Button>(parent, path);
+			C<Text>(b, "Text").text = b.name;
+			foreach (Delegate call in calls) EngineHost.AddPersistentListener(b.onClick, call);
+			return b;
+		}
+
+		// Row of a list: name, slot for the tag, the label's button, count or price.
+		static GameObject Label(string name, Type script, string button)
+		{
+			GameObject l = N(null, name, script);
+			C<Text>(l, "Name");
+			Slot slot = C<Slot>(l, "Slot");
+			Btn(l, button);
+			slot.counter = C<Text>(l, "Info").gameObject;
+			return l;
+		}
+
+		static GameObject Tag(string name, Type script)
+		{
+			GameObject tag = N(null, name, typeof(Image), typeof(LayoutElement), typeof(CanvasGroup), typeof(TooltipTrigger), script);
+			C<Image>(tag, "Icon");
+			C<Image>(tag, "xframe");
+			return tag;
+		}
+
+		static void Prefabs(PrefabsSet set)
+		{
+			GameObject policeman = Tag("DragableTagPoliceman", typeof(DragableTagPoliceman));
+			foreach (string part in new[] { "Head", "Neck", "Face", "Hair", "Beard", "Glasses", "Rank", "Hat" }) C<Image>(policeman, part);
+			typeof(DragableTagPoliceman).GetField("personType", BindingFlags.NonPublic | BindingFlags.Instance)
+				.SetValue(policeman.GetComponent<DragableTagPoliceman>(), C<Image>(policeman, "PersonType"));
+
+			PolicemanPanel seats = C<PolicemanPanel>(null, "PolicemanSlotsPanel");
+			seats.memberSlot = C<PolicemanSlotSquad>(seats, "PolicemanSlot_1");
+			seats.equipSlot1 = C<PolicemanEquipSlot>(seats, "EquipSlot_1");
+			seats.equipSlot2 = C<PolicemanEquipSlot>(seats, "EquipSlot_2");
+			foreach (Slot s in new Slot[] { seats.memberSlot, seats.equipSlot1, seats.equipSlot2 }) C<Image>(s, "Frame");
+			seats.equipSlot1.policemanPanel = seats.equipSlot2.policemanPanel = seats;
+
+			SquadPanel squad = N(null, "SquadPanel", typeof(Image), typeof(SquadPanel), typeof(EventTrigger)).GetComponent<SquadPanel>();
+			squad.unitNo = C<Text>(squad, "UnitNo");
+			SlotVehicleSquad vehicleSlot = C<SlotVehicleSquad>(squad, "VehicleSlot");
+			vehicleSlot.squadPanel = squad;
+			foreach (string part in new[] { "Bcg", "Icon", "Label" }) C<Image>(vehicleSlot, part);
+			squad.policemanLabels = N(squad, "Members").transform;
+			squad.warningMessage = C<Text>(squad, "Warning");
+			squad.inputField = Off(N(squad, "InputField", typeof(InputField))).GetComponent<InputField>();
+			Btn(squad, "Remove", new UnityAction(squad.Destroy));
+			var click = new EventTrigger.Entry();
+			EngineHost.AddPersistentListener(click.callback, Delegate.CreateDelegate(typeof(UnityAction<BaseEventData>), squad, "clicked"));
+			squad.GetComponent<EventTrigger>().triggers.Add(click);
+
+			foreach (GameObject p in new[] { Tag("DragableTag", typeof(DragableTag)), Tag("DragableTagInfrastructure", typeof(DragableTagInfrastructure)), policeman,
+				N(null, "EmptyPolicemanSlotsPanel", typeof(Image)), seats.gameObject, squad.gameObject,
+				Label("ResourcesLabel", typeof(ResourcesLabel), "Sell"), Label("ShopLabel", typeof(ShopLabel), "Buy") })
+				set.Prefabs.Add(new PrefabSetItem(EngineHost.MakePrefab(p)));
+		}
+
+		public static void Build()
+		{
+			C<Camera>(null, "Main Camera").tag = "MainCamera";
+			N(null, "EventSystem", typeof(EventSystem));
+			C<AstarPath>(null, "AstarPath").graphs.Add(new RoadGraph());
+			PrefabsDatabase prefabs = C<PrefabsDatabase>(null, "PrefabsDatabase");
+			prefabs.PrefabsSources.Add(C<PrefabsSet>(prefabs, "PrefabsSet"));
+			Prefabs(prefabs.PrefabsSources[0]);
+			N(null, "GameContent", typeof(PreferencesEdit), typeof(GameContent), typeof(UnitsColors), typeof(DragHandeler));
+
+			PopUpManager popUps = C<PopUpManager>(null, "PopUpManager");
+			popUps.alertPanel = Off(N(popUps, "Canvas/AlertPanel", typeof(Image)));
+			popUps.popUp = Off(N(popUps, "Canvas/PopUp", typeof(Image)));
+			popUps.message = C<Text>(popUps.popUp, "Message");
+			popUps.okButton = Btn(popUps.popUp, "OK");
+			popUps.cancelButton = Btn(popUps.popUp, "Cancel");
+			popUps.citiesContainer = N(popUps.popUp, "Cities").transform;
+
+			GameManager game = C<GameManager>(null, "GameManager");
+			game.dutySummary = Off(N(null, "UIRoot (Duty)/DutySummary"));
+
+			ManagmentManager m = C<ManagmentManager>(null, "UIRoot (Management)");
+			Transform canvas = m.Canvas = N(m, "Canvas").transform;
+			m.cashButton = Btn(canvas, "CashButton");
+			GameObject resources = N(canvas, "Resources", typeof(AllResources));
+			Transform Grid(GameObject panel) => N(panel, "Grid").transform;
+			m.VehicleShop = Grid(m.ShopPanel = N(canvas, "ShopPanel"));
+			m.EquipmentShop = Grid(m.EquipmentShopPanel = N(canvas, "EquipmentShopPanel"));
+			m.PolicemanShop = Grid(m.PolicemanRec = N(canvas, "PolicemanRec"));
+			m.InfrastructureShop = Grid(m.InfrastructurePanel = N(canvas, "InfrastructurePanel"));
+			m.VehiclesGrid = Grid(m.VehiclePanel = N(resources, "VehiclePanel"));
+			m.EquipmentGrid = Grid(m.EquipmentPanel = N(resources, "EquipmentPanel"));
+			m.PolicemanGrid = Grid(m.PolicemanPanel = N(resources, "PolicemanPanel"));
+			m.SquadsGrid = Grid(m.SquadList = N(canvas, "SquadList", typeof(ScrollRect)));
+			Btn(m.SquadList, "AddSquadButton", new UnityAction(m.addSquad));
+			N(canvas, "Market", typeof(Image), typeof(Market));
+			foreach (string service in new[] { "police", "medical", "fire" })
+			{
+				Toggle toggle = N(canvas, "Filters/" + service, typeof(Toggle), typeof(Filter)).GetComponent<Toggle>();
+				toggle.isOn = true;
+				EngineHost.AddPersistentListener(toggle.onValueChanged, new UnityAction<string>(toggle.GetComponent<Filter>().filter), service);
+			}
+
+			AssignmentManager assignment = C<AssignmentManager>(null, "UIRoot (Assignment)");
+			m.UIRootAssignment = assignment.transform;
+			Button back = Btn(assignment, "Canvas/ReturnButton", new UnityAction(assignment.Hide));
+			EngineHost.AddPersistentListener(back.onClick, new UnityAction<bool>(m.gameObject.SetActive), true);
+			C<Text>(assignment, "Canvas/InfoMessage/Text");
+			Off(N(assignment, "Canvas/Auto"));
+			N(assignment, "Canvas/InfraPanel", typeof(InfraPanel));
+			Btn(assignment, "Canvas/InfraPanel/Panel/ViewMap");
+			Off(assignment.gameObject);
+
+			// The management pager of the portrait layout, off in landscape.
+			ScreenOrientationComponent orientation = C<ScreenOrientationComponent>(null, "ScreenOrientation");
+			orientation.layoutsContainer = new Layout[0];
+			orientation.infoText = C<Text>(orientation, "Info");
+			SlidingPanelComponent pager = C<SlidingPanelComponent>(orientation, "ManagementPager");
+			pager.container = N(pager, "Container", typeof(HorizontalLayoutGroup));
+			pager.containerCanvas = canvas.gameObject;
+			pager.pages = new PageDescription[0];
+			orientation.portrait = new PortraitMode { behaviours = new[] { new PortraitComponent { id = PortraitMode.ID.MANAGEMENT, component = pager } } };
+		}
+	}
+}

@@ -1,0 +1,142 @@
+using System;
+using System.IO;
+using Call911.Example;
+using Call911.GameLogic;
+using Call911.Managers;
+using LocalizationEditor;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Call911.Tests
+{
+	/// <summary>Jobs G1 and G2: the Game scene loaded directly on a downloaded city (free game).</summary>
+	public class GameSceneTests : IDisposable
+	{
+		const string M = "UIRoot (Management)/Canvas/";
+		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-game-" + Guid.NewGuid().ToString("N"));
+
+		public GameSceneTests()
+		{
+			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
+			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
+			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
+				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			Directory.Delete(dir, true);
+		}
+
+		static LevelData StartGame()
+		{
+			EngineHost.Reset();
+			Preferences.cityID = "150921582";
+			LevelData.careerMode = false;
+			EngineHost.RegisterScene("Game", GameScene.Build);
+			EngineHost.LoadScene("Game");
+			EngineHost.RunFor(0.2f);
+			return GameManager.instance.levelData;
+		}
+
+		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
+		static GameObject Row(string grid, int index, string tag = "DragableTag") => Find(M + grid).transform.GetChild(index).Find("Slot/" + tag).gameObject;
+		static string PopUp() => PopUpManager.instance.popUp.activeSelf ? PopUpManager.instance.message.text : null;
+		static void Answer(string button) { EngineHost.Click(Find("PopUpManager/Canvas/PopUp/" + button)); EngineHost.Frame(); }
+		static void Drag(GameObject tag, GameObject to) { EngineHost.Drag(tag, to); EngineHost.Frame(); }
+
+		[Fact]
+		public void GameLoadsTheCityAndANewLevelThenTheSave()
+		{
+			LevelData level = StartGame();
+
+			Assert.Equal(49, ((RoadGraph)AstarPath.active.graphs[0]).nodeCount);
+			CityData city = GameManager.instance.cityData;
+			Assert.True(city.POIs.ContainsKey("police") && city.POIs.ContainsKey("hospital") && city.POIs.ContainsKey("fire"));
+			Vector2 back = GameManager.instance.VectToLatLon(GameManager.instance.latLonToVect(41.3052, -72.9044).x, GameManager.instance.latLonToVect(41.3052, -72.9044).y);
+			Assert.Equal(-72.9044, back.x, 3);
+			Assert.Equal(41.3052, back.y, 3);
+			Assert.Equal(100000, level.cash);
+			Assert.Equal(new[] { "police", "medical", "fire" }, level.squads.ConvertAll(s => s.vehicles[0].ofType.type));
+			Assert.All(level.squads, s => Assert.Equal(s.vehicles[0].ofType.teammembersSeats, s.members.Count));
+			Assert.Equal(level.buyableVehicle.Count, Find(M + "ShopPanel/Grid").transform.childCount);
+			Assert.Equal(level.recruitablePoliceman.Count, Find(M + "PolicemanRec/Grid").transform.childCount);
+			Assert.Equal("100000$", Find(M + "CashButton/Text").GetComponent<Text>().text);
+
+			level.cash = 1234;
+			level.SaveXML();
+			level = StartGame();
+
+			Assert.Equal(1234, level.cash);
+			Assert.Equal(3, level.squads.Count);
+			Assert.Same(level.squads[0], level.squads[0].members[0].assignedTo);
+		}
+
+		[Fact]
+		public void BoughtVehicleGoesIntoANewSquad()
+		{
+			LevelData level = StartGame();
+
+			Drag(Row("ShopPanel/Grid", 0), Find(M + "Resources"));
+			Assert.NotNull(PopUp());
+			Answer("OK");
+			Assert.Equal(90000, level.cash);
+			Assert.Equal("90000$", Find(M + "CashButton/Text").GetComponent<Text>().text);
+			Assert.Single(level.unassignedVehicle);
+
+			EngineHost.Click(Find(M + "SquadList/AddSquadButton"));
+			EngineHost.Frame();
+			Transform squad = Find(M + "SquadList/Grid").transform.GetChild(3);
+			Drag(Row("Resources/VehiclePanel/Grid", 0), squad.Find("VehicleSlot").gameObject);
+
+			Assert.Empty(level.unassignedVehicle);
+			Assert.Equal("ve_patrolcar", level.squads[3].vehicles[0].ofTypeId);
+			Assert.Equal(2, squad.GetComponentsInChildren<PolicemanSlotSquad>().Length);
+		}
+
+		[Fact]
+		public void SellingGivesHalfThePrice()
+		{
+			LevelData level = StartGame();
+			level.unassignedVehicle.Add(new PoliceVehicleInstance(GameContent.instance.getVehicleTypeById("ve_firetruck")));
+			ManagmentManager.instance.setInResources(null, ManagmentManager.instance.VehiclePanel);
+			EngineHost.Frame();
+
+			EngineHost.Click(Find(M + "Resources/VehiclePanel/Grid").transform.GetChild(0).Find("Sell").gameObject);
+			Answer("OK");
+
+			Assert.Equal(100000 + 25000 / 2, level.cash);
+			Assert.Empty(level.unassignedVehicle);
+		}
+
+		[Fact]
+		public void PoliceEquipmentIsRefusedOntoAMedic()
+		{
+			LevelData level = StartGame();
+			GameObject medicSeat = Find(M + "SquadList/Grid").transform.GetChild(1).Find("Members").GetChild(0).gameObject;
+
+			Drag(Row("EquipmentShopPanel/Grid", 0), medicSeat.transform.Find("EquipSlot_1").gameObject);
+
+			Assert.Equal(LEManager.Get("popup.message.incorrectType"), PopUp());
+			Assert.Null(level.squads[1].members[0].equipment1);
+			Assert.Equal(100000, level.cash);
+		}
+
+		[Fact]
+		public void RecruitDroppedOnTheResourcesAndCancelledIsBackInTheShopOnce()
+		{
+			LevelData level = StartGame();
+			int recruits = level.recruitablePoliceman.Count;
+
+			Drag(Row("PolicemanRec/Grid", 0, "DragableTagPoliceman"), Find(M + "Resources"));
+			Assert.NotNull(PopUp());
+			Answer("Cancel");
+
+			Assert.Equal(recruits, Find(M + "PolicemanRec/Grid").transform.childCount);
+			Assert.Equal(100000, level.cash);
+			Assert.Empty(level.unassignedPoliceman);
+		}
+	}
+}
