@@ -1,7 +1,13 @@
 using System;
 using System.Reflection;
 using Call911.Assets;
+using Call911.Behaviour;
+using Call911.Follower;
+using Call911.GUI;
 using Call911.Managers;
+using Call911.Police;
+using Call911.Report;
+using Pathfinding;
 using Unitycoding.UIWidgets;
 using UnityEngine;
 using UnityEngine.Events;
@@ -97,6 +103,80 @@ namespace Call911.Example
 				set.Prefabs.Add(new PrefabSetItem(EngineHost.MakePrefab(p)));
 		}
 
+		// The duty: the top panel (start button, clock, news, back), the time controls, the reports
+		// and units tabs, the summary's lines, the console; the units', reports' and rows' prefabs.
+		static void Duty(GameManager game, PrefabsSet set)
+		{
+			game.topPanel = C<TopPanel>(null, "UIRoot (Duty)/TopPanel");
+			game.topPanel.startDutyButton = Btn(game.topPanel, "StartDutyButton", new UnityAction(game.startDuty)).transform;
+			Btn(game.topPanel, "BackButton").gameObject.AddComponent<BackButton>();
+			game.topPanel.clock = Off(N(game.topPanel, "Clock", typeof(Text), typeof(TimeLeft))).GetComponent<TimeLeft>();
+			game.topPanel.newsTopPanel = Off(N(game.topPanel, "News", typeof(Text), typeof(NewsTopPanel))).GetComponent<NewsTopPanel>();
+			GameObject time = Off(N(null, "UIRoot (Duty)/TimeControlPanel", typeof(Image), typeof(Animator), typeof(TimeControlPanelComponent)));
+			time.GetComponent<TimeControlPanelComponent>().timeControlPanelAnimator = time.GetComponent<Animator>();
+			TimeButton[] speeds = Array.ConvertAll(new[] { "Pause", "Play", "Fast" }, n => C<TimeButton>(time, n));
+			for (int i = 0; i < speeds.Length; i++)
+			{
+				speeds[i].targetGraphic = speeds[i].gameObject.AddComponent<Image>();
+				EngineHost.AddPersistentListener(speeds[i].onClick, new UnityAction<float>(game.setGameSpeed), new[] { 0f, 1f, 2f }[i]);
+				foreach (TimeButton b in speeds)
+					EngineHost.AddPersistentListener(speeds[i].onClick, new UnityAction<bool>(b.setHightlight), b == speeds[i]);
+			}
+			TabScrollController Tab(string name, Type type)
+			{
+				TabScrollController tab = Off(N(null, "UIRoot (Duty)/" + name, typeof(TabScrollController), type)).GetComponent<TabScrollController>();
+				tab.headerPanel = N(tab, "Header").GetComponent<RectTransform>();
+				tab.clicker = Btn(tab, "Header/Button", new UnityAction(tab.showHide));
+				tab.unitsTab = N(tab, "Scroll", typeof(ScrollRect));
+				tab.container = N(tab.unitsTab, "Container").GetComponent<RectTransform>();
+				tab.scrollbar = N(tab, "Scrollbar");
+				return tab;
+			}
+			TabScrollController reports = Tab("ReportsTab", typeof(ReportsTab)), units = Tab("UnitsTab", typeof(UnitsTab));
+			reports.GetComponent<ReportsTab>().tabController = reports;
+			reports.linkedTabScrollPanel = units;
+			units.linkedTabScrollPanel = reports;
+			C<GUIGameManager>(null, "UIRoot (Duty)").gameHUD = new[] { time, reports.gameObject, units.gameObject, game.topPanel.clock.gameObject, game.topPanel.newsTopPanel.gameObject };
+
+			game.dutySummary.AddComponent<StatisticsPanel>();
+			foreach (string text in new[] { "Resolved", "Failed", "Cash", "Reputation", "Officers", "Statistics/Tickets/Value" })
+				C<Text>(game.dutySummary, text);
+			EngineHost.AddPersistentListener(Btn(game.dutySummary, "OK").onClick, new UnityAction<bool>(game.dutySummary.SetActive), false);
+
+			ConsoleManager console = C<ConsoleManager>(null, "Console");
+			console.consolePanel = Off(N(console, "Canvas/ConsolePanel", typeof(Image))).transform;
+			C<InputField>(console.consolePanel, "InputPanel/InputField").textComponent = C<Text>(console.consolePanel, "InputPanel/InputField/Text");
+			Btn(console.consolePanel, "InputPanel/Button");
+			C<Text>(console.consolePanel, "TextField/Image/Message");
+			N(null, "RadioController", typeof(AudioSource), typeof(RadioControllerNew));
+
+			GameObject unit = N(null, "PoliceBase", typeof(PoliceBase), typeof(PoliceBehaviourComponent), typeof(GroundFollower), typeof(Seeker), typeof(PoliceInfo), typeof(PoliceVisual));
+			PoliceVisual look = unit.GetComponent<PoliceVisual>();
+			look.statusIcon = C<SpriteRenderer>(unit, "StatusIcon");
+			look.syrene = C<SpriteRenderer>(unit, "Syrene");
+			look.seats = C<Text>(unit, "Seats");
+			look.bubble = Off(N(unit, "Bubble", typeof(Text))).GetComponent<Text>();
+			N(unit, "Tag");
+			N(unit, "Collider", typeof(Collider), typeof(PoliceCollider));
+			GameObject report = N(null, "ReportBase", typeof(ReportBase), typeof(ReportBehaviourComponent), typeof(GroundFollower), typeof(Seeker), typeof(ReportVisual));
+			report.GetComponent<ReportVisual>().icon = C<SpriteRenderer>(report, "Icon");
+			N(report, "Collider", typeof(Collider));
+			RoadScript line = N(null, "PathLine", typeof(LineRenderer), typeof(RoadScript)).GetComponent<RoadScript>();
+			line.line = line.GetComponent<LineRenderer>();
+			line.lineEnding = N(line, "Ending").transform;
+			ReportPanel row = N(null, "ReportPanel", typeof(Image), typeof(ReportPanel)).GetComponent<ReportPanel>();
+			row.gameObject.AddComponent<LayoutElement>().preferredHeight = 80;
+			row.reportNo = C<Text>(row, "ReportNo");
+			row.reportIcon = C<Image>(row, "Icon");
+			row.time = C<Text>(row, "Time");
+			UnitPanel unitRow = N(null, "UnitPanel", typeof(Image), typeof(UnitPanel)).GetComponent<UnitPanel>();
+			unitRow.unitName = C<Text>(unitRow, "Name");
+			unitRow.status = C<Text>(unitRow, "Status");
+			unitRow.statusIcon = C<Image>(unitRow, "StatusIcon");
+			foreach (GameObject p in new[] { unit, report, line.gameObject, row.gameObject, unitRow.gameObject })
+				set.Prefabs.Add(new PrefabSetItem(EngineHost.MakePrefab(p)));
+		}
+
 		public static void Build()
 		{
 			C<Camera>(null, "Main Camera").tag = "MainCamera";
@@ -117,6 +197,27 @@ namespace Call911.Example
 
 			GameManager game = C<GameManager>(null, "GameManager");
 			game.dutySummary = Off(N(null, "UIRoot (Duty)/DutySummary"));
+			Duty(game, prefabs.PrefabsSources[0]);
+
+			// The call: the ringing button answers into the report window's talk panel.
+			ReportWindow window = C<ReportWindow>(null, "UIRoot (Duty)/ReportWindow");
+			Btn(window, "Close", new UnityAction(window.Hide));
+			TalkDetailsPanel talk = window.talkDetailsPanel = C<TalkDetailsPanel>(window, "TalkDetailsPanel");
+			talk.talk = C<Text>(talk, "Talk");
+			talk.options = N(talk, "Options").transform;
+			talk.optionPrefab = EngineHost.MakePrefab(Btn(null, "TalkButton").gameObject.AddComponent<TalkButton>());
+			talk.optionPrefab.text = talk.optionPrefab.GetComponentInChildren<Text>();
+			AddressPanel address = talk.addressPanel = C<AddressPanel>(window, "AddressPanel");
+			address.header = C<Text>(address, "Header");
+			address.street = C<Text>(address, "Street");
+			address.lonlat = C<Text>(address, "LonLat");
+			address.slider = C<Slider>(address, "Slider");
+			Off(window.gameObject);
+			Button ring = Btn(null, "UIRoot (Duty)/NewCallButton");
+			game.newCallButton = ring.gameObject.AddComponent<NewCallButton>();
+			game.newCallButton.reportWindow = window;
+			EngineHost.AddPersistentListener(ring.onClick, new UnityAction(game.newCallButton.answer));
+			Off(ring.gameObject);
 
 			ManagmentManager m = C<ManagmentManager>(null, "UIRoot (Management)");
 			Transform canvas = m.Canvas = N(m, "Canvas").transform;

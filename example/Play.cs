@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -120,9 +121,23 @@ namespace Call911.Example
 			return !EngineHost.QuitRequested;
 		}
 
+		/// <summary>As GameObject.Find takes it; a part "Name#n" is the n-th active object of that name there.</summary>
 		static GameObject Find(string path)
 		{
 			GameObject go = GameObject.Find(path);
+			if (path.Contains('#'))
+			{
+				IEnumerable<Transform> level = EngineHost.RootObjects.Select(r => r.transform);
+				foreach (string part in path.Split('/'))
+				{
+					string[] nth = part.Split('#');
+					go = level.Where(t => t.gameObject.activeInHierarchy && t.gameObject.name == nth[0])
+						.Skip(nth.Length > 1 ? int.Parse(nth[1]) - 1 : 0).FirstOrDefault()?.gameObject;
+					if (go == null)
+						break;
+					level = go.transform.Cast<Transform>();
+				}
+			}
 			if (go == null)
 				Out.WriteLine("no active object " + path);
 			return go;
@@ -139,7 +154,10 @@ namespace Call911.Example
 			if (go.GetComponent<Image>() is Image image && image.sprite != null)
 				line.Append(" [sprite ").Append(string.IsNullOrEmpty(image.sprite.name) ? "(no name)" : image.sprite.name).Append(']');
 			if (go.GetComponent<Button>() is Button button)
-				line.Append(button.interactable ? " [button]" : " [button, not interactable]");
+				line.Append(button.interactable ? " [button" : " [button, not interactable")
+					.Append(button.colors.normalColor == Color.white ? "]" : ", colour " + button.colors.normalColor + "]");
+			if (go.GetComponent<ScrollRect>() is ScrollRect scroll)
+				line.Append(" [scroll ").Append(scroll.normalizedPosition).Append(", content at ").Append(scroll.content?.anchoredPosition).Append(']');
 			if (go.GetComponent<Toggle>() is Toggle toggle)
 				line.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
 			if (go.GetComponent<InputField>() is InputField field)

@@ -23,8 +23,16 @@ namespace Call911.Example
 		public static void Register()
 		{
 			EngineHost.RegisterScene("Menu", BuildMenu);
-			EngineHost.RegisterScene("Game", () => Debug.LogWarning("The Game scene is not built yet."));
+			Application.logMessageReceived -= Log; // once, though tests register again
+			Application.logMessageReceived += Log;
+			EngineHost.RegisterScene("Game", GameScene.Build);
 		}
+
+		// the error mail: the run's last logs in the mail template
+		static readonly LoggerNotifications logs = new LoggerNotifications();
+		static void Log(string message, string stackTrace, LogType type) => logs.AddLog(type.ToString(), message, stackTrace);
+		static void EmailLogs() => SendMail.EmailUs(LEManager.Get("popup.message.report"), "support@studio.example", "Error report",
+			MailTemplates.errorLogMessage(logs.GetLastLogs()));
 
 		// objects that start inactive; switched off when the scene is complete
 		static readonly List<GameObject> hidden = new List<GameObject>();
@@ -256,6 +264,11 @@ namespace Call911.Example
 			rate.rateUsButton = Btn(rate.alertPanel.transform, "RateButton", "rateus.rate");
 			rate.rateLaterButton = Btn(rate.alertPanel.transform, "LaterButton", "rateus.later");
 			rate.rateNeverButton = Btn(rate.alertPanel.transform, "NeverButton", "rateus.never");
+			// nothing in the code opens the rate-us popup or the error mail: buttons in the credits do
+			Button rateUs = Btn(gmm.creditsContainer.transform, "RateUsButton", "Menu.button.rateUs");
+			On(rateUs.onClick, new UnityAction<bool>(rate.popUp.SetActive), true);
+			On(rateUs.onClick, new UnityAction<bool>(rate.alertPanel.SetActive), true);
+			On(Btn(gmm.creditsContainer.transform, "ReportButton", "Menu.button.report").onClick, new UnityAction(EmailLogs));
 
 			// developer console and the debugger overlay
 			GameObject console = Root("Console", typeof(ConsoleManager));

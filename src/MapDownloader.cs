@@ -452,30 +452,31 @@ public class MapDownloader : Singleton<MapDownloader>{
             www = new WWW(genurl);
         }
         Debug.LogWarning("Downloading map data from " + www.url);
-        if (!String.IsNullOrEmpty(www.error))
-        {
-            Debug.LogError("Error while downloading " + cityId);
-            yield break; // returns from method
-        }
         while (!www.isDone) {
             if (!String.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error while downloading " + cityId);
+                turnOffLoader();
                 yield break; // returns from method
             }
             if (!quietDownloading)
             {
                 displayLoader(LEManager.Get("popup.loader.map_converting"));
 
-                // The progress text takes the first two characters and drops a dot: 7.5 becomes
-                // "7", 45.3 becomes "45", and 100 shows as "10".
+                // The progress text shows whole percents: 7.5 becomes "7", 45.3 becomes "45".
                 float progress = (www.progress * 100);
                 if (progress > 0) {
-                    displayLoader(LEManager.Get("popup.loader.downloading_data").Replace("{1}", cityName) + " " + progress.ToString().Substring(0,2).Replace(".",string.Empty) + "%");
+                    displayLoader(LEManager.Get("popup.loader.downloading_data").Replace("{1}", cityName) + " " + ((int)progress).ToString() + "%");
                 }
             }
             
             yield return null;
+        }
+        if (!String.IsNullOrEmpty(www.error))
+        {
+            Debug.LogError("Error while downloading " + cityId);
+            turnOffLoader();
+            yield break; // returns from method
         }
         long t = (long)((Time.realtimeSinceStartup - tdebug) * 1000); // calculate milliseconds
         GoogleAnalyticsV3.getInstance().LogEvent("MAPXML", cityId, www.url, t);
@@ -545,7 +546,7 @@ public class MapDownloader : Singleton<MapDownloader>{
                 {
                     if (cityId == myScenario.cityId)
                     {
-                        if (myScenario.menuUIelement != null)
+                        if (myScenario.menuUIelement != null && myScenario.menuUIelement.isActiveAndEnabled)
                         {
                             myScenario.menuUIelement.checkiIfDownloaded();
                         }

@@ -1,15 +1,31 @@
-using System;
 using UnityEngine;
 using Call911.GameLogic;
+using Call911.GUI;
 
 /// <summary>
-/// The button that rings with an incoming call (GameManager.newCallButton).
+/// The button that rings with an incoming call (GameManager.newCallButton); a click answers it
+/// in the report window.
 /// </summary>
 public class NewCallButton : MonoBehaviour
 {
+	public ReportWindow reportWindow;
+	/// <summary>
+	/// The call ringing or being talked, null before the first.
+	/// </summary>
+	public Conversation conversation;
+
 	public void newCall(Conversation conversation)
 	{
-		// The call flow (G4) is still to be worked out.
-		throw new NotImplementedException();
+		this.conversation = conversation;
+		conversation.rolling = true;
+		gameObject.SetActive(true);
+	}
+
+	public void answer()
+	{
+		gameObject.SetActive(false);
+		reportWindow.Show();
+		reportWindow.talkDetailsPanel.configurePanel(reportWindow);
+		reportWindow.talkDetailsPanel.setConversation(conversation);
 	}
 }

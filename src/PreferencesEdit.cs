@@ -10,7 +10,8 @@ public class PreferencesEdit : Singleton<PreferencesEdit> {
 
 	public string gameVersion;
 	public int difficulty;
-	public string testConversation;
+	// the console sets it here, the calls read it in Preferences
+	public string testConversation { get { return Preferences.testConversation; } set { Preferences.testConversation = value; } }
 	public float dutyTimeDef = 480.0f;
 	public bool isConventionMode;
 	public bool isRateUsEnabled = true;
@@ -33,7 +34,6 @@ public class PreferencesEdit : Singleton<PreferencesEdit> {
 		Preferences.setDefaultPreferences();
 		// Same values as in Preferences, under the names their callers use here.
 		difficulty = Preferences.difficulty;
-		testConversation = Preferences.testConversation;
 
 		dutyTimeDef = PlayerPrefs.GetFloat("dutyTimeDef", 480.0f);
 		isConventionMode = PlayerPrefs.GetInt("isConventionMode", 0) > 0;

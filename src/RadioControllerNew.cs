@@ -1,4 +1,4 @@
-using System;
+using UnityEngine;
 using Call911.General;
 
 /// <summary>
@@ -7,11 +7,13 @@ using Call911.General;
 public class RadioControllerNew : Singleton<RadioControllerNew>
 {
 	/// <summary>
-	/// Plays a clip of the line clipPrefix ("rvoice_&lt;textid&gt;_") in the squad's voice ("voice1".."voice3").
+	/// Plays the clip Audio/&lt;clipPrefix&gt;&lt;voiceId&gt;: the line clipPrefix ("rvoice_&lt;textid&gt;_") in
+	/// the squad's voice ("voice1".."voice3").
 	/// </summary>
 	public void playSound(string clipPrefix, string voiceId)
 	{
-		// The clips and their naming are a later job, still to be worked out.
-		throw new NotImplementedException();
+		AudioSource radio = GetComponent<AudioSource>();
+		radio.clip = Resources.Load<AudioClip>("Audio/" + clipPrefix + voiceId);
+		radio.Play();
 	}
 }

@@ -15,7 +15,7 @@ public class Screenshoter : MonoBehaviour {
 			try {
 				// The name changes only once per second, so two captures within one second get the
 				// same file name.
-				string fileName = Application.persistentDataPath + "/Screenshots/" + System.DateTime.Now.ToString("911Operator_yyyy-MM-dd_HH-mm-ss") + ".png";
+				string fileName = Application.persistentDataPath + "/Screenshots/" + System.DateTime.Now.ToString("'911Operator'_yyyy-MM-dd_HH-mm-ss") + ".png";
 				Debug.LogWarning("make screenshot: " + fileName);
 
 				#pragma warning disable 618

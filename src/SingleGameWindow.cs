@@ -8,6 +8,10 @@ public class SingleGameWindow : MonoBehaviour {
 
 	public Toggle searchTownsToggle;
 
+	void Start() {
+		searchTownsToggle.isOn = Preferences.searchTowns;
+	}
+
 	public void setSearchTowns(bool value) {
 		Preferences.searchTowns = value;
 		PlayerPrefs.SetInt("searchTowns", value ? 1 : 0);

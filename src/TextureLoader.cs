@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 
@@ -14,10 +13,24 @@ public static class TextureLoader {
 	}
 
 	/// <summary>
-	/// Console "preload": rescales the city's Maps/<id>*.png images.
+	/// Console "preload": the city's three images are scaled to power-of-two sides (as the engine
+	/// keeps textures) and saved over themselves, so later loads need no rescale.
 	/// </summary>
 	public static void resizeAndSave(string cityId) {
-		// The target sizes are not known yet.
-		throw new NotImplementedException();
+		foreach (string postfix in new[] { "BCG.png", "BCGbig.png", "BCGsmall.png" }) {
+			string pngPath = Application.persistentDataPath + "/Maps/" + cityId + postfix;
+			Texture2D texture = new Texture2D(2, 2);
+			texture.LoadImage(File.ReadAllBytes(pngPath));
+			texture.Resize(powerOfTwo(texture.width), powerOfTwo(texture.height));
+			texture.Apply();
+			File.WriteAllBytes(pngPath, texture.EncodeToPNG());
+		}
+	}
+
+	static int powerOfTwo(int size) {
+		int p = 1;
+		while (p < size)
+			p *= 2;
+		return p;
 	}
 }

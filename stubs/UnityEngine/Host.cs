@@ -109,7 +109,8 @@ namespace UnityEngine
             return Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data), true);
         }
 
-        /// <summary>Begin drag, drag, drop on the target (or its nearest parent handling drops), end drag.</summary>
+        /// <summary>Begin drag, drag where it began, drag with the pointer moved by the target's offset from
+        /// the source, drop on the target (or its nearest parent handling drops), end drag.</summary>
         public static void Drag(GameObject source, GameObject target)
         {
             PointerEventData data = Pointer(source);
@@ -118,7 +119,9 @@ namespace UnityEngine
             data.pointerDrag = data.pointerDrag ?? source;
             data.dragging = true;
             Send<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
+            Send<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
             data.pointerEnter = target;
+            data.position += (Vector2)(target.transform.position - source.transform.position);
             Send<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
             Send<IDropHandler>(target, h => h.OnDrop(data));
             data.dragging = false;

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's in-app purchasing (UnityEngine.Purchasing): a store that answers
 // "not paid". Products have no receipt and InitiatePurchase fails (PaymentDeclined) through
 // IStoreListener.OnPurchaseFailed, unless a test marked the product paid (TestStore.MarkPaid).
+// A product's price and currency are the ones the game lists with it (AddProduct), as a store's
+// catalog holds them.
 // Callbacks come on the next frame, as from a real store.
 using System;
 using System.Collections.Generic;
@@ -23,16 +25,17 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        internal ProductDefinition(string id, ProductType type, ProductMetadata metadata) { this.id = id; this.type = type; this.metadata = metadata; }
+        internal readonly ProductMetadata metadata;
         public string id { get; }
         public ProductType type { get; }
     }
 
-    /// <summary>Every product costs 0.99 USD.</summary>
     public class ProductMetadata
     {
-        public string isoCurrencyCode => "USD";
-        public decimal localizedPrice => 0.99m;
+        internal ProductMetadata(decimal price, string currency) { localizedPrice = price; isoCurrencyCode = currency; }
+        public string isoCurrencyCode { get; }
+        public decimal localizedPrice { get; }
     }
 
     public class Product
@@ -40,7 +43,7 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata();
+            metadata = definition.metadata;
         }
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
@@ -88,7 +91,11 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { definitions.Add(new ProductDefinition(id, type)); return this; }
+        public ConfigurationBuilder AddProduct(string id, ProductType type, decimal price, string currency)
+        {
+            definitions.Add(new ProductDefinition(id, type, new ProductMetadata(price, currency)));
+            return this;
+        }
     }
 
     public static class UnityPurchasing

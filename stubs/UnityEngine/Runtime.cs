@@ -37,23 +37,31 @@ namespace UnityEngine
     /// <summary>One line each to standard error.</summary>
     public static class Debug
     {
-        public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
-        public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogError(object message) => Write("Error: ", message);
-        public static void LogException(Exception exception) => Write("Exception: ", exception);
-        public static void LogException(Exception exception, Object context) => Write("Exception: ", exception);
+        public static void Log(object message) => Write("", message, LogType.Log);
+        public static void Log(object message, Object context) => Write("", message, LogType.Log);
+        public static void LogWarning(object message) => Write("Warning: ", message, LogType.Warning);
+        public static void LogError(object message) => Write("Error: ", message, LogType.Error);
+        public static void LogException(Exception exception) => Write("Exception: ", exception, LogType.Exception);
+        public static void LogException(Exception exception, Object context) => Write("Exception: ", exception, LogType.Exception);
 
-        /// <summary>An exception is written with its stack, without the reflection frames that called it.</summary>
-        static void Write(string level, object message)
+        /// <summary>An exception is written with its stack, without the reflection frames that called it;
+        /// then Application.logMessageReceived gets the message and stack.</summary>
+        static void Write(string level, object message, LogType type)
         {
             string text = message == null ? "Null" : message.ToString();
             if (message is Exception)
                 text = string.Join("\n", text.Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains("--- End of stack")));
             text = text.Replace("\r", "").Replace("\n", " |");
-            lock (typeof(Debug)) Console.Error.WriteLine(level + text);
+            lock (typeof(Debug))
+            {
+                Console.Error.WriteLine(level + text);
+                Exception e = message as Exception;
+                Application.Logged(e != null ? e.GetType().Name + ": " + e.Message : text, e?.StackTrace ?? "", type);
+            }
         }
     }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class StackTraceUtility
     {
@@ -152,6 +160,10 @@ namespace UnityEngine
     {
         static string persistent, cache;
         internal static bool quitRequested, mobile;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void Logged(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 
         /// <summary>The build output folder, holding Resources/ and StreamingAssets/.</summary>
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');

@@ -143,10 +143,11 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content;
+        Vector2 dragStart, contentStart;
         public Vector2 velocity;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         [SerializeField] Vector2 m_Normalized = new Vector2(0, 1);
@@ -158,13 +159,17 @@ namespace UnityEngine.UI
             set
             {
                 value = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
-                if (value == m_Normalized) return;
+                if (value.x == m_Normalized.x && value.y == m_Normalized.y) return;
                 m_Normalized = value;
                 onValueChanged.Invoke(value);
             }
         }
         public float horizontalNormalizedPosition { get { return m_Normalized.x; } set { normalizedPosition = new Vector2(value, m_Normalized.y); } }
         public float verticalNormalizedPosition { get { return m_Normalized.y; } set { normalizedPosition = new Vector2(m_Normalized.x, value); } }
+
+        /// <summary>A drag moves the content with the pointer (no elasticity or inertia).</summary>
+        public void OnBeginDrag(PointerEventData data) { dragStart = data.position; contentStart = content.anchoredPosition; }
+        public void OnDrag(PointerEventData data) { content.anchoredPosition = contentStart + data.position - dragStart; }
     }
 
     public class Slider : Selectable

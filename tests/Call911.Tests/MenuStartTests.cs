@@ -48,13 +48,14 @@ namespace Call911.Tests
 		}
 
 		/// <summary>A start as a new process makes it: fresh engine, and the statics a run keeps cleared.</summary>
-		static void StartMenu()
+		internal static void StartMenu()
 		{
 			EngineHost.Reset();
 			Preferences.cityID = null;
 			Preferences.lastCityID = null;
 			TipManager.lastTipId = 0;
 			NotificationHelper.isError = false;
+			typeof(GUIMenuManager).GetField("checkip", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 			Scenes.Register();
 			EngineHost.LoadScene("Menu");
 			Play.Settle();
@@ -64,7 +65,7 @@ namespace Call911.Tests
 		static bool BundleLoaded() => (bool)typeof(AssetBundleManager).GetField("isLoaded", BindingFlags.Instance | BindingFlags.NonPublic)
 			.GetValue(AssetBundleManager.instance);
 
-		static string[] CityTags() => GUIMenuManager.instance.citiesList.Cast<Transform>()
+		internal static string[] CityTags() => GUIMenuManager.instance.citiesList.Cast<Transform>()
 			.Select(t => t.GetComponent<CityButton>().cityName).ToArray();
 
 		[Fact]

@@ -1,17 +1,25 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
+using Call911.Managers;
 
 namespace Call911.GUI
 {
 	/// <summary>
-	/// Duty clock of the top panel.
+	/// Duty clock of the top panel: minutes and seconds of duty left.
 	/// </summary>
 	public class TimeLeft : MonoBehaviour
 	{
 		public void clear()
 		{
-			// The clock is part of the duty job (G3), still to be worked out.
-			throw new NotImplementedException();
+			GetComponent<Text>().text = string.Empty;
+		}
+
+		void Update()
+		{
+			if (GameManager.instance.dutyMode) {
+				int seconds = (int)GameManager.instance.timeLeft;
+				GetComponent<Text>().text = seconds / 60 + ":" + (seconds % 60).ToString("00");
+			}
 		}
 	}
 }

@@ -1,24 +1,33 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
+using LocalizationEditor;
+using Call911.Behaviour;
 using Call911.Police;
 
 namespace Call911.GUI
 {
 	/// <summary>
-	/// A unit's row in the units tab.
+	/// A unit's row in the units tab: its name and status.
 	/// </summary>
 	public class UnitPanel : MonoBehaviour
 	{
-		// The row's content is part of the HUD job (G11), still to be worked out.
+		public Text unitName;
+		public Text status;
+		public Image statusIcon;
 
+		/// <summary>
+		/// The unit's status changes show here from now on.
+		/// </summary>
 		public void setForunit(PoliceBase unit)
 		{
-			throw new NotImplementedException();
+			unit.GetComponent<PoliceBehaviourComponent>().relatedPanel = this;
+			unitName.text = unit.squad.code ?? LEManager.Get("TeamLabel.Title.UnitNo").Replace("{1}", unit.squad.squadNo.ToString());
 		}
 
 		public void SetStatus(string text, Sprite icon)
 		{
-			throw new NotImplementedException();
+			status.text = text;
+			statusIcon.sprite = icon;
 		}
 	}
 }

@@ -1,7 +1,8 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Call911.GUI;
+using Call911.Managers;
 
 namespace Call911.GameLogic
 {
@@ -20,6 +21,9 @@ namespace Call911.GameLogic
 		public Conversation conversation;
 		public ResolveType wayResolved = ResolveType.NONEYET;
 		public float timeLeftToReact;
+		/// <summary>
+		/// Reputation won when resolved, lost when failed.
+		/// </summary>
 		public float finalOpinion;
 		public bool ignorable = true;
 		public bool showAllHelpNeeded;
@@ -39,6 +43,7 @@ namespace Call911.GameLogic
 		public ReportInstance(ReportType ofType) {
 			this.ofType = ofType;
 			timeLeftToReact = ofType.timeToReact;
+			finalOpinion = ofType.opinionEffect;
 			currentIcon = ofType.iconSprite;
 			eventScene = new EventScene();
 			eventScene.reportInstance = this;
@@ -49,9 +54,15 @@ namespace Call911.GameLogic
 			return address;
 		}
 
+		/// <summary>
+		/// Puts the report on the map at the city's place of that kind nearest the centre.
+		/// </summary>
 		public void setInCityCentre(string poiType) {
-			// Placing at a city POI needs the map data of a later issue.
-			throw new NotImplementedException();
+			CityData city = GameManager.instance.cityData;
+			MapPlace centre = city.POIs[poiType].OrderBy(p => System.Math.Abs(p.lat - (city.ymin + city.ymax) / 2) + System.Math.Abs(p.lon - (city.xmin + city.xmax) / 2)).First();
+			lat = centre.lat;
+			lon = centre.lon;
+			GameManager.instance.addReport(this);
 		}
 
 		/// <summary>

@@ -160,11 +160,10 @@ namespace Call911.GameLogic
 			
 			int count = 0;
 
-			// One draw over both pools weights the once-only branch by its share. The branch is
-			// only taken when idx is strictly greater than the generable count, so with 5
-			// generable and 2 once-only, only idx 6 of 0..6 picks a once-only call.
+			// One draw over both pools weights the once-only branch by its share: with 5
+			// generable and 2 once-only, idx 5 and 6 of 0..6 pick a once-only call.
 			int idx = UnityEngine.Random.Range(0, getGenerableConversations().Count + getGenerableOnceToGo ().Count);
-			if (idx > getGenerableConversations().Count) {
+			if (idx >= getGenerableConversations().Count) {
 				idx=UnityEngine.Random.Range(0,getGenerableOnceToGo().Count);
 				this.lastGenerated=getGenerableOnceToGo() [idx];
 				getGenerableOnceToGo().RemoveAt(idx);

@@ -11,6 +11,7 @@ namespace Call911.GameLogic
 		public float reputation;
 		public int dutiesDone;
 		public int reportsDoneTotal;
+		public int reportsFailedTotal;
 		public int criminalsCatched;
 		public int injuriedInHospital;
 		public int ticketsGivenTotal;
@@ -26,6 +27,20 @@ namespace Call911.GameLogic
 		public void addTeamMemberEvent(TeamMember member, TeamMemberEvent.TeamMemberEventType type)
 		{
 			teamMemberEvents.Add(new TeamMemberEvent(member, type));
+		}
+
+		/// <summary>
+		/// Adds a finished duty's counters to these (the level's).
+		/// </summary>
+		public void addDuty(Statistics duty)
+		{
+			reputation += duty.reputation;
+			dutiesDone++;
+			reportsDoneTotal += duty.reportsDoneTotal;
+			reportsFailedTotal += duty.reportsFailedTotal;
+			criminalsCatched += duty.criminalsCatched;
+			injuriedInHospital += duty.injuriedInHospital;
+			ticketsGivenTotal += duty.ticketsGivenTotal;
 		}
 	}
 }

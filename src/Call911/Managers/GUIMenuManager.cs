@@ -742,6 +742,10 @@ namespace Call911.Managers
       // SetParent without false keeps world position, so scale and position are reset afterwards.
       language.transform.SetParent(langButtonContainer);
       language.GetComponentInChildren<Text>().text = lang;
+      language.GetComponent<Button>().onClick.AddListener(delegate {
+        PlayerPrefs.SetString("language", lang);
+        LEManager.CurrentLocSet = lang;
+      });
       language.transform.localScale = Vector3.one;
       language.transform.position = Vector3.zero;
       language.transform.localPosition = Vector3.zero;

@@ -1,6 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
+using LocalizationEditor;
+using Call911.Assets;
+using Call911.Behaviour;
+using Call911.GUI;
 using Call911.General;
 using Call911.GameLogic;
 using Call911.Police;
@@ -31,6 +37,11 @@ namespace Call911.Managers
 		/// Game time per real time; 0 pauses the game.
 		/// </summary>
 		public float gameSpeed = 1f;
+		/// <summary>
+		/// What the duty pays, and the experience each officer gains, per report resolved.
+		/// </summary>
+		const int REPORT_REWARD = 1000;
+		const float REPORT_EXPERIENCE = 100f;
 
 		public PoliceBase SelectedPoliceTeam;
 		/// <summary>
@@ -80,39 +91,108 @@ namespace Call911.Managers
 
 		// The call, report and duty flows below are the Game scene's jobs (G1-G8), still to be worked out.
 
+		/// <summary>
+		/// A call rings or is being talked.
+		/// </summary>
 		public bool isRollingConversation()
 		{
-			throw new NotImplementedException();
+			return newCallButton.conversation != null && newCallButton.conversation.rolling;
 		}
 
-		public void startCall(string conversationId, bool flag)
+		/// <summary>
+		/// Rings the call of that id now.
+		/// </summary>
+		public void startCall(string conversationId, bool forcereload)
 		{
-			throw new NotImplementedException();
+			newCallButton.newCall(levelData.scenarioConversations.loadConversationByID(conversationId, null, forcereload));
 		}
 
+		/// <summary>
+		/// The caller is located: the call's report goes on the map.
+		/// </summary>
 		public void newCallAnswered(Conversation conversation)
 		{
-			throw new NotImplementedException();
+			addReportAtRandomPlace(conversation.reportInstance);
 		}
 
+		/// <summary>
+		/// Puts the report on the map and in the reports tab.
+		/// </summary>
 		public ReportBase addReport(ReportInstance reportInstance)
 		{
-			throw new NotImplementedException();
+			ReportBase report = createReportBase(reportInstance);
+			reportList.Add(report);
+			ReportsTab.instance.tabController.addPanels("ReportPanel", report);
+			return report;
 		}
 
+		/// <summary>
+		/// A new report of that type at a random place, null for an unknown type.
+		/// </summary>
 		public ReportBase addReportByID(string reportTypeId)
 		{
-			throw new NotImplementedException();
+			ReportInstance report = reportGenerator.newReportByID(reportTypeId);
+			return report == null ? null : addReportAtRandomPlace(report);
 		}
 
+		/// <summary>
+		/// At a random city place of the kind the report needs, else at a random road node.
+		/// </summary>
+		ReportBase addReportAtRandomPlace(ReportInstance report)
+		{
+			List<MapPlace> places;
+			if (cityData.POIs.TryGetValue(report.ofType.poi, out places)) {
+				MapPlace place = places[UnityEngine.Random.Range(0, places.Count)];
+				report.lat = place.lat;
+				report.lon = place.lon;
+			} else {
+				WayNode node = cityData.wayNodes[UnityEngine.Random.Range(0, cityData.wayNodes.Length)];
+				report.lat = node.lat;
+				report.lon = node.lon;
+			}
+			report.setAdress(UnityEngine.Random.Range(100, 300).ToString(), cityData.getWayNameFor(report.lat, report.lon));
+			return addReport(report);
+		}
+
+		/// <summary>
+		/// The report's object on the map, at its place.
+		/// </summary>
 		public ReportBase createReportBase(ReportInstance reportInstance)
 		{
-			throw new NotImplementedException();
+			ReportBase report = PrefabsDatabase.instance.Spawn("ReportBase").GetComponent<ReportBase>();
+			report.reportInstance = reportInstance;
+			reportInstance.eventScene.reportBase = report;
+			report.transform.position = latLonToVect(reportInstance.lat, reportInstance.lon);
+			report.GetComponent<ReportVisual>().icon.sprite = reportInstance.currentIcon;
+			return report;
 		}
 
+		/// <summary>
+		/// Takes the report off the map and the reports tab.
+		/// </summary>
 		public void DestroyReportBase(ReportBase reportBase)
 		{
-			throw new NotImplementedException();
+			reportList.Remove(reportBase);
+			ReportsTab.instance.tabController.removeReport(reportBase);
+			PrefabsDatabase.instance.Despawn(reportBase.gameObject);
+		}
+
+		/// <summary>
+		/// The report ends: resolved, its opinion is won for the duty's reputation, else lost.
+		/// </summary>
+		public void finishReport(ReportBase report, ReportInstance.ResolveType wayResolved)
+		{
+			ReportInstance reportInstance = report.reportInstance;
+			reportInstance.wayResolved = wayResolved;
+			if (wayResolved == ReportInstance.ResolveType.RESOLVED) {
+				levelData.statistics.reportsDoneTotal++;
+				levelData.statistics.reputation += reportInstance.finalOpinion;
+			} else {
+				levelData.statistics.reportsFailedTotal++;
+				levelData.statistics.reputation -= reportInstance.finalOpinion;
+			}
+			levelData.statistics.removedReports.Add(reportInstance);
+			DestroyReportBase(report);
 		}
 
 		public void showReportPanel(ReportInstance reportInstance)
@@ -120,35 +200,159 @@ namespace Call911.Managers
 			throw new NotImplementedException();
 		}
 
-		// flag: true for the fire trucks, false for the SWAT vans; its meaning is not settled yet.
-		public PoliceBase CreatePoliceBase(PoliceSquad squad, bool flag)
+		/// <summary>
+		/// The squad's unit on the map, patrolling from where it is put. A player's unit (the squads
+		/// on duty, the fire trucks sent to help; not the army's vans) is also listed in policeList
+		/// and the units tab.
+		/// </summary>
+		public PoliceBase CreatePoliceBase(PoliceSquad squad, bool playerUnit)
 		{
-			throw new NotImplementedException();
+			PoliceBase police = PrefabsDatabase.instance.Spawn("PoliceBase").GetComponent<PoliceBase>();
+			police.squad = squad;
+			police.Follower.speed = squad.getMaxSpeed();
+			PoliceBehaviourComponent behaviour = police.GetComponent<PoliceBehaviourComponent>();
+			behaviour.Initialize();
+			behaviour.SubscribeToEvents(gameEvents);
+			if (playerUnit) {
+				policeList.Add(police);
+				UnitsTab.instance.TabController.addPanels("UnitPanel", police);
+			}
+			return police;
 		}
 
+		/// <summary>
+		/// Puts the unit at a random city station of its service (police, hospital, fire).
+		/// </summary>
 		public void assignToRandomStation(PoliceBase police)
 		{
-			throw new NotImplementedException();
+			string service = police.squad.vehicles[0].ofType.type;
+			List<MapPlace> stations = cityData.POIs[service == "medical" ? "hospital" : service];
+			MapPlace station = stations[UnityEngine.Random.Range(0, stations.Count)];
+			police.setLocation(station.lat, station.lon);
 		}
 
+		/// <summary>
+		/// The start duty button: the squads able to work go out as units from their stations, the
+		/// clock runs from the duty time set in the preferences, calls and random reports begin.
+		/// </summary>
+		public void startDuty()
+		{
+			dutyMode = true;
+			deploymentMode = true;
+			timeLeft = PreferencesEdit.instance.dutyTimeDef;
+			levelData.statistics = new Statistics();
+			topPanel.clear();
+			topPanel.startDutyButton.gameObject.SetActive(false);
+			ManagmentManager.instance.Hide();
+			GUIGameManager.instance.showHUD();
+			foreach (PoliceSquad squad in levelData.squads) {
+				if (squad.vehicles.Count > 0 && squad.canWork())
+					CreatePoliceBase(squad, true).setDefaultLocation();
+			}
+			levelData.scenarioConversations.prepare();
+			reportGenerator = new ReportsGenerator();
+			reportGenerator.cityData = cityData;
+			reportGenerator.setPopularities();
+		}
+
+		/// <summary>
+		/// The duty's time runs; a report drawn by the generator waits one frame in the queue before
+		/// it goes on the map.
+		/// </summary>
+		void Update()
+		{
+			if (!dutyMode)
+				return;
+			timeLeft -= getGameTimeDelta();
+			if (queuedReportsList.Count > 0) {
+				addReportAtRandomPlace(queuedReportsList[0]);
+				queuedReportsList.RemoveAt(0);
+			}
+			if (reportGenerator.checkForNewReport())
+				queuedReportsList.Add(reportGenerator.getNewRandomReport());
+			levelData.scenarioConversations.checkConversation();
+			checkIfEndDuty();
+		}
+
+		/// <summary>
+		/// The duty ends when its time is up or no unit is left on it.
+		/// </summary>
 		public void checkIfEndDuty()
 		{
-			throw new NotImplementedException();
+			if (timeLeft <= 0f || !policeList.Exists(police => police.gameObject.activeSelf))
+				endDuty();
 		}
 
+		/// <summary>
+		/// The units and the reports left go off the map; every squad's officer gains experience for
+		/// the reports resolved and is paid, as the duty pays for them; the injured recover; the
+		/// duty's statistics join the level's, the level is saved, and the summary shows over the
+		/// management screen.
+		/// </summary>
 		public void endDuty()
 		{
-			throw new NotImplementedException();
+			dutyMode = false;
+			deploymentMode = false;
+			queuedReportsList.Clear();
+			foreach (ReportBase report in new List<ReportBase>(reportList))
+				DestroyReportBase(report);
+			foreach (PoliceBase police in policeList) {
+				police.behaviour.UnSubscribeFromEvents(gameEvents);
+				PrefabsDatabase.instance.Despawn(police.gameObject);
+			}
+			policeList.Clear();
+			UnitsTab.instance.TabController.clearAll();
+
+			Statistics duty = levelData.statistics;
+			int earned = duty.reportsDoneTotal * REPORT_REWARD;
+			List<TeamMember> officers = levelData.squads.SelectMany(squad => squad.members).ToList();
+			foreach (TeamMember officer in officers) {
+				officer.addExperience(duty.reportsDoneTotal * REPORT_EXPERIENCE);
+				earned -= officer.getSalary();
+			}
+			foreach (TeamMember member in officers.Concat(levelData.unassignedPoliceman))
+				member.fighter.healthPoints = Mathf.Min(100f, member.fighter.healthPoints + TeamMember.hpRecoveryPerDuty);
+			levelData.cash += earned;
+			levelData.globalStatistics.addDuty(duty);
+			levelData.SaveXML();
+
+			GUIGameManager.instance.hideHUD();
+			topPanel.startDutyButton.gameObject.SetActive(true);
+			ManagmentManager.instance.gameObject.SetActive(true);
+			ManagmentManager.instance.setCashButton(levelData.cash);
+			Transform summary = dutySummary.transform;
+			summary.Find("Resolved").GetComponent<Text>().text = LEManager.Get("game.duty.statistics.resolved") + duty.reportsDoneTotal;
+			summary.Find("Failed").GetComponent<Text>().text = LEManager.Get("game.duty.statistics.failed") + duty.reportsFailedTotal;
+			summary.Find("Cash").GetComponent<Text>().text = LEManager.Get("game.duty.statistics.cash") + earned + "$";
+			summary.Find("Reputation").GetComponent<Text>().text = LEManager.Get("game.duty.statistics.reputation") + duty.reputation;
+			summary.Find("Officers").GetComponent<Text>().text = string.Join("\n", officers.Select(officer => LEManager.Get("game.duty.statistics.officer")
+				.Replace("{1}", officer.getName()).Replace("{2}", ((int)officer.experience).ToString()).Replace("{3}", officer.appearance.rank.ToString())));
+			dutySummary.SetActive(true);
 		}
 
+		/// <summary>
+		/// The back button in duty: the level is saved as it stands and the menu shows.
+		/// </summary>
 		public void QuitDuty()
 		{
-			throw new NotImplementedException();
+			QuitManagement();
 		}
 
+		/// <summary>
+		/// The back button in management: the level is saved and the menu shows.
+		/// </summary>
 		public void QuitManagement()
 		{
-			throw new NotImplementedException();
+			levelData.SaveXML();
+			Application.LoadLevel("Menu");
+		}
+
+		/// <summary>
+		/// The time controls: 0 pauses, 1 plays, more runs fast.
+		/// </summary>
+		public void setGameSpeed(float speed)
+		{
+			gameSpeed = speed;
 		}
 	}
 }

@@ -71,6 +71,14 @@ namespace Call911.Managers
 			setCashButton(ld.cash);
 		}
 
+		/// <summary>
+		/// Each time the screen shows, the coming duty's calls load.
+		/// </summary>
+		void OnEnable()
+		{
+			StartCoroutine(Singleton<GameManager>.instance.levelData.scenarioConversations.loadConversationsNew(this));
+		}
+
 		public void Hide()
 		{
 			gameObject.SetActive(false);

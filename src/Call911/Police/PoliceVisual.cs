@@ -1,5 +1,6 @@
-using System;
+using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Call911.Police
 {
@@ -9,27 +10,33 @@ namespace Call911.Police
 	public class PoliceVisual : MonoBehaviour
 	{
 		public SpriteRenderer statusIcon;
-
-		// Siren, seats and bubble are part of the unit job (G7), still to be worked out.
+		public SpriteRenderer syrene;
+		public Text seats;
+		public Text bubble;
 
 		public void setSyreneBlue()
 		{
-			throw new NotImplementedException();
+			syrene.enabled = true;
+			syrene.color = Color.blue;
 		}
 
 		public void setSyreneRed()
 		{
-			throw new NotImplementedException();
+			syrene.enabled = true;
+			syrene.color = Color.red;
 		}
 
 		public void setSyreneNone()
 		{
-			throw new NotImplementedException();
+			syrene.enabled = false;
 		}
 
-		public void setSeatsTaken(int seats)
+		/// <summary>
+		/// Shows the seats taken of the unit's vehicle, e.g. "1 / 2".
+		/// </summary>
+		public void setSeatsTaken(int taken)
 		{
-			throw new NotImplementedException();
+			seats.text = GetComponent<PoliceBase>().vehicleSeatsStatus();
 		}
 
 		/// <summary>
@@ -37,7 +44,16 @@ namespace Call911.Police
 		/// </summary>
 		public void SetText(string text, int seconds)
 		{
-			throw new NotImplementedException();
+			StopAllCoroutines();
+			bubble.text = text;
+			bubble.gameObject.SetActive(true);
+			StartCoroutine(hideText(seconds));
+		}
+
+		IEnumerator hideText(int seconds)
+		{
+			yield return new WaitForSeconds(seconds);
+			bubble.gameObject.SetActive(false);
 		}
 	}
 }

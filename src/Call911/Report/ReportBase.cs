@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Call911.General;
+using Call911.Follower;
 using Call911.GameLogic;
 using Call911.Police;
 
@@ -32,9 +33,12 @@ namespace Call911.Report
 			return reportInstance.eventScene.getSquads();
 		}
 
+		/// <summary>
+		/// Moves the report onto the road node nearest the position.
+		/// </summary>
 		public void setNearestPossiblePosition(Vector3 position) {
-			// Snapping to the road graph comes with the map work of a later issue.
-			throw new NotImplementedException();
+			transform.position = AstarPath.active.graphs[0].GetNearest(position, null, null).clampedPosition;
+			GetComponent<GroundFollower>().setAttached();
 		}
 
 		public void showAndFollow() {

@@ -1,5 +1,7 @@
 using System;
 using Call911.General;
+using Call911.GameLogic;
+using Call911.Managers;
 
 namespace Call911.Report
 {
@@ -12,6 +14,18 @@ namespace Call911.Report
 
 		public string getStateName() {
 			return state;
+		}
+
+		/// <summary>
+		/// An ignorable report with no squad on site loses its time to react, and fails at zero.
+		/// </summary>
+		void Update() {
+			ReportInstance report = BaseObject.reportInstance;
+			if (!report.ignorable || report.eventScene.getSquads().Count > 0)
+				return;
+			report.timeLeftToReact -= GameManager.instance.getGameTimeDelta();
+			if (report.timeLeftToReact <= 0f)
+				GameManager.instance.finishReport(BaseObject, ReportInstance.ResolveType.TIMEOUT);
 		}
 
 		public void startResolving() {

@@ -5,7 +5,8 @@ using Call911.Managers;
 namespace Call911.View.Utils
 {
 	/// <summary>
-	/// Options window: difficulty buttons (button i is difficulty i + 1) and object scale buttons.
+	/// Options window: difficulty buttons (button i is difficulty i + 1), object scale buttons and,
+	/// in the landscape window (the path addLangButtons fills), the language buttons.
 	/// </summary>
 	public class OptionsWindow : MonoBehaviour
 	{
@@ -15,6 +16,9 @@ namespace Call911.View.Utils
 		void Start ()
 		{
 			init ();
+			if (this == GUIMenuManager.instance.options) {
+				GUIMenuManager.instance.GetLanguages ();
+			}
 		}
 
 		/// <summary>

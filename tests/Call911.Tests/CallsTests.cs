@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Call911.Example;
+using Call911.GameLogic;
+using Call911.Managers;
+using Call911.Report;
+using LocalizationEditor;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Call911.Tests
+{
+	/// <summary>Job G4: the shift's calls, answered in the report window, become reports on the map.</summary>
+	public class CallsTests : IDisposable
+	{
+		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-calls-" + Guid.NewGuid().ToString("N"));
+
+		public CallsTests()
+		{
+			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
+			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
+			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
+				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			Directory.Delete(dir, true);
+		}
+
+		static ScenarioConversations StartGame()
+		{
+			EngineHost.Reset();
+			Preferences.cityID = "150921582";
+			LevelData.careerMode = false;
+			EngineHost.RegisterScene("Game", GameScene.Build);
+			EngineHost.LoadScene("Game");
+			EngineHost.RunFor(1f);
+			return GameManager.instance.levelData.scenarioConversations;
+		}
+
+		static void Load(ScenarioConversations calls)
+		{
+			for (var loading = calls.loadConversationsList(); loading.MoveNext();) ;
+		}
+
+		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
+
+		[Fact]
+		public void ACallOfTheShiftIsAnsweredAndItsReportGoesOnTheMap()
+		{
+			ScenarioConversations calls = StartGame();
+			GameManager.instance.levelData.callTimesMin = GameManager.instance.levelData.callTimesMax = 2f;
+			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			EngineHost.RunFor(2f);
+
+			Conversation call = calls.conversations[0];
+			Assert.True(GameManager.instance.isRollingConversation());
+			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
+			EngineHost.Frame();
+			Transform options = Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform;
+			Assert.Equal(2, options.childCount);
+			Assert.Equal(LEManager.Get("ReportPanel.Title.Locating"), Find("UIRoot (Duty)/ReportWindow/AddressPanel/Header").GetComponent<Text>().text);
+			EngineHost.Click(options.GetChild(0).gameObject);
+			EngineHost.Frame();
+
+			ReportBase report = Assert.Single(GameManager.instance.reportList);
+			Assert.Same(call.reportInstance, report.reportInstance);
+			Assert.Contains(report.reportInstance.address.ToUpper(), Find("UIRoot (Duty)/ReportWindow/AddressPanel/Street").GetComponent<Text>().text);
+			Assert.Equal(1, Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.childCount);
+			Assert.True(call.rolling);
+			EngineHost.Click(options.GetChild(0).gameObject);
+			EngineHost.Frame();
+			Assert.Equal(0, options.childCount);
+			Assert.False(GameManager.instance.isRollingConversation());
+			Assert.Equal(5, Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Talk").GetComponent<Text>().text.Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+
+			EngineHost.RunFor(2.5f);
+			Assert.Same(calls.conversations[1], GameManager.instance.newCallButton.conversation);
+		}
+
+		[Fact]
+		public void SpecifiedCallsTakeTheirPlaceOnTheirDutyDay()
+		{
+			ScenarioConversations calls = StartGame();
+			GameManager.instance.levelData.globalStatistics.dutiesDone = 1;
+			calls.conversationsSpec.Add(new ConversationSpec("89", 1, 0, new List<string> { "q2" }));
+			calls.conversationsSpec.Add(new ConversationSpec("steve", 1, 12));
+			calls.conversationsSpec.Add(new ConversationSpec("ch4", 0, 1));
+			Load(calls);
+
+			Assert.Equal(13, calls.conversations.Count);
+			Assert.Equal("steve", calls.conversations[12].id);
+			Assert.DoesNotContain(calls.conversations, c => c.id == "ch4");
+			Assert.Equal(13, new HashSet<string>(calls.conversations.ConvertAll(c => c.id)).Count);
+			Conversation first = calls.getConversation();
+			Assert.Equal("89", first.id);
+			Assert.True(first.getElementByID("q2").wasClicked);
+			Assert.Same(calls.conversations[1], calls.getConversation());
+		}
+
+		[Fact]
+		public void AOnceOnlyCallComesOnce()
+		{
+			ScenarioConversations calls = StartGame();
+			calls.generableOnce.Add("89");
+			calls.lastCallIDx = calls.conversations.Count - 1;
+
+			List<string> ids = new List<string>();
+			for (int i = 0; i < 200; i++)
+				ids.Add(calls.getConversation().id);
+
+			Assert.Single(ids, "89");
+			Assert.Empty(calls.generableOnce);
+		}
+	}
+}

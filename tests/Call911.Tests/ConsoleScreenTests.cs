@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Linq;
+using Call911.GameLogic;
+using Call911.Managers;
+using LocalizationEditor;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Call911.Tests
+{
+	/// <summary>Jobs M12 (developer console), M13 (screen layout, overlays) and M14 (screenshot) in the Menu scene.</summary>
+	public class ConsoleScreenTests : IDisposable
+	{
+		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-test-" + Guid.NewGuid().ToString("N"));
+		string Data(string path) => Path.Combine(dir, "data", path);
+
+		public ConsoleScreenTests()
+		{
+			Net.Ensure();
+			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
+			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
+			MenuStartTests.StartMenu();
+			Click("Canvas/Tip/CloseTipButton");
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			LEManager.CurrentLocSet = "en-US";
+			Directory.Delete(dir, true);
+		}
+
+		static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }
+		static void Click(string path) { EngineHost.Click(GameObject.Find(path)); EngineHost.Frame(); }
+		static InputField Field => ConsoleManager.instance.inputField;
+
+		/// <summary>Types the line into the console and presses Return; gives the reply's last line.</summary>
+		static string Run(string line)
+		{
+			EngineHost.Type(Field, line);
+			Key(KeyCode.Return);
+			return ConsoleManager.instance.message.text.Split('\n').Last();
+		}
+
+		[Fact]
+		public void ConsoleRunsMenuCommandsAndRecallsTheLast()
+		{
+			Key(KeyCode.BackQuote);
+			Assert.True(ConsoleManager.instance.consolePanel.gameObject.activeSelf);
+
+			Assert.Equal("All maps are unlocked.", Run("UnlockAllMaps"));
+			Assert.DoesNotContain("<locked>true</locked>", File.ReadAllText(Data("PlayerProfile.xml")));
+			Key(KeyCode.UpArrow);
+			Assert.Equal("unlockallmaps", Field.text);
+
+			Run("saveprefs");
+			Assert.True(PlayerPrefs.HasKey("dutyTimeDef"));
+			EngineHost.Type(Field, "clearall");
+			Click("Console/Canvas/ConsolePanel/InputPanel/Button");
+			EngineHost.Frame();
+			Assert.EndsWith("All saves has been deleted!", ConsoleManager.instance.message.text);
+			Assert.Empty(Directory.GetFiles(Data("Maps")));
+			Assert.Empty(File.ReadAllLines(Data("PlayerPrefs.txt")));
+			Assert.Contains("<locked>true</locked>", File.ReadAllText(Data("PlayerProfile.xml")));
+			Assert.Equal(0, GUIMenuManager.instance.citiesList.childCount);
+			Assert.Equal("150921582", Preferences.cityID);
+
+			foreach (string file in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/158368533")))
+				File.Copy(file, Data("Maps/" + Path.GetFileName(file)));
+			EngineHost.Type(Field, "startws");
+			Key(KeyCode.Return);
+			Assert.Equal("Game", SceneManager.GetActiveScene().name);
+			Assert.True(LevelData.careerMode);
+			Assert.Equal("158368533", Preferences.cityID);
+			Assert.Equal("Washington", Preferences.currentScenario.cityName);
+		}
+
+		[Fact]
+		public void ConsoleBranchesInTheirOrderAndAMissingArgumentThrows()
+		{
+			Key(KeyCode.BackQuote);
+			// "checkconventionmode" also holds "conventionmode": it only reports
+			Assert.Equal("Convention Mode is now OFF", Run("checkconventionmode"));
+			Assert.False(PlayerPrefs.HasKey("isConventionMode"));
+			Assert.Equal("Convention Mode is now ON", Run("conventionmode"));
+			Assert.Equal(1, PlayerPrefs.GetInt("isConventionMode"));
+			Assert.Equal(240f, PlayerPrefs.GetFloat("dutyTimeDef"));
+			// a Game-only command is unknown in the Menu
+			Assert.Equal("Unknow command", Run("givemethemoney"));
+
+			// no argument: Substring throws, the engine logs it, nothing changes and the console goes on
+			Run("setdutytime");
+			Assert.Equal("setdutytime", Field.text);
+			Assert.Equal(240f, PreferencesEdit.instance.dutyTimeDef);
+			Assert.Equal("dutyTimeDef is now 300", Run("setdutytime 300"));
+
+			// the language set is the argument lower-cased, and must have its file
+			Assert.Equal("en-us language is not exists!", Run("changelangto en-US"));
+			string file = Path.Combine(Application.streamingAssetsPath, "Languages", "zz-test.txt");
+			File.WriteAllText(file, "\"Menu.button.Quit\": \"Zz\",\n");
+			try
+			{
+				Assert.Equal("Language: zz-test", Run("changelangto ZZ-test"));
+				EngineHost.Frame();
+				Assert.Equal("zz-test", PlayerPrefs.GetString("language"));
+				Assert.Equal("Zz", GameObject.Find("Canvas/MainMenu/QuitButton/Text").GetComponent<Text>().text);
+			}
+			finally { File.Delete(file); }
+		}
+
+		[Fact]
+		public void DebuggerCodesOverlaysOrientationButtonAndEscape()
+		{
+			Click("Canvas/MainMenu/FreeGameButton");
+			EngineHost.Type(GameObject.Find("Canvas/FreeGameWindow/FreeGame/CityField").GetComponent<InputField>(), "showdebugger");
+			Click("Canvas/FreeGameWindow/FreeGame/SearchButton");
+			GameObject debugger = MobileDebuggerComponent.instance.debugger[0];
+			Assert.True(debugger.activeSelf);
+			Assert.Equal(1, PlayerPrefs.GetInt("showDebugger"));
+			EngineHost.RunFor(1.1f);
+			Assert.True(int.Parse(debugger.transform.Find("Fps").GetComponent<Text>().text) > 0);
+			Assert.Equal("1", debugger.transform.Find("MusicVolume").GetComponent<Text>().text);
+
+			Click("Canvas/MainMenu/OrientationButton");
+			EngineHost.RunFor(0.6f);
+			Assert.Equal("PORTRAIT", debugger.transform.Find("Orientation").GetComponent<Text>().text);
+			Assert.Null(GameObject.Find("Canvas/MainMenu"));
+			Assert.NotNull(GameObject.Find("Canvas/MainMenuMobile"));
+			Assert.NotNull(GameObject.Find("Canvas/FreeGameWindowMobile/FreeGame/CityField"));
+
+			Key(KeyCode.Escape);
+			Assert.Null(GameObject.Find("Canvas/FreeGameWindowMobile"));
+			Click("Canvas/MainMenuMobile/OrientationButton");
+			Click("Canvas/MainMenu/FreeGameButton");
+			EngineHost.Type(GameObject.Find("Canvas/FreeGameWindow/FreeGame/CityField").GetComponent<InputField>(), "hidedebugger");
+			Click("Canvas/FreeGameWindow/FreeGame/SearchButton");
+			Assert.False(debugger.activeSelf);
+			Assert.Equal(0, PlayerPrefs.GetInt("showDebugger"));
+		}
+
+		[Fact]
+		public void PrintKeyWritesAScreenshot()
+		{
+			Key(KeyCode.Print);
+			string shot = Assert.Single(Directory.GetFiles(Data("Screenshots")));
+			// the date follows the fixed prefix unchanged (an unquoted "t" in it once took the AM/PM letter)
+			Assert.Matches(@"tor_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d\.png$", shot);
+			Assert.Equal(0x89, File.ReadAllBytes(shot)[0]);
+		}
+	}
+}

@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Linq;
+using Call911.Example;
+using Call911.GameLogic;
+using Call911.Managers;
+using Call911.Police;
+using Call911.Report;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Call911.Tests
+{
+	/// <summary>Jobs G3 (the duty shift) and G5 (random reports), on the Game scene of a downloaded city.</summary>
+	public class DutyReportsTests : IDisposable
+	{
+		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-duty-" + Guid.NewGuid().ToString("N"));
+
+		public DutyReportsTests()
+		{
+			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
+			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
+			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
+				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
+		}
+
+		public void Dispose()
+		{
+			Preferences.instantReports = false;
+			EngineHost.Reset();
+			Directory.Delete(dir, true);
+		}
+
+		static GameManager StartGame()
+		{
+			EngineHost.Reset();
+			Preferences.cityID = "150921582";
+			LevelData.careerMode = false;
+			EngineHost.RegisterScene("Game", GameScene.Build);
+			EngineHost.LoadScene("Game");
+			EngineHost.RunFor(0.2f);
+			return GameManager.instance;
+		}
+
+		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
+		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.Frame(); }
+		static string Line(string name) => Find("UIRoot (Duty)/DutySummary/" + name).GetComponent<Text>().text;
+
+		static GameManager StartDuty(float seconds)
+		{
+			GameManager game = StartGame();
+			PreferencesEdit.instance.dutyTimeDef = seconds;
+			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			return game;
+		}
+
+		[Fact]
+		public void AShiftRunsOnTheClockAndEndsWithTheSummaryBackInManagementSaved()
+		{
+			GameManager game = StartDuty(3f);
+			LevelData level = game.levelData;
+
+			Assert.True(game.dutyMode && game.deploymentMode);
+			Assert.Equal(3, game.policeList.Count);
+			CityData city = game.cityData;
+			Assert.All(game.policeList, p => Assert.Contains(city.POIs[p.squad.vehicles[0].ofType.type == "medical" ? "hospital" : p.squad.vehicles[0].ofType.type],
+				s => Vector3.Distance(game.latLonToVect(s.lat, s.lon), p.transform.position) < 0.01f));
+			Assert.Null(GameObject.Find("UIRoot (Management)"));
+			Assert.Null(GameObject.Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			Assert.Equal(3, Find("UIRoot (Duty)/UnitsTab/Scroll/Container").transform.childCount);
+
+			Click("UIRoot (Duty)/TimeControlPanel/Pause");
+			EngineHost.RunFor(1f);
+			Assert.Equal("0:02", Find("UIRoot (Duty)/TopPanel/Clock").GetComponent<Text>().text);
+			Click("UIRoot (Duty)/TimeControlPanel/Play");
+
+			ReportBase report = game.addReportByID("rep_fight");
+			game.finishReport(report, ReportInstance.ResolveType.RESOLVED);
+			TeamMember officer = level.squads[0].members[0];
+			officer.experience = 950;
+			int cash = level.cash;
+			EngineHost.RunFor(3f);
+
+			Assert.False(game.dutyMode);
+			Assert.Empty(game.policeList);
+			Assert.True(game.dutySummary.activeSelf);
+			Assert.NotNull(GameObject.Find("UIRoot (Management)"));
+			Assert.Equal("Reports resolved: 1", Line("Resolved"));
+			Assert.Equal("Reputation: 2", Line("Reputation"));
+			Assert.Equal(1, officer.appearance.rank);
+			Assert.Contains(officer.getName() + ": 1050 experience, rank 1", Line("Officers"));
+			int salaries = level.squads.SelectMany(s => s.members).Sum(m => m.getSalary());
+			Assert.Equal(cash + 1000 - salaries, level.cash);
+			Click("UIRoot (Duty)/DutySummary/OK");
+			Assert.False(game.dutySummary.activeSelf);
+
+			level = StartGame().levelData;
+			Assert.Equal(1, level.globalStatistics.dutiesDone);
+			Assert.Equal(2f, level.globalStatistics.reputation);
+			Assert.Equal(1, level.statistics.reportsDoneTotal);
+			Assert.Equal(1050f, level.squads[0].members[0].experience);
+		}
+
+		[Fact]
+		public void RandomReportsComeOnTheMapAndOneLeftAloneTimesOut()
+		{
+			GameManager game = StartDuty(100f);
+			Preferences.instantReports = true;
+			EngineHost.RunFor(3 * Time.FrameStep);
+			Preferences.instantReports = false;
+
+			Assert.Equal(2, game.reportList.Count);
+			Assert.Equal(2, Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.childCount);
+			CityData city = game.cityData;
+			foreach (ReportBase placed in game.reportList)
+			{
+				ReportInstance r = placed.reportInstance;
+				Assert.True(r.ofType.poi == "" ? city.wayNodes.Any(n => n.lat == r.lat && n.lon == r.lon) : city.POIs[r.ofType.poi].Any(p => p.lat == r.lat && p.lon == r.lon));
+				Assert.Equal(game.latLonToVect(r.lat, r.lon), placed.transform.position);
+			}
+
+			ReportBase report = game.reportList[0];
+			ReportInstance left = report.reportInstance;
+			left.timeLeftToReact = 0.5f;
+			EngineHost.RunFor(1f);
+
+			Assert.DoesNotContain(report, game.reportList);
+			Assert.Equal(ReportInstance.ResolveType.TIMEOUT, left.wayResolved);
+			Assert.Equal(-left.ofType.opinionEffect, game.levelData.statistics.reputation);
+			Assert.Equal(1, game.levelData.statistics.reportsFailedTotal);
+			Assert.Single(Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.Cast<Transform>(), t => t.GetComponent<ReportPanel>().related == game.reportList[0]);
+		}
+
+		[Fact]
+		public void TheDrawFollowsTheLevelsPopularitiesAndSkipsTypesWithoutAPlaceOrAddOn()
+		{
+			GameManager game = StartGame();
+			game.levelData.reportsNullPopulatities = true;
+			game.levelData.reportPopularities.Add(new ReportPop { id = "rep_fight", pop = 10 });
+			game.levelData.reportPopularities.Add(new ReportPop { id = "rep_pickpocket", pop = 30 });
+			game.levelData.reportPopularities.Add(new ReportPop { id = "rep_drinking_in_public", pop = 20 });
+			game.cityData.POIs.Remove("park");
+			ReportsGenerator generator = new ReportsGenerator();
+			generator.setPopularities();
+
+			string[] drawn = Enumerable.Range(0, 4000).Select(i => generator.getNewRandomReport().ofType.id).ToArray();
+
+			Assert.DoesNotContain("rep_drinking_in_public", drawn);
+			Assert.InRange(drawn.Count(id => id == "rep_fight"), 850, 1150);
+			Assert.Equal(4000, drawn.Count(id => id == "rep_fight" || id == "rep_pickpocket"));
+			Assert.False(generator.reportTypes.ContainsKey("rep_bombfound"));
+		}
+
+		[Fact]
+		public void OnlyAReportNobodyIsOnThatMayBeIgnoredTimesOutLosingItsFinalOpinion()
+		{
+			GameManager game = StartDuty(100f);
+			ReportBase[] reports = Enumerable.Range(0, 3).Select(i => game.addReportByID("rep_fight")).ToArray();
+			reports[0].reportInstance.finalOpinion = 15;
+			reports[1].reportInstance.ignorable = false;
+			reports[2].reportInstance.eventScene.addSquad(game.levelData.squads[0]);
+			foreach (ReportBase r in reports)
+				r.reportInstance.timeLeftToReact = 0.1f;
+
+			EngineHost.RunFor(0.5f);
+
+			Assert.Equal(-15f, game.levelData.statistics.reputation);
+			Assert.Equal(new[] { reports[1], reports[2] }, game.reportList.Intersect(reports));
+			Assert.All(reports.Skip(1), r => Assert.Equal(0.1f, r.reportInstance.timeLeftToReact));
+		}
+
+		[Fact]
+		public void TheShiftEndsWhenNoUnitIsLeftAndTheBackButtonSavesTheLevelForTheMenu()
+		{
+			GameManager game = StartDuty(100f);
+			game.policeList.ForEach(p => p.gameObject.SetActive(false));
+			game.checkIfEndDuty();
+			Assert.True(game.dutySummary.activeSelf);
+			Assert.False(game.dutyMode);
+
+			EngineHost.RegisterScene("Menu", () => { });
+			Click("UIRoot (Duty)/TopPanel/BackButton");
+			EngineHost.Frame();
+			Assert.Equal("Menu", Application.loadedLevelName);
+			Assert.True(File.Exists(LevelData.savePath()));
+		}
+	}
+}

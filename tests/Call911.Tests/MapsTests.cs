@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Linq;
+using Call911.Example;
+using LocalizationEditor;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Call911.Tests
+{
+	/// <summary>Jobs M2 (own-city offer), M3 (city search) and M4 (map download and upkeep) in the Menu scene.</summary>
+	public class MapsTests : IDisposable
+	{
+		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-test-" + Guid.NewGuid().ToString("N"));
+		string Data(string path) => Path.Combine(dir, "data", path);
+		const string Free = "Canvas/FreeGameWindow/FreeGame/", Ok = "Canvas/PopUp/AlertPanel/OkButton";
+
+		public MapsTests()
+		{
+			Net.Ensure();
+			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
+			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			Directory.Delete(dir, true);
+		}
+
+		static void Click(string path) { Assert.True(EngineHost.Click(GameObject.Find(path)), path); Play.Frame(); }
+		static string PopUp() => PopUpManager.instance.alertPanel.activeSelf ? PopUpManager.instance.message.text : null;
+		static void Until(Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Play.Frame(); }
+		static string[] Listed() => PopUpManager.instance.citiesContainer.Cast<Transform>().Select(t => t.GetComponentInChildren<Text>().text).ToArray();
+
+		/// <summary>The menu started and its tip closed, so the own-city lookup runs.</summary>
+		static void StartMenu() { MenuStartTests.StartMenu(); Click("Canvas/Tip/CloseTipButton"); Until(() => PopUp() != null); }
+
+		/// <summary>Past the own-city offer, in the free game window.</summary>
+		static void OpenFreeGame() { StartMenu(); Click("Canvas/PopUp/AlertPanel/CancelButton"); Click("Canvas/MainMenu/FreeGameButton"); }
+
+		static void Search(string name, bool settle = true)
+		{
+			EngineHost.Type(GameObject.Find(Free + "CityField").GetComponent<InputField>(), name);
+			Click(Free + "SearchButton");
+			if (settle) Play.Settle();
+		}
+
+		[Fact]
+		public void OwnCityIsOfferedDownloadedOnYesAndNotAskedAgainAfterNo()
+		{
+			StartMenu();
+			Assert.Equal(LEManager.Get("popup.message.determinedCity").Replace("{1}", "Green Ford"), PopUp());
+			Click("Canvas/PopUp/AlertPanel/CancelButton");
+			EngineHost.LoadScene("Menu");
+			Play.Frames(1f);
+			Assert.Null(PopUp());
+
+			StartMenu(); // a new process asks again
+			Click(Ok);
+			Play.Settle();
+			Assert.True(File.Exists(Data("Maps/61785451BCGsmall.png")));
+			Assert.Contains("Green Ford", MenuStartTests.CityTags());
+		}
+
+		[Fact]
+		public void SearchDownloadsTheOnlyMatchOrTheOneChosenFromSeveral()
+		{
+			OpenFreeGame();
+			Search("Green Ford");
+			Assert.True(File.Exists(Data("Maps/61785451.xml")));
+			Assert.Contains("Green Ford", MenuStartTests.CityTags());
+
+			Search("Washington");
+			Assert.Equal(new[] { "Washington, population: 61350", "Washington, population: 13176, United States, Pennsylvania" }, Listed());
+			EngineHost.Click(PopUpManager.instance.citiesContainer.GetChild(1).gameObject);
+			Play.Settle();
+			Assert.True(File.Exists(Data("Maps/176287512.xml")));
+			Assert.Null(PopUp());
+		}
+
+		[Fact]
+		public void SearchAnswersEmptyNameNearMissUnplayableNothingAndServerFailure()
+		{
+			OpenFreeGame();
+			Search("");
+			Assert.Equal(LEManager.Get("popup.message.no_cityname"), PopUp());
+			Search("Washingtn");
+			Assert.Equal(LEManager.Get("popup.message.whatDidYouMean"), PopUp());
+			Assert.Equal(new[] { "Washington" }, Listed());
+			EngineHost.Click(PopUpManager.instance.citiesContainer.GetChild(0).gameObject);
+			Play.Settle();
+			Assert.Equal(2, Listed().Length);
+			Search("Stillwater Flats");
+			Assert.Equal(LEManager.Get("popup.message.unplayableCity"), PopUp());
+
+			Search("Nowhere");
+			Assert.Equal(LEManager.Get("popup.message.no_citiesSearchTowns"), PopUp());
+			Click(Ok);
+			Play.Settle();
+			Assert.True(Preferences.searchTowns && GameObject.Find("Canvas/FreeGameWindow/SearchTownsToggle").GetComponent<Toggle>().isOn);
+			Assert.Equal(LEManager.Get("popup.message.no_citiesFound"), PopUp());
+
+			MapDownloader.instance.StartCoroutine(MapDownloader.instance.parseXML(new StringReader("<osm><error>255</error></osm>"), "X", "reply"));
+			Assert.Equal(LEManager.Get("popup.message.no_connection"), PopUp());
+		}
+
+		[Fact]
+		public void OutdatedMapIsUpdatedDeletedMapIsGoneAbortStopsAndCampaignMapsAreFetched()
+		{
+			OpenFreeGame();
+			string map = Data("Maps/150921582.xml");
+			File.WriteAllText(map, File.ReadAllText(map).Replace("version=\"3.4\"", "version=\"3.3\""));
+			GameObject tag = GameObject.Find(Free + "CityList/Content/CityTag");
+			EngineHost.Hover(tag);
+			EngineHost.PressKey(KeyCode.Mouse0);
+			Play.Frames(0.05f);
+			EngineHost.Hover(tag);
+			Assert.Equal(LEManager.Get("popup.message.outdatedMap"), PopUp());
+			Click(Ok);
+			Play.Settle();
+			Assert.Contains("version=\"3.4\"", File.ReadAllText(map));
+			Assert.Equal(4, Directory.GetFiles(Data("Maps"), "150921582*").Length);
+
+			Click(Free + "CityList/Content/CityTag/CloseButton");
+			Assert.Equal(LEManager.Get("popup.message.remove").Replace("{1}", "Millbrook Harbor"), PopUp());
+			Click(Ok);
+			Assert.Empty(Directory.GetFiles(Data("Maps")));
+
+			Click("Canvas/Tip/CloseTipButton"); // the tip the update opened; a new one comes with the abort button
+			Search("Cedar Bend", false); // its images never come
+			Text loader = TipManager.instance.loader.GetComponentInChildren<Text>();
+			Until(() => loader.text == LEManager.Get("popup.loader.image_converting"));
+			Click("Canvas/Loader/AbortButton");
+			Assert.False(MapDownloader.instance.isRunning || TipManager.instance.loader.activeSelf);
+			Assert.Empty(Directory.GetFiles(Path.Combine(dir, "cache", "Maps")));
+
+			ConsoleManager.instance.switchButton_Click();
+			EngineHost.Type(ConsoleManager.instance.inputField, "downloadcontent");
+			Click("Console/Canvas/ConsolePanel/InputPanel/Button");
+			string[] campaign = PlayerProfileManager.profileInstance.campaign.levelList.Select(s => Data("Maps/" + s.cityId + ".xml")).ToArray();
+			Until(() => campaign.All(File.Exists));
+			Assert.All(campaign, f => Assert.True(File.Exists(f), f));
+		}
+
+		[Fact]
+		public void AFailedMapDownloadEndsSoTheBatchCommandsGoOn()
+		{
+			StartMenu();
+			MapDownloader.instance.downloadCity("0", "Nowhere"); // a step of downloadcontentpl/big: no such city on the server
+			Play.Settle(5f);
+			Assert.False(MapDownloader.instance.isRunning || TipManager.instance.loader.activeSelf);
+		}
+	}
+}
