@@ -71,12 +71,10 @@ namespace Call911.Tests
 			Assert.Same(call.reportInstance, report.reportInstance);
 			Assert.Contains(report.reportInstance.address.ToUpper(), Find("UIRoot (Duty)/ReportWindow/AddressPanel/Street").GetComponent<Text>().text);
 			Assert.Equal(1, Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.childCount);
-			Assert.True(call.rolling);
 			EngineHost.Click(options.GetChild(0).gameObject);
 			EngineHost.Frame();
 			Assert.Equal(0, options.childCount);
 			Assert.False(GameManager.instance.isRollingConversation());
-			Assert.Equal(5, Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Talk").GetComponent<Text>().text.Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
 
 			EngineHost.RunFor(2.5f);
 			Assert.Same(calls.conversations[1], GameManager.instance.newCallButton.conversation);

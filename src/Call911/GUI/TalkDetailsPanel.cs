@@ -9,7 +9,7 @@ namespace Call911.GUI
 	/// The conversation part of the report window: the lines said so far and a button for each
 	/// question not yet asked. Dialog lines play in order up to a question; a chosen question plays
 	/// the lines after it. A line whose actionOnEnd is "setLocation" locates the caller; the call
-	/// ends when no question is left.
+	/// ends when no question is left or the window closes.
 	/// </summary>
 	public class TalkDetailsPanel : DetailsPanel
 	{
@@ -21,6 +21,7 @@ namespace Call911.GUI
 		Conversation conversation;
 
 		public void setConversation(Conversation conversation) {
+			OnDisable();
 			this.conversation = conversation;
 			conversation.reportInstance.reportWindow = mainFrame;
 			talk.text = string.Empty;
@@ -47,9 +48,12 @@ namespace Call911.GUI
 					asked = false;
 				}
 			}
-			if (asked) {
-				if (conversation.reportInstance.eventScene.reportBase == null)
-					actionSetLocation();
+			if (asked)
+				conversation.rolling = false;
+		}
+
+		void OnDisable() {
+			if (conversation != null) {
 				conversation.rolling = false;
 				conversation.reportInstance.reportWindow = null;
 			}

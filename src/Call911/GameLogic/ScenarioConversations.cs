@@ -242,11 +242,11 @@ namespace Call911.GameLogic
 						parseAndSave (newText, "CustomCalls");
 						File.Delete (Application.persistentDataPath + "/rawConversations.xml");
 						// The raw file is consumed and recreated empty, so the same custom calls
-						// are imported only once. File.Create leaves its stream open here.
-						File.Create (Application.persistentDataPath + "/rawConversations.xml");
+						// are imported only once.
+						File.Create (Application.persistentDataPath + "/rawConversations.xml").Dispose ();
 					}
 				} else {
-					File.Create(Application.persistentDataPath + "/rawConversations.xml");
+					File.Create(Application.persistentDataPath + "/rawConversations.xml").Dispose ();
 
 					Debug.LogWarning("RawConversations created at "+Application.persistentDataPath + "/rawConversations.xml");
 

@@ -89,8 +89,6 @@ namespace Call911.Managers
 			return new Vector2((float)(x / cityData.lonFactor + cityData.xmin), (float)(y / cityData.latFactor + cityData.ymin));
 		}
 
-		// The call, report and duty flows below are the Game scene's jobs (G1-G8), still to be worked out.
-
 		/// <summary>
 		/// A call rings or is being talked.
 		/// </summary>
