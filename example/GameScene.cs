@@ -103,13 +103,16 @@ namespace Call911.Example
 				set.Prefabs.Add(new PrefabSetItem(EngineHost.MakePrefab(p)));
 		}
 
-		// The duty: the top panel (start button, clock, news, back), the time controls, the reports
-		// and units tabs, the summary's lines, the console; the units', reports' and rows' prefabs.
+		// The duty: the top panel (start, save, load and back buttons, clock, news, reputation), the
+		// time controls, the reports and units tabs, the zoom, the GPS pointer, the summary's lines, the
+		// console; the units', reports' and rows' prefabs.
 		static void Duty(GameManager game, PrefabsSet set)
 		{
 			game.topPanel = C<TopPanel>(null, "UIRoot (Duty)/TopPanel");
 			game.topPanel.startDutyButton = Btn(game.topPanel, "StartDutyButton", new UnityAction(game.startDuty)).transform;
 			Btn(game.topPanel, "BackButton").gameObject.AddComponent<BackButton>();
+			Btn(game.topPanel, "SaveButton").gameObject.AddComponent<SaveButton>();
+			Btn(game.topPanel, "LoadButton").gameObject.AddComponent<LoadButton>();
 			game.topPanel.clock = Off(N(game.topPanel, "Clock", typeof(Text), typeof(TimeLeft))).GetComponent<TimeLeft>();
 			game.topPanel.newsTopPanel = Off(N(game.topPanel, "News", typeof(Text), typeof(NewsTopPanel))).GetComponent<NewsTopPanel>();
 			GameObject time = Off(N(null, "UIRoot (Duty)/TimeControlPanel", typeof(Image), typeof(Animator), typeof(TimeControlPanelComponent)));
@@ -125,18 +128,34 @@ namespace Call911.Example
 			TabScrollController Tab(string name, Type type)
 			{
 				TabScrollController tab = Off(N(null, "UIRoot (Duty)/" + name, typeof(TabScrollController), type)).GetComponent<TabScrollController>();
-				tab.headerPanel = N(tab, "Header").GetComponent<RectTransform>();
+				// Closed, the header and the viewport (50 + 550) are below the fully open place.
+				tab.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -600);
+				(tab.headerPanel = N(tab, "Header").GetComponent<RectTransform>()).sizeDelta = new Vector2(300, 50);
 				tab.clicker = Btn(tab, "Header/Button", new UnityAction(tab.showHide));
 				tab.unitsTab = N(tab, "Scroll", typeof(ScrollRect));
+				tab.unitsTab.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 550);
 				tab.container = N(tab.unitsTab, "Container").GetComponent<RectTransform>();
-				tab.scrollbar = N(tab, "Scrollbar");
+				tab.container.sizeDelta = new Vector2(300, 0);
+				tab.container.pivot = new Vector2(0.5f, 1);
+				tab.scrollbar = Off(N(tab, "Scrollbar"));
 				return tab;
 			}
 			TabScrollController reports = Tab("ReportsTab", typeof(ReportsTab)), units = Tab("UnitsTab", typeof(UnitsTab));
 			reports.GetComponent<ReportsTab>().tabController = reports;
 			reports.linkedTabScrollPanel = units;
 			units.linkedTabScrollPanel = reports;
-			C<GUIGameManager>(null, "UIRoot (Duty)").gameHUD = new[] { time, reports.gameObject, units.gameObject, game.topPanel.clock.gameObject, game.topPanel.newsTopPanel.gameObject };
+			CameraZoomComponent zoom = Off(N(null, "UIRoot (Duty)/Zoom", typeof(CameraZoomComponent))).GetComponent<CameraZoomComponent>();
+			zoom.testText = C<Text>(zoom, "Level");
+			Btn(zoom, "ZoomIncrease", new UnityAction(zoom.ZoomIncrease));
+			Btn(zoom, "ZoomDecrease", new UnityAction(zoom.ZoomDecrease));
+			Camera.main.orthographicSize = 50;
+			C<GUIGameManager>(null, "UIRoot (Duty)").gameHUD = new[] { time, reports.gameObject, units.gameObject, game.topPanel.clock.gameObject, game.topPanel.newsTopPanel.gameObject,
+				zoom.gameObject, Off(N(game.topPanel, "Info", typeof(Text), typeof(InfoPanel))), Off(N(null, "UIRoot (Duty)/NewReportPanel", typeof(Animator), typeof(NewReportPanelComponent))) };
+			// The GPS pointer over the map, with the location's debug lines.
+			LocalizationFollowComponent gps = C<LocalizationFollowComponent>(null, "LocalizationFollow");
+			gps.pointer = Off(N(gps, "Pointer", typeof(Image)));
+			gps.latTestText = C<Text>(gps, "Lat");
+			gps.lonTestText = C<Text>(gps, "Lon");
 
 			game.dutySummary.AddComponent<StatisticsPanel>();
 			foreach (string text in new[] { "Resolved", "Failed", "Cash", "Reputation", "Officers", "Statistics/Tickets/Value" })
@@ -149,6 +168,11 @@ namespace Call911.Example
 			Btn(console.consolePanel, "InputPanel/Button");
 			C<Text>(console.consolePanel, "TextField/Image/Message");
 			N(null, "RadioController", typeof(AudioSource), typeof(RadioControllerNew));
+			C<TutorialManager>(null, "UIRoot (Duty)/Tutorial").hint = C<Text>(null, "UIRoot (Duty)/Tutorial");
+			// The career events' sound and the camera rig they shake.
+			N(null, "ScenarioEventBehaviour", typeof(AudioSource), typeof(global::Assets.Scripts.GameLogic.ScenarioEventBehaviour));
+			N(null, "CameraWork/Shake", typeof(Animator));
+			N(null, "CameraWork", typeof(CameraWork));
 
 			GameObject unit = N(null, "PoliceBase", typeof(PoliceBase), typeof(PoliceBehaviourComponent), typeof(GroundFollower), typeof(Seeker), typeof(PoliceInfo), typeof(PoliceVisual));
 			PoliceVisual look = unit.GetComponent<PoliceVisual>();
@@ -160,12 +184,17 @@ namespace Call911.Example
 			N(unit, "Collider", typeof(Collider), typeof(PoliceCollider));
 			GameObject report = N(null, "ReportBase", typeof(ReportBase), typeof(ReportBehaviourComponent), typeof(GroundFollower), typeof(Seeker), typeof(ReportVisual));
 			report.GetComponent<ReportVisual>().icon = C<SpriteRenderer>(report, "Icon");
-			N(report, "Collider", typeof(Collider));
+			// The report's and the station's colliders reach the road node nearest their place.
+			N(report, "Collider", typeof(Collider)).GetComponent<Collider>().radius = 20f;
+			ObjectBase station = N(null, "ObjectBase", typeof(ObjectBase)).GetComponent<ObjectBase>();
+			station.icon = C<SpriteRenderer>(station, "Icon");
+			N(station, "Collider", typeof(Collider), typeof(ObjectInput)).GetComponent<Collider>().radius = 20f;
 			RoadScript line = N(null, "PathLine", typeof(LineRenderer), typeof(RoadScript)).GetComponent<RoadScript>();
 			line.line = line.GetComponent<LineRenderer>();
 			line.lineEnding = N(line, "Ending").transform;
 			ReportPanel row = N(null, "ReportPanel", typeof(Image), typeof(ReportPanel)).GetComponent<ReportPanel>();
 			row.gameObject.AddComponent<LayoutElement>().preferredHeight = 80;
+			row.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 80);
 			row.reportNo = C<Text>(row, "ReportNo");
 			row.reportIcon = C<Image>(row, "Icon");
 			row.time = C<Text>(row, "Time");
@@ -173,7 +202,7 @@ namespace Call911.Example
 			unitRow.unitName = C<Text>(unitRow, "Name");
 			unitRow.status = C<Text>(unitRow, "Status");
 			unitRow.statusIcon = C<Image>(unitRow, "StatusIcon");
-			foreach (GameObject p in new[] { unit, report, line.gameObject, row.gameObject, unitRow.gameObject })
+			foreach (GameObject p in new[] { unit, report, station.gameObject, line.gameObject, row.gameObject, unitRow.gameObject })
 				set.Prefabs.Add(new PrefabSetItem(EngineHost.MakePrefab(p)));
 		}
 
@@ -185,7 +214,7 @@ namespace Call911.Example
 			PrefabsDatabase prefabs = C<PrefabsDatabase>(null, "PrefabsDatabase");
 			prefabs.PrefabsSources.Add(C<PrefabsSet>(prefabs, "PrefabsSet"));
 			Prefabs(prefabs.PrefabsSources[0]);
-			N(null, "GameContent", typeof(PreferencesEdit), typeof(GameContent), typeof(UnitsColors), typeof(DragHandeler));
+			N(null, "GameContent", typeof(PreferencesEdit), typeof(GameContent), typeof(UnitsColors), typeof(DragHandeler), typeof(MapDownloader), typeof(AchievementManager));
 
 			PopUpManager popUps = C<PopUpManager>(null, "PopUpManager");
 			popUps.alertPanel = Off(N(popUps, "Canvas/AlertPanel", typeof(Image)));
@@ -202,6 +231,7 @@ namespace Call911.Example
 			// The call: the ringing button answers into the report window's talk panel.
 			ReportWindow window = C<ReportWindow>(null, "UIRoot (Duty)/ReportWindow");
 			Btn(window, "Close", new UnityAction(window.Hide));
+			Btn(window, "CallAll", new UnityAction(window.callAll));
 			TalkDetailsPanel talk = window.talkDetailsPanel = C<TalkDetailsPanel>(window, "TalkDetailsPanel");
 			talk.talk = C<Text>(talk, "Talk");
 			talk.options = N(talk, "Options").transform;
@@ -217,6 +247,7 @@ namespace Call911.Example
 			game.newCallButton = ring.gameObject.AddComponent<NewCallButton>();
 			game.newCallButton.reportWindow = window;
 			EngineHost.AddPersistentListener(ring.onClick, new UnityAction(game.newCallButton.answer));
+			N(ring, "NewCallPanel", typeof(Animator), typeof(NewCallPanelComponent));
 			Off(ring.gameObject);
 
 			ManagmentManager m = C<ManagmentManager>(null, "UIRoot (Management)");

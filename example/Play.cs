@@ -113,8 +113,15 @@ namespace Call911.Example
 					else
 						Out.WriteLine("wait needs seconds");
 					break;
+				case "location":
+					string[] at = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					if (at.Length == 2 && float.TryParse(at[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float lat) && float.TryParse(at[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float lon))
+						EngineHost.SetLocation(true, lat, lon);
+					else
+						EngineHost.SetLocation(false);
+					break;
 				default:
-					Out.WriteLine("unknown command " + words[0] + " (click, hover, type, key, drag, wait, show, quit)");
+					Out.WriteLine("unknown command " + words[0] + " (click, hover, type, key, drag, wait, location, show, quit)");
 					return true;
 			}
 			Frame();
@@ -143,7 +150,8 @@ namespace Call911.Example
 			return go;
 		}
 
-		/// <summary>The active tree: each Text's text, Image sprite, Button interactable, Toggle isOn.</summary>
+		/// <summary>The active tree: each Text's text, Image sprite, Button interactable, Toggle isOn, Animator
+		/// state, camera size, tab open or closed, where a unit, report or station stands.</summary>
 		public static void Show(GameObject go, int depth)
 		{
 			if (!go.activeInHierarchy)
@@ -162,6 +170,14 @@ namespace Call911.Example
 				line.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
 			if (go.GetComponent<InputField>() is InputField field)
 				line.Append(" [input \"").Append(field.text).Append("\"]");
+			if (go.GetComponent<Animator>()?.currentState is string state)
+				line.Append(" [animator ").Append(state).Append(']');
+			if (go.GetComponent<Camera>() is Camera camera)
+				line.Append(" [size ").Append(camera.orthographicSize).Append(']');
+			if (go.GetComponent<TabScrollController>() is TabScrollController tab)
+				line.Append(tab.hidden ? " [closed]" : " [open]");
+			if (go.GetComponent<Call911.General.BaseLivingThing>() != null || go.GetComponent<ObjectBase>() != null)
+				line.Append(" at ").Append(go.transform.position);
 			Out.WriteLine(line);
 			foreach (Transform child in go.transform)
 				Show(child.gameObject, depth + 1);

@@ -27,7 +27,6 @@ public class CityData
 	/// World units spanned by the longer side of the city.
 	/// </summary>
 	private const double WORLD_SIZE = 400d;
-	private const double METRES_PER_DEGREE = 111320d;
 	/// <summary>
 	/// Prefab of the route line (a RoadScript).
 	/// </summary>
@@ -113,8 +112,9 @@ public class CityData
 
 	private void connect(WayNode from, WayNode to)
 	{
-		double dy = (to.lat - from.lat) * METRES_PER_DEGREE;
-		double dx = (to.lon - from.lon) * METRES_PER_DEGREE * lonFactor / latFactor;
+		// In the road graph's units (world * 1000), which its A* heuristic measures in.
+		double dy = (to.lat - from.lat) * latFactor * 1000d;
+		double dx = (to.lon - from.lon) * lonFactor * 1000d;
 		from.neighbours.Add(new WayConnection { to = to, cost = (uint)Math.Sqrt(dx * dx + dy * dy) });
 	}
 

@@ -121,6 +121,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
                     // would break the foreach.
                     foreach (Call911.Report.ReportBase report in GameManager.instance.reportList)
                     {
+                        ReportsTab.instance.tabController.removeReport(report);
                         PrefabsDatabase.instance.Despawn(report.gameObject);
                         GameManager.instance.levelData.statistics.reportsDoneTotal++;
                     }
@@ -242,7 +243,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
         else if (s.Contains("retestc"))
         {
             GameManager.instance.levelData.scenarioConversations.loadLocal();
-            GameManager.instance.startCall(PreferencesEdit.instance.testConversation, false);
+            GameManager.instance.startCall(PreferencesEdit.instance.testConversation, true);
         }
         else if (s.Contains("reputation"))
         {

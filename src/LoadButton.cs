@@ -15,6 +15,9 @@ public class LoadButton : MonoBehaviour {
 		// The path is relative to the working directory and is the Assets folder.
 		if (System.IO.File.Exists("Assets/Resources/" + "saveLevelData.txt"))
 		{
+			// Taken as the level's save, which the reloaded Game scene reads.
+			System.IO.File.Copy("Assets/Resources/" + "saveLevelData.txt", Call911.GameLogic.LevelData.savePath(), true);
+			Application.LoadLevel("Game");
 		}
 	}
 }

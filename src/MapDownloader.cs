@@ -20,8 +20,8 @@ using LocalizationEditor;
 public class MapDownloader : Singleton<MapDownloader>{
 
     /// <summary>
-    /// Set by GetCity and cleared by turnOffLoader or abortDownload; batch loops poll it to run one
-    /// download at a time.
+    /// Set by GetCity and cleared by turnOffLoader, abortDownload or GetCity's end; batch loops poll
+    /// it to run one download at a time.
     /// </summary>
     public bool isRunning = false;
     public bool downloadingCampaign = false;
@@ -506,7 +506,6 @@ public class MapDownloader : Singleton<MapDownloader>{
                 yield return null;
             if (finishedCoroutines.Count == 3)
             {
-                Preferences.cityID = cityId;
                 // Moves every temp file starting with the ID: the XML and the three images.
                 // File.Move throws if the target already exists.
                 string[] fileTab = Directory.GetFiles(tempPath, cityId + "*");
@@ -517,6 +516,7 @@ public class MapDownloader : Singleton<MapDownloader>{
 
                 if (!quietDownloading)
                 {
+                    Preferences.cityID = cityId;
                     turnOffLoader();
 
                     Singleton<GUIMenuManager>.instance.addCityButton(cityname, cityId);
@@ -557,6 +557,7 @@ public class MapDownloader : Singleton<MapDownloader>{
                 Singleton<AchievementManager>.instance.setAchievementStat("stat_downloadedMaps", 1, "achiv_intern");
             }
             finishedCoroutines.Clear();
+            isRunning = false;
         }
     }
     /// <summary>
@@ -742,7 +743,8 @@ public class MapDownloader : Singleton<MapDownloader>{
     }
 
     /// <summary>
-    /// Hides both loaders and abort buttons; isRunning is cleared only here and in abortDownload.
+    /// Hides both loaders and abort buttons; isRunning is cleared here, in abortDownload and at the
+    /// end of a downloaded map.
     /// </summary>
     private void turnOffLoader()
     {

@@ -24,8 +24,8 @@ public class PlayerProfile {
 			// The ELM add-on's campaign is not known yet.
 			throw new NotImplementedException();
 		}
-		// The ids the code names; the other career cities (events Protest, Bigfire, Concert,
-		// Blizzard) are added with their maps.
+		// The ids the code names; each city's base save Resources/Scenarios/<cityId> names its
+		// event (SF, WA, Concert). The Protest, Bigfire and Blizzard events have no city yet.
 		List<Scenario> levels = new List<Scenario>() {
 			new Scenario("San Francisco", "150921582"),
 			new Scenario("Washington", "158368533"),

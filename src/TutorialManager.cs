@@ -1,11 +1,14 @@
-using System;
+using UnityEngine.UI;
 using Call911.General;
+using LocalizationEditor;
 
 /// <summary>
 /// Tutorial steps, advanced by the player's actions.
 /// </summary>
 public class TutorialManager : Singleton<TutorialManager>
 {
+	public Text hint;
+
 	public enum TUTORIALACTION
 	{
 		SEND,
@@ -13,9 +16,12 @@ public class TutorialManager : Singleton<TutorialManager>
 		SENTWRONG
 	}
 
+	/// <summary>
+	/// While the tutorial is on, the action's hint shows (tutorial.SEND, .UNITSENT, .SENTWRONG).
+	/// </summary>
 	public void notifyAction(TUTORIALACTION action)
 	{
-		// The tutorial's steps are a later job, still to be worked out.
-		throw new NotImplementedException();
+		if (Preferences.showTutorial)
+			hint.text = LEManager.Get("tutorial." + action);
 	}
 }

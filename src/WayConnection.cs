@@ -1,5 +1,5 @@
 /// <summary>
-/// A road from one WayNode to the next; cost is its length in metres.
+/// A road from one WayNode to the next; cost is its length in world units * 1000 (as the road graph's Int3).
 /// </summary>
 public class WayConnection
 {

@@ -119,7 +119,10 @@ namespace Pathfinding
 
 	public class Seeker : MonoBehaviour
 	{
-		// Searches synchronously, so the callback has run when this returns.
+		Path latest;
+
+		// Searches at once, but as in the plug-in the callback runs on a later frame, and only for the
+		// seeker's latest request (a new request cancels the one still pending).
 		public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
 		{
 			Path p = new Path();
@@ -133,8 +136,18 @@ namespace Pathfinding
 			{
 				Search(p, from, to);
 			}
-			callback(p);
+			latest = p;
+			StartCoroutine(Deliver(p, callback));
 			return p;
+		}
+
+		System.Collections.IEnumerator Deliver(Path p, OnPathDelegate callback)
+		{
+			yield return null;
+			if (p == latest)
+			{
+				callback(p);
+			}
 		}
 
 		static GraphNode Nearest(Vector3 position)

@@ -185,7 +185,9 @@ namespace UnityEngine
         public void SetScheduledEndTime(double time) { playing = false; }
     }
 
-    public class Collider : Component { }
+    /// <summary>The stand-in's one shape: a sphere of radius round its object's position. Overlapping
+    /// colliders send each other OnTriggerEnter, then OnTriggerStay, each frame (Engine.Triggers).</summary>
+    public class Collider : Component { public float radius = 0.5f; }
     public class Rigidbody : Component { }
     public class Collision
     {

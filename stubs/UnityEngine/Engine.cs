@@ -291,6 +291,9 @@ namespace UnityEngine
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (Runs(mb) && !mb.m_started) { mb.m_started = true; CallMagic(mb, "Start"); }
+            Triggers();
+            if (mouseOver != null && mouseOver.activeInHierarchy && mouseOver.GetComponent<Collider>() != null)
+                foreach (MonoBehaviour mb in mouseOver.GetComponents<MonoBehaviour>().Where(Runs).ToList()) CallMagic(mb, "OnMouseOver");
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (Runs(mb) && mb.m_started) CallMagic(mb, "Update");
             foreach (Coroutine c in coroutines.ToList())
@@ -298,6 +301,25 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (Runs(mb) && mb.m_started) CallMagic(mb, "LateUpdate");
             EndOfFrame();
+        }
+
+        /// <summary>The object the pointer is over (EngineHost.Hover); its scripts get OnMouseOver each frame while it has a collider.</summary>
+        internal static GameObject mouseOver;
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>The physics step: each collider overlapping another sends its object's scripts
+        /// OnTriggerEnter(other) on the first frame, OnTriggerStay(other) on the next ones.</summary>
+        static void Triggers()
+        {
+            List<Collider> all = FindObjects(typeof(Collider)).Cast<Collider>().ToList();
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (Collider a in all)
+                foreach (Collider b in all)
+                    if (a != b && Vector3.Distance(a.transform.position, b.transform.position) < a.radius + b.radius && now.Add((a, b)))
+                        foreach (MonoBehaviour mb in a.GetComponents<MonoBehaviour>().Where(Runs).ToList())
+                            try { mb.GetType().GetMethod(touching.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Collider) }, null)?.Invoke(mb, new object[] { b }); }
+                            catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+            touching = now;
         }
 
         internal static void EndOfFrame()
@@ -352,7 +374,7 @@ namespace UnityEngine
             foreach (Transform root in roots.ToList()) DestroyNow(root.gameObject);
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); scenes.Clear();
             lock (later) later.Clear();
-            pendingScene = null; building = 0;
+            pendingScene = null; building = 0; mouseOver = null; touching.Clear();
             SceneManager.active = new Scene("");
         }
     }

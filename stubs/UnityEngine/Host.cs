@@ -102,9 +102,10 @@ namespace UnityEngine
             return Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
         }
 
-        /// <summary>Pointer enter on the object and its parents.</summary>
+        /// <summary>Pointer enter on the object and its parents; the pointer stays over it (OnMouseOver) until the next hover.</summary>
         public static bool Hover(GameObject target)
         {
+            Engine.mouseOver = target;
             PointerEventData data = Pointer(target);
             return Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data), true);
         }

@@ -232,7 +232,7 @@ namespace Call911.Behaviour
             if (Singleton<GameManager>.instance.SelectedPoliceTeam == BaseObject)
             {
                 Debug.Log("TARGET POINTED!");
-                getState().goToReport(report);
+                policeBase.GoToReport(report);
             }
             
         }

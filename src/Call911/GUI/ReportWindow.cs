@@ -1,3 +1,5 @@
+using Call911.Managers;
+
 namespace Call911.GUI
 {
 	/// <summary>
@@ -6,5 +8,19 @@ namespace Call911.GUI
 	public class ReportWindow : BaseWindow
 	{
 		public TalkDetailsPanel talkDetailsPanel;
+
+		/// <summary>
+		/// The call-all button: every free unit goes to the report shown.
+		/// </summary>
+		public void callAll()
+		{
+			GameManager.instance.gameEvents.RaiseOnNewReport(GameManager.instance.DisplayedReport.eventScene.reportBase);
+		}
+
+		public override void Hide()
+		{
+			GameManager.instance.DisplayedReport = null;
+			base.Hide();
+		}
 	}
 }

@@ -15,7 +15,10 @@ namespace Call911.GameLogic
 		/// Id of the element that has to be done before this one.
 		/// </summary>
 		public string blockedByID;
-		public float timeToResolve;
+		/// <summary>
+		/// Seconds of work at efficiency 1.
+		/// </summary>
+		public float timeToResolve = 10f;
 		/// <summary>
 		/// Still has to be dealt with.
 		/// </summary>
@@ -41,6 +44,38 @@ namespace Call911.GameLogic
 
 		public virtual string getName() {
 			return text;
+		}
+
+		/// <summary>
+		/// Code of the work it needs (MemberBehavior.getEfficiencyFor), null when nobody works on it.
+		/// </summary>
+		public virtual string getCode() {
+			return null;
+		}
+
+		/// <summary>
+		/// Open for work: active, and the element blocking it (if any) is done.
+		/// </summary>
+		public bool isWorkable() {
+			return isActive && getCode() != null && (string.IsNullOrEmpty(blockedByID) || !scene.elements.ContainsKey(blockedByID) || !scene.elements[blockedByID].isActive);
+		}
+
+		/// <summary>
+		/// A member's work of one frame, amount = his efficiency * game seconds.
+		/// </summary>
+		public virtual void workOn(MemberBehavior by, float amount) {
+			if ((timeToResolve -= amount) <= 0f)
+				done(by);
+		}
+
+		protected virtual void done(MemberBehavior by) {
+			isActive = false;
+		}
+
+		/// <summary>
+		/// Each frame with units on site.
+		/// </summary>
+		public virtual void onSite(float delta) {
 		}
 	}
 }

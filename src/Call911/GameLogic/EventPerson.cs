@@ -15,9 +15,11 @@ namespace Call911.GameLogic
 			return appearance.name;
 		}
 
+		/// <summary>
+		/// Icons/PersonIcons/PersonIcon_Injured, _Dead or _Criminal; null (no icon) when missing.
+		/// </summary>
 		public Sprite getTypeSprite() {
-			// The person-type icons come with the on-site issue.
-			throw new NotImplementedException();
+			return Resources.Load<Sprite>("Icons/PersonIcons/PersonIcon_" + (this is Injuried ? "Injured" : this is EventDead ? "Dead" : "Criminal"));
 		}
 	}
 }

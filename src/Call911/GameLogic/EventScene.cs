@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Call911.Managers;
 using Call911.Report;
 
 namespace Call911.GameLogic
@@ -54,24 +57,56 @@ namespace Call911.GameLogic
 		public void addSquad(PoliceSquad squad) {
 			if (!squads.Contains(squad))
 				squads.Add(squad);
+			squad.members.ForEach(member => member.getBehavior().scene = this);
 		}
 
 		public void removeSquad(PoliceSquad squad) {
 			squads.Remove(squad);
+			squad.members.ForEach(member => member.getBehavior().leaveReport());
 		}
 
 		public void removeAll() {
 			squads.Clear();
 		}
 
-		public void checkResolved(TeamMember member) {
-			// Deciding that the scene is done and finishing the report is the on-site issue's work.
-			throw new NotImplementedException();
+		/// <summary>
+		/// One frame with units on site: the elements act, then each member works the first element
+		/// he can (or fights), and the report is resolved once nothing is left to do.
+		/// </summary>
+		public void work() {
+			if (squads.Count == 0)
+				return;
+			foreach (EventElement element in elements.Values.ToArray())
+				element.onSite(GameManager.instance.getGameTimeDelta());
+			foreach (PoliceSquad squad in squads.ToArray()) {
+				foreach (TeamMember member in squad.members.ToArray()) {
+					if (reportInstance.wayResolved != ReportInstance.ResolveType.NONEYET)
+						return;
+					member.tryToResolve(elements.Values.FirstOrDefault(e => e.isWorkable() && member.getBehavior().getEfficiencyFor(e.getCode()) > 0f));
+					checkResolved(member);
+				}
+			}
 		}
 
+		/// <summary>
+		/// With no element left to work on the report is resolved (GameManager.finishReport) and the
+		/// units here go back (PoliceBase.reportFinished).
+		/// </summary>
+		public void checkResolved(TeamMember member) {
+			if (reportInstance.wayResolved != ReportInstance.ResolveType.NONEYET || elements.Values.Any(e => e.isActive && e.getCode() != null))
+				return;
+			GameManager.instance.finishReport(reportBase, ReportInstance.ResolveType.RESOLVED);
+			foreach (PoliceSquad squad in squads.ToArray())
+				MemberBehavior.unitOf(squad).reportFinished();
+		}
+
+		/// <summary>
+		/// The bomb goes off: the camera shakes and every officer here is injured.
+		/// </summary>
 		public void executeBombEffect() {
-			// The explosion's effect on the scene comes with the on-site issue.
-			throw new NotImplementedException();
+			CameraWork.instance.GetComponentInChildren<Animator>().Play("CamShake");
+			foreach (PoliceSquad squad in squads.ToArray())
+				squad.members.ToList().ForEach(member => member.notifyInjuried());
 		}
 	}
 }

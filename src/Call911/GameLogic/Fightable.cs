@@ -6,5 +6,10 @@ namespace Call911.GameLogic
 	public interface Fightable
 	{
 		OnSiteElementUI getOnSiteElement();
+		void takeDamage(Fightable shooter, EquipmentInstance weapon);
+		EquipmentInstance getWeapon();
+		float getHealthPoints();
+		void notifyInjuried();
+		void notifyDead();
 	}
 }

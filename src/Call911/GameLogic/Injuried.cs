@@ -1,3 +1,5 @@
+using Call911.Police;
+
 namespace Call911.GameLogic
 {
 	public class Injuried : EventPerson
@@ -20,6 +22,23 @@ namespace Call911.GameLogic
 
 		public void setHealthPoints(float hp) {
 			fighter.healthPoints = hp;
+		}
+
+		/// <summary>
+		/// A fallen officer (with his fighter) is heavily injured.
+		/// </summary>
+		public override string getCode() {
+			return fighter == null ? "INJURED" : "INJURED.HEAVY";
+		}
+
+		/// <summary>
+		/// After first aid he is taken by a unit with a free place for the injured (till then he
+		/// waits).
+		/// </summary>
+		protected override void done(MemberBehavior by) {
+			PoliceBase unit = by.unit();
+			if (unit.hasFreeMedicalPlace())
+				unit.takeInjuried(this);
 		}
 	}
 }

@@ -48,6 +48,10 @@ namespace Call911.GameLogic
 		public string scenarioEventid;
 		[XmlIgnore]
 		public ScenarioEvent scenarioEvent;
+		/// <summary>
+		/// What passes a career level; null in a free game.
+		/// </summary>
+		public ScenarioEndConditions endConditions;
 
 		/// <summary>
 		/// A squad of the given vehicle type with every seat taken by a new member of its service;
@@ -95,7 +99,7 @@ namespace Call911.GameLogic
 			} else {
 				return newLevel();
 			}
-			// The links back from vehicles, members and equipment are not saved.
+			// The links back from vehicles, members, equipment and fighters are not saved.
 			foreach (PoliceSquad squad in ld.squads) {
 				squad.vehicles.ForEach(v => v.assignedTo = squad);
 				squad.members.ForEach(m => m.assignedTo = squad);
@@ -103,6 +107,7 @@ namespace Call911.GameLogic
 			foreach (TeamMember member in ld.squads.SelectMany(sq => sq.members).Concat(ld.unassignedPoliceman)) {
 				if (member.equipment1 != null) member.assignEquipmentToMember(member.equipment1);
 				if (member.equipment2 != null) member.assignEquipmentToMember(member.equipment2);
+				member.fighter.owner = member;
 			}
 			return ld;
 		}

@@ -1,6 +1,7 @@
 using System;
 using Call911.General;
 using Call911.Managers;
+using Call911.Police;
 
 namespace Call911.GameLogic
 {
@@ -50,16 +51,36 @@ namespace Call911.GameLogic
 			return (Array.IndexOf (trainedFor, code) >= 0 ? 1f : 0f) + member.getBuffFor (code);
 		}
 
+		/// <summary>
+		/// He fights back, and his unit is in a fight, until the attacker is down.
+		/// </summary>
 		public void attackedBy (Fightable attacker)
 		{
-			// Combat on site is worked out by a later issue.
-			throw new NotImplementedException ();
+			shootTarget = attacker;
+			if (state != MemberState.FIGHTING) {
+				state = MemberState.FIGHTING;
+				unit ().behaviour.stateFighting.setActive ();
+			}
 		}
 
+		/// <summary>
+		/// One frame on site: fighting, he shoots; else he works the element (null: nothing he can
+		/// do) at his efficiency for it.
+		/// </summary>
 		public void tryToResolve (EventElement element)
 		{
-			// Work on site elements is worked out by a later issue.
-			throw new NotImplementedException ();
+			if (state == MemberState.FIGHTING) {
+				if (shootTarget.getHealthPoints () >= 50f) {
+					member.shootAt (shootTarget);
+					return;
+				}
+				leaveReport ();
+				if (!member.assignedTo.isFighting ())
+					unit ().behaviour.stateOnsite.setActive ();
+			}
+			workTarget = element;
+			if (element != null)
+				element.workOn (this, getEfficiencyFor (element.getCode ()) * Singleton<GameManager>.instance.getGameTimeDelta ());
 		}
 
 		/// <summary>
@@ -77,7 +98,20 @@ namespace Call911.GameLogic
 		/// </summary>
 		public void tellOnRadio (string textid, int time, bool playradio, string value, bool registerOnNews)
 		{
-			Singleton<GameManager>.instance.policeList.Find (p => p.squad == member.assignedTo).tellOnRadio (textid, time, playradio, value, registerOnNews);
+			unit ().tellOnRadio (textid, time, playradio, value, registerOnNews);
+		}
+
+		/// <summary>
+		/// The unit of the member's squad.
+		/// </summary>
+		public PoliceBase unit ()
+		{
+			return unitOf (member.assignedTo);
+		}
+
+		public static PoliceBase unitOf (Squad squad)
+		{
+			return Singleton<GameManager>.instance.policeList.Find (p => p.squad == squad);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace Call911.GameLogic
 		public bool showAllHelpNeeded;
 		public Sprite currentIcon;
 		public double lat, lon;
-		public string address;
+		public string address = string.Empty;
 		/// <summary>
 		/// Lines of the after-action report.
 		/// </summary>

@@ -240,6 +240,10 @@ namespace Call911.GameLogic
 						// The reformatted copy is written out before the import starts.
 						File.WriteAllText (Application.persistentDataPath + "/regenConv.xml", newText);
 						parseAndSave (newText, "CustomCalls");
+						XmlDocument doc = new XmlDocument ();
+						doc.LoadXml (newText);
+						// Their text keys are added to the regenerated language file.
+						generateLocKeys (doc, Application.dataPath + "/langRegen.txt", true);
 						File.Delete (Application.persistentDataPath + "/rawConversations.xml");
 						// The raw file is consumed and recreated empty, so the same custom calls
 						// are imported only once.

@@ -70,13 +70,13 @@ namespace Call911.GameLogic
             //start call1
             Singleton<GameManager>.instance.newCallButton.newCall(callConv1);
             yield return null;
-            // While the first call is active, a NOREACTION or NONEYET result reloads "wa_b1" and
-            // places it again. The loop then follows the new conversation.
+            // While the first call is active, a NOREACTION result reloads "wa_b1" and places it
+            // again. The loop then follows the new conversation.
             while (callConv1.rolling)
             {
                 yield return null;
 
-                if ((callConv1.reportInstance.wayResolved == ReportInstance.ResolveType.NOREACTION) || (callConv1.reportInstance.wayResolved == ReportInstance.ResolveType.NONEYET))
+                if (callConv1.reportInstance.wayResolved == ReportInstance.ResolveType.NOREACTION)
                 {
                     callConv1 = Singleton<GameManager>.instance.levelData.scenarioConversations.loadConversationByID("wa_b1");
                     Singleton<GameManager>.instance.newCallButton.newCall(callConv1);

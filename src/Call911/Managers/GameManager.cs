@@ -66,6 +66,33 @@ namespace Call911.Managers
 			(astar.graphs[0] as RoadGraph).cityData = cityData;
 			astar.Scan();
 			levelData = LevelData.Load();
+			gameEvents.OnPoliceSelect += selectPolice;
+			placeStations();
+		}
+
+		/// <summary>
+		/// The city's police stations, hospitals and fire stations on the map, the units' bases.
+		/// </summary>
+		void placeStations()
+		{
+			foreach (string[] kind in new[] { new[] { "police", "i_station" }, new[] { "hospital", "i_hospital" }, new[] { "fire", "i_firestation" } }) {
+				foreach (MapPlace place in cityData.POIs.ContainsKey(kind[0]) ? cityData.POIs[kind[0]] : new List<MapPlace>()) {
+					ObjectBase station = PrefabsDatabase.instance.Spawn("ObjectBase").GetComponent<ObjectBase>();
+					station.infrastructure = new InfrastructureInst(GameContent.instance.getInfastructureTypeById(kind[1])) { mp = place };
+					station.transform.position = latLonToVect(place.lat, place.lon);
+					infastructureList.Add(station);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A unit clicked (null: none) becomes the selected one and answers on the radio.
+		/// </summary>
+		void selectPolice(PoliceBase police)
+		{
+			SelectedPoliceTeam = police;
+			if (police != null)
+				police.selectThis();
 		}
 
 		public float getGameTimeDelta()
@@ -193,9 +220,14 @@ namespace Call911.Managers
 			DestroyReportBase(report);
 		}
 
+		/// <summary>
+		/// The report window shows the report: its address, and the call-all button for it.
+		/// </summary>
 		public void showReportPanel(ReportInstance reportInstance)
 		{
-			throw new NotImplementedException();
+			DisplayedReport = reportInstance;
+			newCallButton.reportWindow.Show();
+			newCallButton.reportWindow.talkDetailsPanel.addressPanel.setAddress(reportInstance);
 		}
 
 		/// <summary>
@@ -231,7 +263,8 @@ namespace Call911.Managers
 
 		/// <summary>
 		/// The start duty button: the squads able to work go out as units from their stations, the
-		/// clock runs from the duty time set in the preferences, calls and random reports begin.
+		/// clock runs from the duty time set in the preferences, calls and random reports begin, the
+		/// GPS pointer follows the player.
 		/// </summary>
 		public void startDuty()
 		{
@@ -251,6 +284,14 @@ namespace Call911.Managers
 			reportGenerator = new ReportsGenerator();
 			reportGenerator.cityData = cityData;
 			reportGenerator.setPopularities();
+			LocalizationFollowComponent.instance.run();
+			// A career level's event runs on its duty (counted from 1) or duties.
+			int duty = levelData.globalStatistics.dutiesDone + 1;
+			levelData.scenarioEvent = LevelData.careerMode ? ScenarioEvent.getEventByID(levelData.scenarioEventid) : null;
+			if (levelData.scenarioEvent != null && (levelData.scenarioEvent.dutyNo == duty || levelData.scenarioEvent.duties.Contains(duty)))
+				levelData.scenarioEvent.generateOnDeploy();
+			else
+				levelData.scenarioEvent = null;
 		}
 
 		/// <summary>
@@ -269,6 +310,8 @@ namespace Call911.Managers
 			if (reportGenerator.checkForNewReport())
 				queuedReportsList.Add(reportGenerator.getNewRandomReport());
 			levelData.scenarioConversations.checkConversation();
+			if (levelData.scenarioEvent != null)
+				levelData.scenarioEvent.iterate();
 			checkIfEndDuty();
 		}
 
@@ -284,8 +327,8 @@ namespace Call911.Managers
 		/// <summary>
 		/// The units and the reports left go off the map; every squad's officer gains experience for
 		/// the reports resolved and is paid, as the duty pays for them; the injured recover; the
-		/// duty's statistics join the level's, the level is saved, and the summary shows over the
-		/// management screen.
+		/// duty's statistics join the level's, a career level's end is checked, the level is saved,
+		/// and the summary shows over the management screen.
 		/// </summary>
 		public void endDuty()
 		{
@@ -312,6 +355,7 @@ namespace Call911.Managers
 				member.fighter.healthPoints = Mathf.Min(100f, member.fighter.healthPoints + TeamMember.hpRecoveryPerDuty);
 			levelData.cash += earned;
 			levelData.globalStatistics.addDuty(duty);
+			checkScenarioEnd();
 			levelData.SaveXML();
 
 			GUIGameManager.instance.hideHUD();
@@ -326,6 +370,29 @@ namespace Call911.Managers
 			summary.Find("Officers").GetComponent<Text>().text = string.Join("\n", officers.Select(officer => LEManager.Get("game.duty.statistics.officer")
 				.Replace("{1}", officer.getName()).Replace("{2}", ((int)officer.experience).ToString()).Replace("{3}", officer.appearance.rank.ToString())));
 			dutySummary.SetActive(true);
+		}
+
+		/// <summary>
+		/// After a career level's last duty (its event's last): passed, the next city of the campaign
+		/// is unlocked and the menu shows it; else the city is lost.
+		/// </summary>
+		void checkScenarioEnd()
+		{
+			ScenarioEvent cityEvent = ScenarioEvent.getEventByID(levelData.scenarioEventid);
+			if (!LevelData.careerMode || levelData.endConditions == null || levelData.globalStatistics.dutiesDone != cityEvent.duties.Concat(new[] { cityEvent.dutyNo }).Max())
+				return;
+			if (!levelData.endConditions.checkReputation() || levelData.endConditions.checkCallsFailed()) {
+				PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.cityFailed"));
+				return;
+			}
+			List<Scenario> levels = PlayerProfileManager.profileInstance.campaign.levelList;
+			int next = levels.FindIndex(level => level.cityId == Preferences.cityID) + 1;
+			if (next < levels.Count) {
+				levels[next].unlock();
+				PlayerProfileManager.profileInstance.Save();
+				Preferences.lastCityID = Preferences.cityID;
+				ScenarioManager.canShowUnlockedCity = true;
+			}
 		}
 
 		/// <summary>

@@ -97,7 +97,7 @@ namespace Call911.Managers
 
 		public void setCashButton(int cash)
 		{
-			cashButton.GetComponentInChildren<Text>().text = cash + "$";
+			cashButton.GetComponentInChildren<Text>(true).text = cash + "$";
 		}
 
 		/// <summary>

@@ -1,18 +1,26 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Call911.Managers;
 
 namespace Call911.Police
 {
 	/// <summary>
-	/// The unit's look on the map: status icon, siren, seats and speech bubble.
+	/// The unit's look on the map: status icon, siren, seats and speech bubble; a click selects
+	/// the unit.
 	/// </summary>
-	public class PoliceVisual : MonoBehaviour
+	public class PoliceVisual : MonoBehaviour, IPointerClickHandler
 	{
 		public SpriteRenderer statusIcon;
 		public SpriteRenderer syrene;
 		public Text seats;
 		public Text bubble;
+
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			GameManager.instance.gameEvents.RaiseOnPoliceSelect(GetComponent<PoliceBase>());
+		}
 
 		public void setSyreneBlue()
 		{

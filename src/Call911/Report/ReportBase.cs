@@ -4,6 +4,7 @@ using UnityEngine;
 using Call911.General;
 using Call911.Follower;
 using Call911.GameLogic;
+using Call911.Managers;
 using Call911.Police;
 
 namespace Call911.Report
@@ -41,9 +42,13 @@ namespace Call911.Report
 			GetComponent<GroundFollower>().setAttached();
 		}
 
+		/// <summary>
+		/// Shows the report in the report panel and brings the camera over it.
+		/// </summary>
 		public void showAndFollow() {
-			// Selecting the report and following it with the camera comes with a later issue.
-			throw new NotImplementedException();
+			GameManager.instance.showReportPanel(reportInstance);
+			Transform view = Camera.main.transform;
+			view.position = new Vector3(transform.position.x, transform.position.y, view.position.z);
 		}
 	}
 }

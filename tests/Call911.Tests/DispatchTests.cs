@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Call911.Behaviour;
+using Call911.Example;
+using Call911.Follower;
+using Call911.GameLogic;
+using Call911.Managers;
+using Call911.Police;
+using Call911.Report;
+using Call911.GUI;
+using Pathfinding;
+using Path = System.IO.Path;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Call911.Tests
+{
+	/// <summary>Jobs G6 (dispatch, driving, resolution) and G7 (unit life), in a shift on a downloaded city.</summary>
+	public class DispatchTests : IDisposable
+	{
+		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-dispatch-" + Guid.NewGuid().ToString("N"));
+
+		public DispatchTests()
+		{
+			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
+			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
+			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
+				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
+		}
+
+		public void Dispose()
+		{
+			Preferences.alwaysFight = false;
+			EngineHost.Reset();
+			Directory.Delete(dir, true);
+		}
+
+		static GameManager StartDuty()
+		{
+			EngineHost.Reset();
+			Preferences.cityID = "150921582";
+			LevelData.careerMode = false;
+			EngineHost.RegisterScene("Game", GameScene.Build);
+			EngineHost.LoadScene("Game");
+			EngineHost.RunFor(0.2f);
+			PreferencesEdit.instance.dutyTimeDef = 1000f;
+			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Click("UIRoot (Duty)/TimeControlPanel/Fast");
+			GameManager.instance.levelData.reportTimesMin = GameManager.instance.levelData.reportTimesMax = 10000;
+			return GameManager.instance;
+		}
+
+		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
+		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.Frame(); }
+		static void Click(Component c) { EngineHost.Click(c.gameObject); EngineHost.Frame(); }
+		static string State(PoliceBase unit) => unit.behaviour.getStateName();
+		static PoliceBase Unit(GameManager game, string service) => game.policeList.First(p => p.squad.vehicles[0].ofType.type == service);
+
+		/// <summary>A report of that type with the element on its scene, at the road corner far from the stations.</summary>
+		static ReportBase Report(GameManager game, string type, Func<EventScene, EventElement> element)
+		{
+			ReportBase report = game.addReportByID(type);
+			WayNode corner = game.cityData.wayNodes.Last();
+			report.transform.position = game.latLonToVect(corner.lat, corner.lon);
+			report.reportInstance.eventScene.addElement("s1", element(report.reportInstance.eventScene));
+			return report;
+		}
+
+		static ReportPanel Row(ReportBase report) => Find("UIRoot (Duty)/ReportsTab/Scroll/Container").GetComponentsInChildren<ReportPanel>().First(r => r.related == report);
+
+		/// <summary>Runs frames until the condition holds (at most the seconds given), recording the unit's positions.</summary>
+		static List<Vector3> RunUntil(Func<bool> done, PoliceBase unit = null, float seconds = 60f)
+		{
+			List<Vector3> track = new List<Vector3>();
+			for (int i = 0; i < seconds / Time.FrameStep && !done(); i++)
+			{
+				EngineHost.Frame();
+				if (unit != null) track.Add(unit.transform.position);
+			}
+			Assert.True(done());
+			return track;
+		}
+
+		[Fact]
+		public void ASelectedUnitDrivesTheRoadsToTheReportArrestsTheCriminalAndTakesHimToTheStation()
+		{
+			GameManager game = StartDuty();
+			PoliceBase police = Unit(game, "police");
+			ReportBase report = Report(game, "rep_fight", scene => new EventCriminal(scene) { fightChance = 0f, runChance = 0f });
+			ReportInstance fight = report.reportInstance;
+			float reputation = game.levelData.statistics.reputation;
+
+			Click(Find("UIRoot (Duty)/UnitsTab/Scroll/Container").GetComponentsInChildren<UnitPanel>().First(p => p.unitName.text == "Unit " + police.squad.squadNo));
+			Assert.Same(police, game.SelectedPoliceTeam);
+			Click(Row(report));
+			Assert.Null(game.SelectedPoliceTeam);
+			Assert.Equal("ONWAY", State(police));
+			Assert.Same(fight, game.DisplayedReport);
+
+			List<Vector3> track = RunUntil(() => State(police) == "ONSITE", police);
+			List<GraphNode> path = ((GroundFollower)police.Follower).myPath.path;
+			Assert.True(path.Count > 1);
+			List<Vector3> onRoad = track.SkipWhile(p => !OnPath(p, path)).SkipLast(1).ToList();
+			Assert.True(onRoad.Count > 30);
+			Assert.All(onRoad, p => Assert.True(OnPath(p, path)));
+
+			RunUntil(() => fight.wayResolved == ReportInstance.ResolveType.RESOLVED);
+			Assert.Single(police.criminalsInCar);
+			Assert.Equal(reputation + fight.finalOpinion, game.levelData.statistics.reputation);
+			Assert.DoesNotContain(report, game.reportList);
+			RunUntil(() => State(police) == "PATROL");
+			Assert.Empty(police.criminalsInCar);
+			Assert.Equal(1, game.levelData.statistics.criminalsCatched);
+		}
+
+		[Fact]
+		public void AnAmbulanceTakesTheInjuredToTheHospitalThenADoubleClickOnAStationSendsIt()
+		{
+			GameManager game = StartDuty();
+			PoliceBase ambulance = Unit(game, "medical");
+			ReportBase report = Report(game, "rep_twist", scene => new Injuried(scene, null));
+			game.gameEvents.RaiseOnPoliceSelect(ambulance);
+			Click(Row(report));
+
+			RunUntil(() => report.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED);
+			Assert.Single(ambulance.injuriedInCar);
+			Assert.Equal("ONWAY", State(ambulance));
+			ObjectBase hospital = game.infastructureList.First(s => s.infrastructure.ofType.homeFor == "medical");
+			Assert.Equal(hospital.transform.position, ambulance.behaviour.currentOrder.getTargetPlace());
+			RunUntil(() => State(ambulance) == "PATROL");
+			Assert.Equal(1, game.levelData.statistics.injuriedInHospital);
+			Assert.Empty(ambulance.injuriedInCar);
+
+			game.gameEvents.RaiseOnPoliceSelect(ambulance);
+			ObjectBase station = game.infastructureList.First(s => s.infrastructure.ofType.homeFor == "police");
+			EngineHost.Hover(station.transform.Find("Collider").gameObject);
+			for (int i = 0; i < 2; i++) { EngineHost.PressKey(KeyCode.Mouse0); EngineHost.RunFor(2 * Time.FrameStep); }
+			Assert.Equal("ONWAY", State(ambulance));
+			Assert.Equal(LocalizationEditor.LEManager.Get("tutorial.SEND"), Find("UIRoot (Duty)/Tutorial").GetComponent<Text>().text);
+			RunUntil(() => State(ambulance) == "PATROL");
+			Assert.True(Vector3.Distance(station.transform.position, ambulance.transform.position) < 21f);
+		}
+
+		[Fact]
+		public void AUnitOfAnotherServiceCannotArrestAndCallAllSendsOnlyTheFreeUnits()
+		{
+			GameManager game = StartDuty();
+			PoliceBase fire = Unit(game, "fire"), police = Unit(game, "police"), ambulance = Unit(game, "medical");
+			ReportBase report = Report(game, "rep_fight", scene => new EventCriminal(scene) { fightChance = 0f, runChance = 0f });
+			Click(fire.GetComponent<PoliceVisual>());
+			Click(report.GetComponent<ReportVisual>());
+			Assert.Equal(LocalizationEditor.LEManager.Get("tutorial.SENTWRONG"), Find("UIRoot (Duty)/Tutorial").GetComponent<Text>().text);
+			RunUntil(() => State(fire) == "ONSITE");
+			EngineHost.RunFor(2f);
+			Assert.Equal(10f, report.reportInstance.eventScene.elements["s1"].timeToResolve);
+
+			game.gameEvents.RaiseOnPoliceSelect(police);
+			Click("UIRoot (Duty)/ReportWindow/CallAll");
+			Assert.Equal("ONWAY", State(police));
+			Assert.Equal("ONWAY", State(ambulance));
+			Assert.Equal("ONSITE", State(fire));
+			RunUntil(() => report.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED);
+			Assert.Single(police.criminalsInCar);
+			Assert.Equal("ONWAY", State(fire));
+		}
+
+		[Fact]
+		public void AnArmedCriminalFightsTheOfficerDownAndAUnitNoLongerAbleToWorkGoesOff()
+		{
+			GameManager game = StartDuty();
+			Preferences.alwaysFight = true;
+			PoliceBase police = Unit(game, "police");
+			TeamMember first = police.squad.members[0], second = police.squad.members[1];
+			first.fighter.marksmanship = second.fighter.marksmanship = 0f;
+			second.fighter.healthPoints = 40f;
+			ReportBase report = Report(game, "rep_fight", scene => new EventCriminal(scene) { runChance = 0f, fighter = { marksmanship = 1f } });
+			game.gameEvents.RaiseOnPoliceSelect(police);
+			game.gameEvents.RaiseOnReportSelected(report);
+
+			RunUntil(() => State(police) == "FIGHT");
+			Assert.True(police.squad.isFighting());
+			RunUntil(() => !police.gameObject.activeSelf);
+			Assert.Equal("OFF", State(police));
+			Assert.Contains(first, game.levelData.unassignedPoliceman);
+			Assert.DoesNotContain(first, police.squad.members);
+			Assert.Equal(LocalizationEditor.LEManager.Get("teamsvoices.officerdown"), Find("UIRoot (Duty)/TopPanel/News").GetComponent<Text>().text);
+			Injuried fallen = Assert.Single(report.reportInstance.eventScene.elements.Values.OfType<Injuried>());
+			Assert.Equal("INJURED.HEAVY", fallen.getCode());
+			Assert.Empty(report.reportInstance.eventScene.getSquads());
+		}
+
+		[Fact]
+		public void ACriminalRunsAwayAndIsChasedTillThePoliceStopsHim()
+		{
+			GameManager game = StartDuty();
+			PoliceBase police = Unit(game, "police");
+			ReportBase report = Report(game, "rep_fight", scene => new EventCriminal(scene) { fightChance = 0f, runChance = 1f });
+			Vector3 start = report.transform.position;
+			EngineHost.Frame();
+			game.gameEvents.RaiseOnPoliceSelect(police);
+			game.gameEvents.RaiseOnReportSelected(report);
+
+			RunUntil(() => State(police) == "CHASE");
+			Assert.Equal(ReportBehaviourComponent.STATE_ONRUN, report.behaviour.getStateName());
+			RunUntil(() => State(police) == "ONSITE");
+			Assert.NotEqual(start, report.transform.position);
+			Assert.Equal(ReportBehaviourComponent.STATE_RESOLVING, report.behaviour.getStateName());
+			RunUntil(() => report.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED);
+		}
+
+		[Fact]
+		public void TheRoadGraphsShortestRouteWinsOverTheRoadHeadingStraightAtTheGoal()
+		{
+			EngineHost.Reset();
+			Preferences.cityID = "1";
+			// S(0,0) to G(10,0): via B(5,4), or a detour S-A(8,0)-D(8,-3)-E(12,-3)-G that starts closer to G.
+			string[] nodes = { "0 0", "10 0", "5 4", "8 0", "8 -3", "12 -3" };
+			File.WriteAllText(Path.Combine(dir, "Maps", "1.xml"), "<osm>" + string.Concat(nodes.Select((n, i) => $"<node id=\"{i}\" lat=\"{n.Split(' ')[1]}e-3\" lon=\"{n.Split(' ')[0]}e-3\"/>"))
+				+ "<way><nd ref=\"0\"/><nd ref=\"2\"/><nd ref=\"1\"/></way><way><nd ref=\"0\"/><nd ref=\"3\"/><nd ref=\"4\"/><nd ref=\"5\"/><nd ref=\"1\"/></way></osm>");
+			Seeker seeker = null;
+			EngineHost.Build(() => { new GameObject("AstarPath").AddComponent<AstarPath>().graphs.Add(new RoadGraph()); seeker = new GameObject("Unit").AddComponent<Seeker>(); });
+			AstarPath.active.Scan();
+			PointNode[] graph = ((RoadGraph)AstarPath.active.graphs[0]).nodes;
+			Pathfinding.Path route = null;
+
+			seeker.StartPath((Vector3)graph[0].position, (Vector3)graph[1].position, p => route = p);
+			Assert.Null(route);
+			EngineHost.Frame();
+			Assert.Equal(new GraphNode[] { graph[0], graph[2], graph[1] }, route.path);
+		}
+
+		static bool OnPath(Vector3 p, List<GraphNode> path)
+		{
+			for (int i = 1; i < path.Count; i++)
+			{
+				Vector3 a = (Vector3)path[i - 1].position, b = (Vector3)path[i].position;
+				if (Vector3.Distance(a, p) + Vector3.Distance(p, b) - Vector3.Distance(a, b) < 0.01f)
+					return true;
+			}
+			return false;
+		}
+	}
+}

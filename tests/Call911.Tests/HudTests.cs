@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Linq;
+using Call911.Example;
+using Call911.GameLogic;
+using Call911.Managers;
+using Call911.Report;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Call911.Tests
+{
+	/// <summary>Job G11: the duty screen's HUD (tabs, time controls, zoom).</summary>
+	public class HudTests : IDisposable
+	{
+		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-hud-" + Guid.NewGuid().ToString("N"));
+
+		public HudTests()
+		{
+			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
+			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
+			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
+				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			Directory.Delete(dir, true);
+		}
+
+		/// <summary>A shift on hold: no report comes or goes by itself.</summary>
+		static GameManager StartDuty()
+		{
+			EngineHost.Reset();
+			Preferences.cityID = "150921582";
+			LevelData.careerMode = false;
+			EngineHost.RegisterScene("Game", GameScene.Build);
+			EngineHost.LoadScene("Game");
+			EngineHost.RunFor(0.2f);
+			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			GameManager.instance.setGameSpeed(0f);
+			return GameManager.instance;
+		}
+
+		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
+		/// <summary>Clicks, then lets a tab's slide end.</summary>
+		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.3f); }
+		static TabScrollController Tab(string name) => Find("UIRoot (Duty)/" + name).GetComponent<TabScrollController>();
+		static float Y(TabScrollController tab) => tab.GetComponent<RectTransform>().anchoredPosition.y;
+		static string[] Rows(TabScrollController tab) => tab.container.Cast<Transform>().Select(t => t.GetComponent<ReportPanel>().reportNo.text + " " + t.GetComponent<ReportPanel>().related.reportInstance.ofType.id).ToArray();
+
+		[Fact]
+		public void TheReportsTabListsTheShiftsReportsAndSlidesOpenByThem()
+		{
+			GameManager game = StartDuty();
+			game.addReportByID("rep_fight");
+			game.addReportByID("rep_pickpocket");
+			TabScrollController reports = Tab("ReportsTab");
+
+			Assert.Equal(new[] { "1 rep_fight", "2 rep_pickpocket" }, Rows(reports));
+			Click("UIRoot (Duty)/ReportsTab/Header/Button");
+
+			Assert.False(reports.hidden);
+			Assert.Equal(-600 + 2 * 80 + 50, Y(reports));
+			Assert.True(reports.clicker.interactable);
+			Assert.False(reports.scrollbar.activeSelf);
+		}
+
+		[Fact]
+		public void TimeControlsSetTheGameSpeedAndZoomStaysWithinItsLimits()
+		{
+			GameManager game = StartDuty();
+			Click("UIRoot (Duty)/TimeControlPanel");
+			Assert.Equal("Time Control Pannel Down", Find("UIRoot (Duty)/TimeControlPanel").GetComponent<Animator>().currentState);
+			Click("UIRoot (Duty)/TimeControlPanel/Fast");
+			Assert.Equal(2 * Time.deltaTime, game.getGameTimeDelta());
+			Assert.Equal(Find("UIRoot (Duty)/TimeControlPanel/Fast").GetComponent<Button>().colors.highlightedColor, Find("UIRoot (Duty)/TimeControlPanel/Fast").GetComponent<Image>().color);
+			Click("UIRoot (Duty)/TimeControlPanel");
+			Assert.Equal("Time Control Pannel Up", Find("UIRoot (Duty)/TimeControlPanel").GetComponent<Animator>().currentState);
+
+			for (int i = 0; i < 8; i++)
+				Click("UIRoot (Duty)/Zoom/ZoomIncrease");
+			Assert.Equal(80f, Camera.main.orthographicSize);
+			Assert.Equal("Zoom= 1", Find("UIRoot (Duty)/Zoom/Level").GetComponent<Text>().text);
+			for (int i = 0; i < 14; i++)
+				Click("UIRoot (Duty)/Zoom/ZoomDecrease");
+			Assert.Equal(20f, Camera.main.orthographicSize);
+			Assert.Equal("Zoom= 0", Find("UIRoot (Duty)/Zoom/Level").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void ARemovedReportLeavesTheTabRenumberedAndTheLastOneClosesIt()
+		{
+			GameManager game = StartDuty();
+			ReportBase[] added = new[] { "rep_fight", "rep_pickpocket", "rep_fight" }.Select(game.addReportByID).ToArray();
+			TabScrollController reports = Tab("ReportsTab");
+			Click("UIRoot (Duty)/ReportsTab/Header/Button");
+
+			game.DestroyReportBase(added[1]);
+			EngineHost.Frame();
+			Assert.Equal(new[] { "1 rep_fight", "2 rep_fight" }, Rows(reports));
+			Assert.Equal(-600 + 2 * 80 + 50, Y(reports));
+
+			game.DestroyReportBase(added[0]);
+			game.DestroyReportBase(added[2]);
+			EngineHost.RunFor(0.3f);
+			Assert.Empty(Rows(reports));
+			Assert.True(reports.hidden);
+			Assert.Equal(-600, Y(reports));
+			Assert.True(reports.clicker.interactable);
+		}
+
+		[Fact]
+		public void OpeningOneTabClosesTheOtherAndAnEmptyTabStaysShut()
+		{
+			GameManager game = StartDuty();
+			TabScrollController reports = Tab("ReportsTab"), units = Tab("UnitsTab");
+			Click("UIRoot (Duty)/ReportsTab/Header/Button");
+			Assert.True(reports.hidden);
+			Assert.Equal(-600, Y(reports));
+
+			game.addReportByID("rep_fight");
+			Click("UIRoot (Duty)/ReportsTab/Header/Button");
+			Click("UIRoot (Duty)/UnitsTab/Header/Button");
+			Assert.False(units.hidden);
+			Assert.True(reports.hidden);
+			Assert.Equal(-600, Y(reports));
+			Assert.False(reports.unitsTab.activeSelf);
+
+			Click("UIRoot (Duty)/UnitsTab/Header/Button");
+			Assert.True(units.hidden);
+			Assert.Equal(-600, Y(units));
+			Assert.False(units.unitsTab.activeSelf);
+			Assert.True(units.clicker.interactable);
+		}
+	}
+}
