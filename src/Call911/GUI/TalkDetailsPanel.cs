@@ -8,8 +8,8 @@ namespace Call911.GUI
 	/// <summary>
 	/// The conversation part of the report window: the lines said so far and a button for each
 	/// question not yet asked. Dialog lines play in order up to a question; a chosen question plays
-	/// the lines after it. A line whose actionOnEnd is "setLocation" locates the caller; the call
-	/// ends when no question is left or the window closes.
+	/// the lines after it. A line whose actionOnEnd is "setLocation" locates the caller (the window
+	/// then shows the call's report); the call ends when no question is left or the window closes.
 	/// </summary>
 	public class TalkDetailsPanel : DetailsPanel
 	{
@@ -68,6 +68,7 @@ namespace Call911.GUI
 		public void actionSetLocation() {
 			GameManager.instance.newCallAnswered(conversation);
 			addressPanel.setAddress(conversation.reportInstance);
+			GameManager.instance.DisplayedReport = conversation.reportInstance;
 		}
 	}
 }
