@@ -22,22 +22,8 @@ namespace Call911.Example
 	{
 		// The object at path under parent (a Transform, GameObject or null for a root), made where
 		// missing, with the components added.
-		static GameObject N(object parent, string path, params Type[] types)
-		{
-			Transform t = (parent as Component)?.transform ?? (parent as GameObject)?.transform;
-			foreach (string name in path.Split('/'))
-			{
-				Transform c = t == null ? GameObject.Find("/" + name)?.transform : t.Find(name);
-				if (c == null)
-				{
-					c = new GameObject(name, typeof(RectTransform)).transform;
-					c.SetParent(t, false);
-				}
-				t = c;
-			}
-			foreach (Type type in types) t.gameObject.AddComponent(type);
-			return t.gameObject;
-		}
+		static GameObject N(object parent, string path, params Type[] types) =>
+			Scenes.Go((parent as Component)?.transform ?? (parent as GameObject)?.transform, path, types);
 
 		static T C<T>(object parent, string path) where T : Component => N(parent, path, typeof(T)).GetComponent<T>();
 

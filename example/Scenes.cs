@@ -44,13 +44,13 @@ namespace Call911.Example
 			return go;
 		}
 
-		/// <summary>The UI object at path under parent, made with its missing parents.</summary>
-		static GameObject Go(Transform parent, string path, params Type[] components)
+		/// <summary>The UI object at path under parent (null for a root), made with its missing parents.</summary>
+		internal static GameObject Go(Transform parent, string path, params Type[] components)
 		{
 			Transform t = parent;
 			foreach (string part in path.Split('/'))
 			{
-				Transform next = t.Find(part);
+				Transform next = t == null ? GameObject.Find("/" + part)?.transform : t.Find(part);
 				if (next == null)
 				{
 					next = new GameObject(part, typeof(RectTransform)).transform;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Call911.Example;
 using Call911.GameLogic;
 using Call911.Managers;
 using Call911.Report;
@@ -13,46 +11,19 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Job G4: the shift's calls, answered in the report window, become reports on the map.</summary>
-	public class CallsTests : IDisposable
+	public class CallsTests : GameTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-calls-" + Guid.NewGuid().ToString("N"));
-
-		public CallsTests()
-		{
-			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
-			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
-			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
-				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
-		}
-
-		static ScenarioConversations StartGame()
-		{
-			EngineHost.Reset();
-			Preferences.cityID = "150921582";
-			LevelData.careerMode = false;
-			EngineHost.RegisterScene("Game", GameScene.Build);
-			EngineHost.LoadScene("Game");
-			EngineHost.RunFor(1f);
-			return GameManager.instance.levelData.scenarioConversations;
-		}
+		static ScenarioConversations StartCalls() => StartGame(1f).levelData.scenarioConversations;
 
 		static void Load(ScenarioConversations calls)
 		{
 			for (var loading = calls.loadConversationsList(); loading.MoveNext();) ;
 		}
 
-		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
-
 		[Fact]
 		public void ACallOfTheShiftIsAnsweredAndItsReportGoesOnTheMap()
 		{
-			ScenarioConversations calls = StartGame();
+			ScenarioConversations calls = StartCalls();
 			GameManager.instance.levelData.callTimesMin = GameManager.instance.levelData.callTimesMax = 2f;
 			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
 			EngineHost.RunFor(2f);
@@ -83,7 +54,7 @@ namespace Call911.Tests
 		[Fact]
 		public void SpecifiedCallsTakeTheirPlaceOnTheirDutyDay()
 		{
-			ScenarioConversations calls = StartGame();
+			ScenarioConversations calls = StartCalls();
 			GameManager.instance.levelData.globalStatistics.dutiesDone = 1;
 			calls.conversationsSpec.Add(new ConversationSpec("89", 1, 0, new List<string> { "q2" }));
 			calls.conversationsSpec.Add(new ConversationSpec("steve", 1, 12));
@@ -103,7 +74,7 @@ namespace Call911.Tests
 		[Fact]
 		public void AOnceOnlyCallComesOnce()
 		{
-			ScenarioConversations calls = StartGame();
+			ScenarioConversations calls = StartCalls();
 			calls.generableOnce.Add("89");
 			calls.lastCallIDx = calls.conversations.Count - 1;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.GameLogic;
-using Call911.Example;
 using Call911.GameLogic;
 using Call911.Managers;
 using Call911.Police;
@@ -13,39 +12,22 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Job G8: a career level's event on its duty, and the end of the level.</summary>
-	public class CareerEventsTests : IDisposable
+	public class CareerEventsTests : GameTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-career-" + Guid.NewGuid().ToString("N"));
-
-		public CareerEventsTests()
-		{
-			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
-			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
-			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
-				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			LevelData.careerMode = false;
 			ScenarioManager.canShowUnlockedCity = false;
 			Preferences.lastCityID = null;
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
+			base.Dispose();
 		}
 
 		// The career level of the first city (its base save) on that duty (counted from 1), with the
 		// event given, after the start duty button.
 		static GameManager StartDuty(string eventId, int duty)
 		{
-			EngineHost.Reset();
-			Preferences.cityID = "150921582";
-			LevelData.careerMode = true;
 			LevelData.careerShort = false;
-			EngineHost.RegisterScene("Game", GameScene.Build);
-			EngineHost.LoadScene("Game");
-			EngineHost.RunFor(1f);
-			GameManager game = GameManager.instance;
+			GameManager game = StartGame(1f, true);
 			game.levelData.scenarioEventid = eventId;
 			game.levelData.globalStatistics.dutiesDone = duty - 1;
 			PreferencesEdit.instance.dutyTimeDef = 1000f;

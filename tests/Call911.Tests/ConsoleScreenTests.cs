@@ -12,25 +12,18 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs M12 (developer console), M13 (screen layout, overlays) and M14 (screenshot) in the Menu scene.</summary>
-	public class ConsoleScreenTests : IDisposable
+	public class ConsoleScreenTests : MenuTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-test-" + Guid.NewGuid().ToString("N"));
-		string Data(string path) => Path.Combine(dir, "data", path);
-
 		public ConsoleScreenTests()
 		{
-			Net.Ensure();
-			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
-			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
 			MenuStartTests.StartMenu();
 			Click("Canvas/Tip/CloseTipButton");
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			EngineHost.Reset();
+			base.Dispose();
 			LEManager.CurrentLocSet = "en-US";
-			Directory.Delete(dir, true);
 		}
 
 		static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }

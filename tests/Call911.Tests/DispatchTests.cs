@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Call911.Behaviour;
-using Call911.Example;
 using Call911.Follower;
 using Call911.GameLogic;
 using Call911.Managers;
@@ -19,33 +18,17 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs G6 (dispatch, driving, resolution) and G7 (unit life), in a shift on a downloaded city.</summary>
-	public class DispatchTests : IDisposable
+	public class DispatchTests : GameTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-dispatch-" + Guid.NewGuid().ToString("N"));
-
-		public DispatchTests()
-		{
-			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
-			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
-			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
-				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			Preferences.alwaysFight = false;
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
+			base.Dispose();
 		}
 
 		static GameManager StartDuty()
 		{
-			EngineHost.Reset();
-			Preferences.cityID = "150921582";
-			LevelData.careerMode = false;
-			EngineHost.RegisterScene("Game", GameScene.Build);
-			EngineHost.LoadScene("Game");
-			EngineHost.RunFor(0.2f);
+			StartGame();
 			PreferencesEdit.instance.dutyTimeDef = 1000f;
 			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
 			Click("UIRoot (Duty)/TimeControlPanel/Fast");
@@ -53,7 +36,6 @@ namespace Call911.Tests
 			return GameManager.instance;
 		}
 
-		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
 		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.Frame(); }
 		static void Click(Component c) { EngineHost.Click(c.gameObject); EngineHost.Frame(); }
 		static string State(PoliceBase unit) => unit.behaviour.getStateName();

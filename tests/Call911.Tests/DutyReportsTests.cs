@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Call911.Example;
 using Call911.GameLogic;
 using Call911.Managers;
 using Call911.Police;
@@ -13,37 +12,14 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs G3 (the duty shift) and G5 (random reports), on the Game scene of a downloaded city.</summary>
-	public class DutyReportsTests : IDisposable
+	public class DutyReportsTests : GameTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-duty-" + Guid.NewGuid().ToString("N"));
-
-		public DutyReportsTests()
-		{
-			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
-			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
-			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
-				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			Preferences.instantReports = false;
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
+			base.Dispose();
 		}
 
-		static GameManager StartGame()
-		{
-			EngineHost.Reset();
-			Preferences.cityID = "150921582";
-			LevelData.careerMode = false;
-			EngineHost.RegisterScene("Game", GameScene.Build);
-			EngineHost.LoadScene("Game");
-			EngineHost.RunFor(0.2f);
-			return GameManager.instance;
-		}
-
-		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
 		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.Frame(); }
 		static string Line(string name) => Find("UIRoot (Duty)/DutySummary/" + name).GetComponent<Text>().text;
 

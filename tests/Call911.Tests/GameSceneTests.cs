@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using Call911.Example;
 using Call911.GameLogic;
 using Call911.Managers;
 using LocalizationEditor;
@@ -11,37 +9,9 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs G1 and G2: the Game scene loaded directly on a downloaded city (free game).</summary>
-	public class GameSceneTests : IDisposable
+	public class GameSceneTests : GameTest
 	{
 		const string M = "UIRoot (Management)/Canvas/";
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-game-" + Guid.NewGuid().ToString("N"));
-
-		public GameSceneTests()
-		{
-			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
-			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
-			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
-				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
-		}
-
-		static LevelData StartGame()
-		{
-			EngineHost.Reset();
-			Preferences.cityID = "150921582";
-			LevelData.careerMode = false;
-			EngineHost.RegisterScene("Game", GameScene.Build);
-			EngineHost.LoadScene("Game");
-			EngineHost.RunFor(0.2f);
-			return GameManager.instance.levelData;
-		}
-
-		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
 		static GameObject Row(string grid, int index, string tag = "DragableTag") => Find(M + grid).transform.GetChild(index).Find("Slot/" + tag).gameObject;
 		static string PopUp() => PopUpManager.instance.popUp.activeSelf ? PopUpManager.instance.message.text : null;
 		static void Answer(string button) { EngineHost.Click(Find("PopUpManager/Canvas/PopUp/" + button)); EngineHost.Frame(); }
@@ -50,7 +20,7 @@ namespace Call911.Tests
 		[Fact]
 		public void GameLoadsTheCityAndANewLevelThenTheSave()
 		{
-			LevelData level = StartGame();
+			LevelData level = StartGame().levelData;
 
 			Assert.Equal(49, ((RoadGraph)AstarPath.active.graphs[0]).nodeCount);
 			CityData city = GameManager.instance.cityData;
@@ -67,7 +37,7 @@ namespace Call911.Tests
 
 			level.cash = 1234;
 			level.SaveXML();
-			level = StartGame();
+			level = StartGame().levelData;
 
 			Assert.Equal(1234, level.cash);
 			Assert.Equal(3, level.squads.Count);
@@ -77,7 +47,7 @@ namespace Call911.Tests
 		[Fact]
 		public void BoughtVehicleGoesIntoANewSquad()
 		{
-			LevelData level = StartGame();
+			LevelData level = StartGame().levelData;
 
 			Drag(Row("ShopPanel/Grid", 0), Find(M + "Resources"));
 			Assert.NotNull(PopUp());
@@ -99,7 +69,7 @@ namespace Call911.Tests
 		[Fact]
 		public void SellingGivesHalfThePrice()
 		{
-			LevelData level = StartGame();
+			LevelData level = StartGame().levelData;
 			level.unassignedVehicle.Add(new PoliceVehicleInstance(GameContent.instance.getVehicleTypeById("ve_firetruck")));
 			ManagmentManager.instance.setInResources(null, ManagmentManager.instance.VehiclePanel);
 			EngineHost.Frame();
@@ -114,7 +84,7 @@ namespace Call911.Tests
 		[Fact]
 		public void PoliceEquipmentIsRefusedOntoAMedic()
 		{
-			LevelData level = StartGame();
+			LevelData level = StartGame().levelData;
 			GameObject medicSeat = Find(M + "SquadList/Grid").transform.GetChild(1).Find("Members").GetChild(0).gameObject;
 
 			Drag(Row("EquipmentShopPanel/Grid", 0), medicSeat.transform.Find("EquipSlot_1").gameObject);
@@ -127,7 +97,7 @@ namespace Call911.Tests
 		[Fact]
 		public void RecruitDroppedOnTheResourcesAndCancelledIsBackInTheShopOnce()
 		{
-			LevelData level = StartGame();
+			LevelData level = StartGame().levelData;
 			int recruits = level.recruitablePoliceman.Count;
 
 			Drag(Row("PolicemanRec/Grid", 0, "DragableTagPoliceman"), Find(M + "Resources"));

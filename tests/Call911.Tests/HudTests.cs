@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using Call911.Example;
 using Call911.GameLogic;
 using Call911.Managers;
 using Call911.Report;
@@ -12,39 +10,17 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Job G11: the duty screen's HUD (tabs, time controls, zoom).</summary>
-	public class HudTests : IDisposable
+	public class HudTests : GameTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-hud-" + Guid.NewGuid().ToString("N"));
-
-		public HudTests()
-		{
-			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
-			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
-			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
-				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
-		}
-
 		/// <summary>A shift on hold: no report comes or goes by itself.</summary>
 		static GameManager StartDuty()
 		{
-			EngineHost.Reset();
-			Preferences.cityID = "150921582";
-			LevelData.careerMode = false;
-			EngineHost.RegisterScene("Game", GameScene.Build);
-			EngineHost.LoadScene("Game");
-			EngineHost.RunFor(0.2f);
+			StartGame();
 			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
 			GameManager.instance.setGameSpeed(0f);
 			return GameManager.instance;
 		}
 
-		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
 		/// <summary>Clicks, then lets a tab's slide end.</summary>
 		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.3f); }
 		static TabScrollController Tab(string name) => Find("UIRoot (Duty)/" + name).GetComponent<TabScrollController>();

@@ -10,27 +10,11 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs M2 (own-city offer), M3 (city search) and M4 (map download and upkeep) in the Menu scene.</summary>
-	public class MapsTests : IDisposable
+	public class MapsTests : MenuTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-test-" + Guid.NewGuid().ToString("N"));
-		string Data(string path) => Path.Combine(dir, "data", path);
 		const string Free = "Canvas/FreeGameWindow/FreeGame/", Ok = "Canvas/PopUp/AlertPanel/OkButton";
 
-		public MapsTests()
-		{
-			Net.Ensure();
-			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
-			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
-		}
-
 		static void Click(string path) { Assert.True(EngineHost.Click(GameObject.Find(path)), path); Play.Frame(); }
-		static string PopUp() => PopUpManager.instance.alertPanel.activeSelf ? PopUpManager.instance.message.text : null;
 		static void Until(Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Play.Frame(); }
 		static string[] Listed() => PopUpManager.instance.citiesContainer.Cast<Transform>().Select(t => t.GetComponentInChildren<Text>().text).ToArray();
 

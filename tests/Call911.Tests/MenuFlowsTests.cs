@@ -12,29 +12,18 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs M5 (free game), M6 (career), M7 (continue), M8 (options) and M9 (credits) in the Menu scene.</summary>
-	public class MenuFlowsTests : IDisposable
+	public class MenuFlowsTests : MenuTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-test-" + Guid.NewGuid().ToString("N"));
-		string Data(string path) => Path.Combine(dir, "data", path);
 		const string Pages = "Canvas/CareerWindow/Pages/Content/", Ok = "Canvas/PopUp/AlertPanel/OkButton";
 
-		public MenuFlowsTests()
+		public override void Dispose()
 		{
-			Net.Ensure();
-			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
-			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
+			base.Dispose();
 			LEManager.CurrentLocSet = "en-US";
-			Directory.Delete(dir, true);
 		}
 
 		static void Do(params string[] commands) { foreach (string c in commands) Play.Execute(c); }
 		static void Until(Func<bool> done, float seconds = 10f) { for (float t = 0; t < seconds && !done(); t += Time.FrameStep) Play.Frame(); }
-		static string PopUp() => PopUpManager.instance.alertPanel.activeSelf ? PopUpManager.instance.message.text : null;
 		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
 		static string Text(string path) => Find(path).GetComponent<Text>().text;
 

@@ -27,24 +27,35 @@ namespace Call911.Tests
 		public static void Ensure() { _ = port; }
 	}
 
-	/// <summary>Job M1: the start to the main menu, driven through the example's Menu scene.</summary>
-	public class MenuStartTests : IDisposable
+	/// <summary>A test on the Menu scene: the server stand-in reached, a temp data folder and cache,
+	/// the engine reset and the folder deleted at the end.</summary>
+	public abstract class MenuTest : IDisposable
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-test-" + Guid.NewGuid().ToString("N"));
-		string Data(string path) => Path.Combine(dir, "data", path);
+		protected readonly string dir = Path.Combine(Path.GetTempPath(), "call911-test-" + Guid.NewGuid().ToString("N"));
+		protected string Data(string path) => Path.Combine(dir, "data", path);
 
-		public MenuStartTests()
+		protected MenuTest()
 		{
 			Net.Ensure();
 			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
 			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
-			EngineHost.Reset();
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			EngineHost.Reset();
 			Directory.Delete(dir, true);
+		}
+
+		protected static string PopUp() => PopUpManager.instance.alertPanel.activeSelf ? PopUpManager.instance.message.text : null;
+	}
+
+	/// <summary>Job M1: the start to the main menu, driven through the example's Menu scene.</summary>
+	public class MenuStartTests : MenuTest
+	{
+		public MenuStartTests()
+		{
+			EngineHost.Reset();
 		}
 
 		/// <summary>A start as a new process makes it: fresh engine, and the statics a run keeps cleared.</summary>

@@ -11,25 +11,20 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs G9 (save and load, the game console) and G10 (custom calls) in the Game scene.</summary>
-	public class SaveConsoleTests : IDisposable
+	public class SaveConsoleTests : GameTest
 	{
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-save-" + Guid.NewGuid().ToString("N"));
 		readonly string cwd = Directory.GetCurrentDirectory();
 		static readonly string custom = Path.Combine(AppContext.BaseDirectory, "StreamingAssets/CustomCalls/custom1");
 
 		public SaveConsoleTests()
 		{
 			Net.Ensure();
-			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
 			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
-			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
-			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
-				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));
 			// LoadButton reads its file relative to the working directory.
 			Directory.SetCurrentDirectory(dir);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			EngineHost.Reset();
 			Directory.SetCurrentDirectory(cwd);
@@ -37,21 +32,9 @@ namespace Call911.Tests
 			if (Directory.Exists(custom))
 				Directory.Delete(custom, true);
 			File.Delete(Path.Combine(AppContext.BaseDirectory, "langRegen.txt"));
-			Directory.Delete(dir, true);
+			base.Dispose();
 		}
 
-		static LevelData StartGame()
-		{
-			EngineHost.Reset();
-			Preferences.cityID = "150921582";
-			LevelData.careerMode = false;
-			EngineHost.RegisterScene("Game", GameScene.Build);
-			EngineHost.LoadScene("Game");
-			EngineHost.RunFor(0.2f);
-			return GameManager.instance.levelData;
-		}
-
-		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
 		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.1f); }
 		static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }
 		static string Cash => ManagmentManager.instance.cashButton.GetComponentInChildren<Text>(true).text;
@@ -72,7 +55,7 @@ namespace Call911.Tests
 		[Fact]
 		public void ASavedLevelReloadsWithItsCashSquadsAndStatistics()
 		{
-			LevelData level = StartGame();
+			LevelData level = StartGame().levelData;
 			level.cash = 4321;
 			level.squads.RemoveAt(0);
 			level.statistics.reputation = 55;
@@ -100,7 +83,7 @@ namespace Call911.Tests
 		[Fact]
 		public void InDutyResolveallTakesEveryReportOffTheMapAndTheTab()
 		{
-			LevelData level = StartGame();
+			LevelData level = StartGame().levelData;
 			Assert.Equal("Start duty to resolve reports!", Run("resolveall"));
 			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
 			Run("givemethemoney");

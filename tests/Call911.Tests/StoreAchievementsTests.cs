@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Call911.Example;
@@ -14,26 +13,21 @@ using Xunit;
 namespace Call911.Tests
 {
 	/// <summary>Jobs M10 (extensions store), M11 (achievements), M15 (rate-us and the error mail), from the menu.</summary>
-	public class StoreAchievementsTests : IDisposable
+	public class StoreAchievementsTests : MenuTest
 	{
 		const string Store = "Canvas/ExtensionsWindow/";
-		readonly string dir = Path.Combine(Path.GetTempPath(), "call911-store-" + Guid.NewGuid().ToString("N"));
 		readonly List<string> logs = new List<string>();
 
 		public StoreAchievementsTests()
 		{
-			Net.Ensure();
-			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
-			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
 			EngineHost.Reset();
 			Application.logMessageReceived += Logged;
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			Application.logMessageReceived -= Logged;
-			EngineHost.Reset();
-			Directory.Delete(dir, true);
+			base.Dispose();
 		}
 
 		void Logged(string message, string stackTrace, LogType type) { lock (logs) logs.Add(message); }
