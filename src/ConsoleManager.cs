@@ -311,7 +311,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
         {
             // "changelangto " is 13 characters, so "changelangto en" gives "en". A matching .txt
             // file must exist under StreamingAssets/Languages.
-            string lang = s.Substring(13);
+            string lang = inputField.text.Substring(13);
             if (System.IO.File.Exists(Application.streamingAssetsPath + "/Languages/" + lang + ".txt"))
             {
                 PlayerPrefs.SetString("language", lang);

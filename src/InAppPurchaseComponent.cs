@@ -11,13 +11,10 @@ public class InAppPurchaseComponent : Singleton<InAppPurchaseComponent>, IStoreL
 	[Serializable]
 	public class PaidProduct {
 		public string id;
-		// as the store lists it
-		public decimal price;
-		public string currency;
 	}
 
-	public PaidProduct firstResponseDLC = new PaidProduct { id = "first_response_dlc", price = 1.99m, currency = "USD" };
-	public PaidProduct specialResourcesDLC = new PaidProduct { id = "special_resources_dlc", price = 2.99m, currency = "USD" };
+	public PaidProduct firstResponseDLC = new PaidProduct { id = "first_response_dlc" };
+	public PaidProduct specialResourcesDLC = new PaidProduct { id = "special_resources_dlc" };
 
 	public bool isOnInitializationProcess;
 
@@ -33,8 +30,8 @@ public class InAppPurchaseComponent : Singleton<InAppPurchaseComponent>, IStoreL
 	public void InitializePurchasing () {
 		isOnInitializationProcess = true;
 		ConfigurationBuilder builder = ConfigurationBuilder.Instance (StandardPurchasingModule.Instance ());
-		builder.AddProduct (firstResponseDLC.id, ProductType.NonConsumable, firstResponseDLC.price, firstResponseDLC.currency);
-		builder.AddProduct (specialResourcesDLC.id, ProductType.NonConsumable, specialResourcesDLC.price, specialResourcesDLC.currency);
+		builder.AddProduct (firstResponseDLC.id, ProductType.NonConsumable);
+		builder.AddProduct (specialResourcesDLC.id, ProductType.NonConsumable);
 		UnityPurchasing.Initialize (this, builder);
 	}
 

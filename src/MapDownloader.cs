@@ -456,7 +456,7 @@ public class MapDownloader : Singleton<MapDownloader>{
             if (!String.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error while downloading " + cityId);
-                turnOffLoader();
+                if (quietDownloading) isRunning = false; else turnOffLoader();
                 yield break; // returns from method
             }
             if (!quietDownloading)
@@ -475,7 +475,7 @@ public class MapDownloader : Singleton<MapDownloader>{
         if (!String.IsNullOrEmpty(www.error))
         {
             Debug.LogError("Error while downloading " + cityId);
-            turnOffLoader();
+            if (quietDownloading) isRunning = false; else turnOffLoader();
             yield break; // returns from method
         }
         long t = (long)((Time.realtimeSinceStartup - tdebug) * 1000); // calculate milliseconds

@@ -1,12 +1,14 @@
 // Stand-in for the Unity engine's in-app purchasing (UnityEngine.Purchasing): a store that answers
 // "not paid". Products have no receipt and InitiatePurchase fails (PaymentDeclined) through
 // IStoreListener.OnPurchaseFailed, unless a test marked the product paid (TestStore.MarkPaid).
-// A product's price and currency are the ones the game lists with it (AddProduct), as a store's
-// catalog holds them.
+// A product's price and currency come from the store's catalogue (two sample prices).
 // Callbacks come on the next frame, as from a real store.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Call911.Tests")]
 
 namespace UnityEngine.Purchasing
 {
@@ -16,11 +18,11 @@ namespace UnityEngine.Purchasing
     public enum PurchaseProcessingResult { Complete, Pending }
 
     /// <summary>Test hook: only tests call this, to make a product count as paid.</summary>
-    public static class TestStore
+    internal static class TestStore
     {
         internal static readonly HashSet<string> paid = new HashSet<string>();
-        public static void MarkPaid(string productId) => paid.Add(productId);
-        public static void Clear() => paid.Clear();
+        internal static void MarkPaid(string productId) => paid.Add(productId);
+        internal static void Clear() => paid.Clear();
     }
 
     public class ProductDefinition
@@ -91,9 +93,17 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
-        public ConfigurationBuilder AddProduct(string id, ProductType type, decimal price, string currency)
+        /// <summary>The store's catalogue: price and currency by product id.</summary>
+        static readonly Dictionary<string, ProductMetadata> catalogue = new Dictionary<string, ProductMetadata>
         {
-            definitions.Add(new ProductDefinition(id, type, new ProductMetadata(price, currency)));
+            ["first_response_dlc"] = new ProductMetadata(1.99m, "USD"),
+            ["special_resources_dlc"] = new ProductMetadata(2.99m, "USD"),
+        };
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            if (catalogue.TryGetValue(id, out ProductMetadata metadata))
+                definitions.Add(new ProductDefinition(id, type, metadata));
             return this;
         }
     }

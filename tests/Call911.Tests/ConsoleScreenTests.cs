@@ -90,18 +90,15 @@ namespace Call911.Tests
 			Assert.Equal(240f, PreferencesEdit.instance.dutyTimeDef);
 			Assert.Equal("dutyTimeDef is now 300", Run("setdutytime 300"));
 
-			// the language set is the argument lower-cased, and must have its file
-			Assert.Equal("en-us language is not exists!", Run("changelangto en-US"));
-			string file = Path.Combine(Application.streamingAssetsPath, "Languages", "zz-test.txt");
-			File.WriteAllText(file, "\"Menu.button.Quit\": \"Zz\",\n");
-			try
-			{
-				Assert.Equal("Language: zz-test", Run("changelangto ZZ-test"));
-				EngineHost.Frame();
-				Assert.Equal("zz-test", PlayerPrefs.GetString("language"));
-				Assert.Equal("Zz", GameObject.Find("Canvas/MainMenu/QuitButton/Text").GetComponent<Text>().text);
-			}
-			finally { File.Delete(file); }
+			// the language set is the argument as typed, and must have its file
+			Assert.Equal("Language: pl-PL", Run("changelangto pl-PL"));
+			EngineHost.Frame();
+			Assert.Equal("pl-PL", PlayerPrefs.GetString("language"));
+			Assert.Equal("Wyjdź", GameObject.Find("Canvas/MainMenu/QuitButton/Text").GetComponent<Text>().text);
+			Assert.Equal("Language: en-US", Run("changelangto en-US"));
+			EngineHost.Frame();
+			Assert.Equal("Quit", GameObject.Find("Canvas/MainMenu/QuitButton/Text").GetComponent<Text>().text);
+			Assert.Equal("xx language is not exists!", Run("changelangto xx"));
 		}
 
 		[Fact]

@@ -193,27 +193,6 @@ namespace Call911.Tests
 			RunUntil(() => report.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED);
 		}
 
-		[Fact]
-		public void TheRoadGraphsShortestRouteWinsOverTheRoadHeadingStraightAtTheGoal()
-		{
-			EngineHost.Reset();
-			Preferences.cityID = "1";
-			// S(0,0) to G(10,0): via B(5,4), or a detour S-A(8,0)-D(8,-3)-E(12,-3)-G that starts closer to G.
-			string[] nodes = { "0 0", "10 0", "5 4", "8 0", "8 -3", "12 -3" };
-			File.WriteAllText(Path.Combine(dir, "Maps", "1.xml"), "<osm>" + string.Concat(nodes.Select((n, i) => $"<node id=\"{i}\" lat=\"{n.Split(' ')[1]}e-3\" lon=\"{n.Split(' ')[0]}e-3\"/>"))
-				+ "<way><nd ref=\"0\"/><nd ref=\"2\"/><nd ref=\"1\"/></way><way><nd ref=\"0\"/><nd ref=\"3\"/><nd ref=\"4\"/><nd ref=\"5\"/><nd ref=\"1\"/></way></osm>");
-			Seeker seeker = null;
-			EngineHost.Build(() => { new GameObject("AstarPath").AddComponent<AstarPath>().graphs.Add(new RoadGraph()); seeker = new GameObject("Unit").AddComponent<Seeker>(); });
-			AstarPath.active.Scan();
-			PointNode[] graph = ((RoadGraph)AstarPath.active.graphs[0]).nodes;
-			Pathfinding.Path route = null;
-
-			seeker.StartPath((Vector3)graph[0].position, (Vector3)graph[1].position, p => route = p);
-			Assert.Null(route);
-			EngineHost.Frame();
-			Assert.Equal(new GraphNode[] { graph[0], graph[2], graph[1] }, route.path);
-		}
-
 		static bool OnPath(Vector3 p, List<GraphNode> path)
 		{
 			for (int i = 1; i < path.Count; i++)

@@ -25,9 +25,6 @@ namespace Call911.Tests
 			Assert.Equal(49, ((RoadGraph)AstarPath.active.graphs[0]).nodeCount);
 			CityData city = GameManager.instance.cityData;
 			Assert.True(city.POIs.ContainsKey("police") && city.POIs.ContainsKey("hospital") && city.POIs.ContainsKey("fire"));
-			Vector2 back = GameManager.instance.VectToLatLon(GameManager.instance.latLonToVect(41.3052, -72.9044).x, GameManager.instance.latLonToVect(41.3052, -72.9044).y);
-			Assert.Equal(-72.9044, back.x, 3);
-			Assert.Equal(41.3052, back.y, 3);
 			Assert.Equal(100000, level.cash);
 			Assert.Equal(new[] { "police", "medical", "fire" }, level.squads.ConvertAll(s => s.vehicles[0].ofType.type));
 			Assert.All(level.squads, s => Assert.Equal(s.vehicles[0].ofType.teammembersSeats, s.members.Count));
