@@ -2,6 +2,7 @@
 // translator (city search) answers.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Security;
 using System.Text;
@@ -49,6 +50,18 @@ namespace MapServer
                 sb.Append("<tag k=\"").Append(SecurityElement.Escape(t.Key)).Append("\" v=\"").Append(SecurityElement.Escape(t.Value)).Append("\"/>");
             sb.Append("</city>");
             return sb.ToString();
+        }
+
+        /// <summary>The squared distance in degrees from the point to the nearest node of its map (MaxValue when none).</summary>
+        public double DistanceTo(double lat, double lon)
+        {
+            double best = double.MaxValue;
+            using (XmlReader reader = XmlReader.Create(MapFile))
+                while (reader.ReadToFollowing("node"))
+                    if (reader.GetAttribute("lat") != null)
+                        best = Math.Min(best, Math.Pow(double.Parse(reader.GetAttribute("lat"), CultureInfo.InvariantCulture) - lat, 2)
+                            + Math.Pow(double.Parse(reader.GetAttribute("lon"), CultureInfo.InvariantCulture) - lon, 2));
+            return best;
         }
 
         public static List<City> LoadAll(string dataDir)
@@ -118,14 +131,15 @@ namespace MapServer
     /// <summary>
     /// The translator reply: the cities named so (any name tag, case-insensitive), else
     /// suggestions (error 1), else nothing found (error 0); error 2 when every city named so is
-    /// unplayable.
+    /// unplayable. Towns (place=town) only when towns is set.
     /// </summary>
     internal static class Translator
     {
         private const string Declaration = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
 
-        public static string Answer(List<City> cities, string cityname)
+        public static string Answer(List<City> cities, string cityname, bool towns)
         {
+            cities = cities.FindAll(c => towns || c.Tag("place") != "town");
             string wanted = cityname.Trim().ToLowerInvariant();
             if (wanted.Length == 0)
                 return Declaration + "<osm><error>0</error></osm>";

@@ -1,10 +1,11 @@
 // The plain stand-in of the game's map and content server.
 // A small HTTP/1.1 server on 127.0.0.1 that answers GET and HEAD from its data folder. It takes
 // absolute-form requests (as sent through an http_proxy setting) and answers by path, ignoring
-// the host. Storage paths are file paths under the data folder; /translator, /ip2 and /map are
-// computed from the cities it has.
+// the host. Storage paths are file paths under the data folder; /translator, /ip2, /map and
+// /MapServer5.3/locate are computed from the cities it has.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -212,12 +213,25 @@ namespace MapServer
             switch (path)
             {
                 case "/translator":
-                    return xml(Translator.Answer(cities, args.ContainsKey("cityname") ? args["cityname"] : ""));
+                    return xml(Translator.Answer(cities, args.ContainsKey("cityname") ? args["cityname"] : "", args.GetValueOrDefault("towns") == "yes"));
                 case "/ip2":
                     foreach (City c in cities)
                         if (c.Playable)
                             return xml("<?xml version=\"1.0\" encoding=\"UTF-8\"?><osm>" + c.ToXml() + "</osm>");
                     return notFound();
+                case "/MapServer5.3/locate":
+                    // the playable city whose map nodes lie nearest the point
+                    double lat, lon, best = double.MaxValue;
+                    City near = null;
+                    if (!double.TryParse(args.GetValueOrDefault("lat"), NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
+                        || !double.TryParse(args.GetValueOrDefault("lon"), NumberStyles.Float, CultureInfo.InvariantCulture, out lon))
+                        return notFound();
+                    foreach (City c in cities)
+                    {
+                        double d = c.Playable ? c.DistanceTo(lat, lon) : double.MaxValue;
+                        if (d < best) { best = d; near = c; }
+                    }
+                    return near == null ? notFound() : xml("<?xml version=\"1.0\" encoding=\"UTF-8\"?><osm>" + near.ToXml() + "</osm>");
                 case "/map":
                     string id = args.ContainsKey("cityID") ? args["cityID"] : "";
                     foreach (City c in cities)

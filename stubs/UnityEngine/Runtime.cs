@@ -100,7 +100,8 @@ namespace UnityEngine
         internal LocationInfo data;
         LocationServiceStatus m_status = LocationServiceStatus.Stopped;
         public bool isEnabledByUser => enabledByUser;
-        public LocationServiceStatus status => m_status;
+        /// <summary>Comes up (Running) once the user allows location after Start was asked, as a device's does.</summary>
+        public LocationServiceStatus status => m_status == LocationServiceStatus.Failed && enabledByUser ? LocationServiceStatus.Running : m_status;
         public LocationInfo lastData => data;
         public void Start() { m_status = enabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
         public void Stop() { m_status = LocationServiceStatus.Stopped; }

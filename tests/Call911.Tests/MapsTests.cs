@@ -46,6 +46,15 @@ namespace Call911.Tests
 			Play.Settle();
 			Assert.True(File.Exists(Data("Maps/61785451BCGsmall.png")));
 			Assert.Contains("Green Ford", MenuStartTests.CityTags());
+
+			MenuStartTests.StartMenu(); // the user allows location after the menu asked for it
+			EngineHost.SetLocation(true, 38.8951f, -77.0364f);
+			Click("Canvas/Tip/CloseTipButton");
+			Until(() => PopUp() != null);
+			Assert.Equal(LEManager.Get("popup.message.determinedCity").Replace("{1}", "Washington"), PopUp());
+			Click(Ok);
+			Play.Settle();
+			Assert.Equal(4, Directory.GetFiles(Data("Maps"), "158368533*").Length);
 		}
 
 		[Fact]
@@ -79,11 +88,13 @@ namespace Call911.Tests
 			Search("Stillwater Flats");
 			Assert.Equal(LEManager.Get("popup.message.unplayableCity"), PopUp());
 
-			Search("Nowhere");
+			Search("Pine Hollow");
 			Assert.Equal(LEManager.Get("popup.message.no_citiesSearchTowns"), PopUp());
 			Click(Ok);
 			Play.Settle();
 			Assert.True(Preferences.searchTowns && GameObject.Find("Canvas/FreeGameWindow/SearchTownsToggle").GetComponent<Toggle>().isOn);
+			Assert.Equal(4, Directory.GetFiles(Data("Maps"), "201447390*").Length);
+			Search("Nowhere");
 			Assert.Equal(LEManager.Get("popup.message.no_citiesFound"), PopUp());
 
 			MapDownloader.instance.StartCoroutine(MapDownloader.instance.parseXML(new StringReader("<osm><error>255</error></osm>"), "X", "reply"));
