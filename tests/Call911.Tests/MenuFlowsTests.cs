@@ -119,18 +119,29 @@ namespace Call911.Tests
 			Directory.CreateDirectory(Data("Maps"));
 			foreach (string file in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/158368533")))
 				File.Copy(file, Data("Maps/" + Path.GetFileName(file)));
-			Directory.CreateDirectory(Data("Career"));
-			File.WriteAllText(Data("Career/158368533.xml"), "<LevelData/>");
-			PlayerPrefs.SetString("lastCityID", "158368533");
-			PlayerPrefs.SetInt("isCareerMode", 1);
-			PlayerPrefs.SetInt("showTutorial", 0);
-			PlayerPrefs.SetInt("careerShort", 0);
-			PlayerPrefs.Save();
 			StartMenu();
-			Assert.Equal(LEManager.Get("Menu.button.continue"), Text("Canvas/MainMenu/ContinueButton/Text"));
-
+			Assert.Equal(LEManager.Get("Menu.button.startTutorial"), Text("Canvas/MainMenu/ContinueButton/Text"));
 			Do("click Canvas/MainMenu/ContinueButton");
-			AssertGameStarted("158368533", true);
+			AssertGameStarted("150921582", true);
+			Do("click UIRoot (Duty)/TopPanel/StartDutyButton");
+			GameManager.instance.endDuty();
+			Do("click UIRoot (Duty)/TopPanel/BackButton", "wait 1", "click Canvas/Tip/CloseTipButton", "click Canvas/MainMenu/FreeGameButton",
+				"hover Canvas/FreeGameWindow/FreeGame/CityList/Content/CityTag#2", "key Mouse0", "hover Canvas/FreeGameWindow/FreeGame/CityList/Content/CityTag#2");
+			AssertGameStarted("158368533", false);
+
+			// a restart
+			MenuStartTests.StartMenu();
+			Do("click Canvas/Tip/CloseTipButton");
+			Assert.Equal(LEManager.Get("Menu.button.continue"), Text("Canvas/MainMenu/ContinueButton/Text"));
+			Do("click Canvas/MainMenu/ContinueButton");
+			AssertGameStarted("158368533", false);
+			Do("click UIRoot (Duty)/TopPanel/BackButton", "wait 1", "click Canvas/Tip/CloseTipButton", "click Canvas/MainMenu/CareerButton",
+				"click Canvas/CareerModeWindow/LongButton", "click " + Pages + "City/Start");
+			AssertGameStarted("150921582", true);
+
+			MenuStartTests.StartMenu();
+			Do("click Canvas/Tip/CloseTipButton", "click Canvas/MainMenu/ContinueButton");
+			AssertGameStarted("150921582", true);
 			Assert.False(LevelData.careerShort);
 		}
 

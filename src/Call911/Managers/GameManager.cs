@@ -66,8 +66,22 @@ namespace Call911.Managers
 			(astar.graphs[0] as RoadGraph).cityData = cityData;
 			astar.Scan();
 			levelData = LevelData.Load();
+			rememberLevel();
 			gameEvents.OnPoliceSelect += selectPolice;
 			placeStations();
+		}
+
+		/// <summary>
+		/// The continue button of the menu starts this city again, in this mode, also after a restart.
+		/// </summary>
+		void rememberLevel()
+		{
+			Preferences.lastCityID = Preferences.cityID;
+			Preferences.isCareerMode = LevelData.careerMode;
+			PlayerPrefs.SetString("cityID", Preferences.cityID);
+			PlayerPrefs.SetString("lastCityID", Preferences.lastCityID);
+			PlayerPrefs.SetInt("isCareerMode", Preferences.isCareerMode ? 1 : 0);
+			PlayerPrefs.Save();
 		}
 
 		/// <summary>
@@ -357,6 +371,12 @@ namespace Call911.Managers
 			levelData.globalStatistics.addDuty(duty);
 			checkScenarioEnd();
 			levelData.SaveXML();
+			// The first duty played ends the tutorial.
+			if (Preferences.showTutorial) {
+				Preferences.showTutorial = false;
+				PlayerPrefs.SetInt("showTutorial", 0);
+				PlayerPrefs.Save();
+			}
 
 			GUIGameManager.instance.hideHUD();
 			topPanel.startDutyButton.gameObject.SetActive(true);
