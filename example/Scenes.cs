@@ -23,16 +23,8 @@ namespace Call911.Example
 		public static void Register()
 		{
 			EngineHost.RegisterScene("Menu", BuildMenu);
-			Application.logMessageReceived -= Log; // once, though tests register again
-			Application.logMessageReceived += Log;
 			EngineHost.RegisterScene("Game", GameScene.Build);
 		}
-
-		// the error mail: the run's last logs in the mail template
-		static readonly LoggerNotifications logs = new LoggerNotifications();
-		static void Log(string message, string stackTrace, LogType type) => logs.AddLog(type.ToString(), message, stackTrace);
-		static void EmailLogs() => SendMail.EmailUs(LEManager.Get("popup.message.report"), "support@studio.example", "Error report",
-			MailTemplates.errorLogMessage(logs.GetLastLogs()));
 
 		// objects that start inactive; switched off when the scene is complete
 		static readonly List<GameObject> hidden = new List<GameObject>();
@@ -137,7 +129,7 @@ namespace Call911.Example
 			foreach (GameObject prefab in new[] { CityTag(), Tag("LanguageButton"), Tag("DetectedCityTag"), BadgePanel(), CityPage() })
 				set.Prefabs.Add(new PrefabSetItem(EngineHost.MakePrefab(prefab)));
 
-			GameObject canvas = Root("Canvas", typeof(GUIMenuManager), typeof(TipManager), typeof(PopUpManager), typeof(RateUsComponent), typeof(ButtonActions));
+			GameObject canvas = Root("Canvas", typeof(GUIMenuManager), typeof(TipManager), typeof(PopUpManager), typeof(RateUsComponent), typeof(ButtonActions), typeof(ErrorMailComponent));
 			Transform c = canvas.transform;
 			GUIMenuManager gmm = canvas.GetComponent<GUIMenuManager>();
 			ButtonActions actions = canvas.GetComponent<ButtonActions>();
@@ -264,11 +256,7 @@ namespace Call911.Example
 			rate.rateUsButton = Btn(rate.alertPanel.transform, "RateButton", "rateus.rate");
 			rate.rateLaterButton = Btn(rate.alertPanel.transform, "LaterButton", "rateus.later");
 			rate.rateNeverButton = Btn(rate.alertPanel.transform, "NeverButton", "rateus.never");
-			// nothing in the code opens the rate-us popup or the error mail: buttons in the credits do
-			Button rateUs = Btn(gmm.creditsContainer.transform, "RateUsButton", "Menu.button.rateUs");
-			On(rateUs.onClick, new UnityAction<bool>(rate.popUp.SetActive), true);
-			On(rateUs.onClick, new UnityAction<bool>(rate.alertPanel.SetActive), true);
-			On(Btn(gmm.creditsContainer.transform, "ReportButton", "Menu.button.report").onClick, new UnityAction(EmailLogs));
+			On(Btn(gmm.creditsContainer.transform, "ReportButton", "Menu.button.report").onClick, new UnityAction(canvas.GetComponent<ErrorMailComponent>().sendErrorLog));
 
 			// developer console and the debugger overlay
 			GameObject console = Root("Console", typeof(ConsoleManager));

@@ -9,12 +9,24 @@ public class RateUsComponent : Singleton<RateUsComponent> {
 	public Button rateUsButton;
 	public Button rateLaterButton;
 	public Button rateNeverButton;
+
+	/// <summary>
+	/// Set when a duty ends; the menu loaded after it asks for a rating.
+	/// </summary>
+	public static bool dutyPlayed;
 	
 	protected override void InitializeSingleton()
 	{
 		this.rateUsButton.onClick.AddListener( rateUsButton_OnClick );
 		this.rateLaterButton.onClick.AddListener( rateLaterButton_OnClick );
 		this.rateNeverButton.onClick.AddListener( rateNeverButton_OnClick );
+	}
+
+	void Start()
+	{
+		if (dutyPlayed && PreferencesEdit.instance.isRateUsEnabled)
+			displayPopUp();
+		dutyPlayed = false;
 	}
 	
 	/// <summary>

@@ -65,6 +65,7 @@ namespace Call911.Tests
 			Preferences.cityID = null;
 			Preferences.lastCityID = null;
 			TipManager.lastTipId = 0;
+			RateUsComponent.dutyPlayed = false;
 			NotificationHelper.isError = false;
 			typeof(GUIMenuManager).GetField("checkip", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 			Scenes.Register();

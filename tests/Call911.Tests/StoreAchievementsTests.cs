@@ -107,26 +107,43 @@ namespace Call911.Tests
 			Assert.False(AchievementManager.instance.achievementsWindow.activeSelf);
 		}
 
+		/// <summary>A duty on the continue button's city, then Back to the menu.</summary>
+		static void Duty()
+		{
+			Click("Canvas/MainMenu/ContinueButton");
+			EngineHost.RunFor(1f);
+			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Call911.Managers.GameManager.instance.endDuty();
+			Click("UIRoot (Duty)/TopPanel/BackButton");
+			EngineHost.RunFor(1f);
+			Click("Canvas/Tip/CloseTipButton");
+		}
+
 		[Fact]
 		public void RateUsAndTheErrorMail()
 		{
 			StartMenu();
-			Click("Canvas/MainMenu/CreditsButton");
-			Click("Canvas/CreditsWindow/Credits/RateUsButton");
+			Assert.Null(GameObject.Find("Canvas/RateUs"));
+			Duty();
+			Click("Canvas/RateUs/AlertPanel/LaterButton");
+			Duty();
 			Click("Canvas/RateUs/AlertPanel/RateButton");
 			Assert.Contains(Logs(), l => l.StartsWith("Application.OpenURL: market://details?id="));
-			Click("Canvas/CreditsWindow/Credits/RateUsButton");
-			Click("Canvas/RateUs/AlertPanel/NeverButton");
-			Assert.Equal(0, PlayerPrefs.GetInt("isRateUsEnabled", 1));
+			StartMenu();
+			Duty();
 			Assert.Null(GameObject.Find("Canvas/RateUs"));
 
 			Debug.LogError("a fault to report");
+			Click("Canvas/MainMenu/CreditsButton");
+			Click("Canvas/CreditsWindow/Credits/ReportButton");
+			Click("Canvas/PopUp/AlertPanel/CancelButton");
+			Assert.DoesNotContain(Logs(), l => l.StartsWith("Application.OpenURL: mailto:"));
 			Click("Canvas/CreditsWindow/Credits/ReportButton");
 			Click("Canvas/PopUp/AlertPanel/OkButton");
 			string mail = Uri.UnescapeDataString(Logs().Last(l => l.StartsWith("Application.OpenURL: mailto:")));
 			Assert.StartsWith("Application.OpenURL: mailto:support@studio.example?subject=Error report&body=Please Enter", mail);
 			Assert.Contains("[Error]\na fault to report\n", mail);
-			Assert.Contains("Game version: 1.0", mail);
+			Assert.Contains("Game version: 1.0\n\nScreen mode: LANDSCAPE", mail);
 		}
 	}
 }

@@ -377,6 +377,7 @@ namespace Call911.Managers
 				PlayerPrefs.SetInt("showTutorial", 0);
 				PlayerPrefs.Save();
 			}
+			RateUsComponent.dutyPlayed = true;
 
 			GUIGameManager.instance.hideHUD();
 			topPanel.startDutyButton.gameObject.SetActive(true);
