@@ -20,6 +20,9 @@ namespace Call911.Example
 
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static double due;
+		static GameObject lastClicked;
+		static float lastClickTime;
+		static int clicks;
 
 		/// <summary>One frame, paced to real time, so the game's timeouts counted in game time keep
 		/// step with the network.</summary>
@@ -78,15 +81,22 @@ namespace Call911.Example
 						Show(shown, 0);
 					break;
 				case "click":
-					if (Find(arg) is GameObject clicked && !EngineHost.Click(clicked))
-						Out.WriteLine("nothing to click at " + arg);
+					if (Find(arg) is GameObject clicked)
+					{
+						// As the engine counts them: the same object again within the double-click time is one click more.
+						clicks = clicked == lastClicked && Time.unscaledTime - lastClickTime < 0.3f ? clicks + 1 : 1;
+						lastClicked = clicked;
+						lastClickTime = Time.unscaledTime;
+						if (!EngineHost.Click(clicked, clicks))
+							Out.WriteLine("nothing to click at " + arg);
+					}
 					break;
 				case "hover":
 					if (Find(arg) is GameObject hovered)
 						EngineHost.Hover(hovered);
 					break;
 				case "type":
-					string[] typed = arg.Split(new[] { ' ' }, 2);
+					string[] typed = Word(arg);
 					InputField field = Find(typed[0])?.GetComponent<InputField>();
 					if (field != null)
 						EngineHost.Type(field, typed.Length > 1 ? typed[1] : "");
@@ -103,8 +113,8 @@ namespace Call911.Example
 						Out.WriteLine("unknown key " + arg);
 					break;
 				case "drag":
-					string[] ends = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-					if (ends.Length == 2 && Find(ends[0]) is GameObject from && Find(ends[1]) is GameObject to)
+					string[] ends = Word(arg);
+					if (ends[1].Length > 0 && Find(ends[0]) is GameObject from && Find(Word(ends[1])[0]) is GameObject to)
 						EngineHost.Drag(from, to);
 					break;
 				case "wait":
@@ -126,6 +136,14 @@ namespace Call911.Example
 			}
 			Frame();
 			return !EngineHost.QuitRequested;
+		}
+
+		/// <summary>The first word of s (a path in double quotes may hold spaces) and the rest.</summary>
+		static string[] Word(string s)
+		{
+			bool quoted = s.StartsWith('"');
+			int end = quoted ? s.IndexOf('"', 1) : s.IndexOf(' ');
+			return end < 0 ? new[] { s.Trim('"'), "" } : new[] { s.Substring(quoted ? 1 : 0, end - (quoted ? 1 : 0)), s.Substring(end + 1).Trim() };
 		}
 
 		/// <summary>As GameObject.Find takes it; a part "Name#n" is the n-th active object of that name there.</summary>

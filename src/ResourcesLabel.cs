@@ -125,18 +125,18 @@ public class ResourcesLabel : MonoBehaviour {
     }
 
     /// <summary>
-    /// Equipment is removed before the member, and the row is destroyed last.
+    /// The member is removed before his equipment goes back (which rebuilds the rows without him),
+    /// and the row is destroyed last.
     /// </summary>
     void dismissTeamMember() {
-        Singleton<ManagmentManager>.instance.removeEquipmentsFromMember(gameLogicObject as TeamMember);
         removeTeamMember();
+        Singleton<ManagmentManager>.instance.removeEquipmentsFromMember(gameLogicObject as TeamMember);
         Destroy(gameObject);
     }
 
     void removeTeamMember() {
         for (int i = 0; i < Singleton<GameManager>.instance.levelData.unassignedPoliceman.Count; i++) {
-            // Matches on ofTypeId, so the first unassigned member sharing that type id is removed.
-            if (Singleton<GameManager>.instance.levelData.unassignedPoliceman[i].ofTypeId == gameLogicObject.ofTypeId) {
+            if (Singleton<GameManager>.instance.levelData.unassignedPoliceman[i] == gameLogicObject) {
                 Singleton<GameManager>.instance.levelData.unassignedPoliceman.RemoveAt(i);
                 break;
             }

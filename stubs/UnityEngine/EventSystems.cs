@@ -36,10 +36,18 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public GameObject pointerEnter { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
         public GameObject pointerDrag { get; set; }
         public bool dragging { get; set; }
         public int clickCount { get; set; } = 1;
         public InputButton button { get; set; }
+    }
+
+    /// <summary>The object under the pointer and the point of it hit (the host's target, at its position).</summary>
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+        public Vector3 worldPosition;
     }
 
     public enum EventTriggerType { PointerEnter = 0, PointerClick = 4 }

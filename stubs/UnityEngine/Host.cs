@@ -111,7 +111,8 @@ namespace UnityEngine
         }
 
         /// <summary>Begin drag, drag where it began, drag with the pointer moved by the target's offset from
-        /// the source, drop on the target (or its nearest parent handling drops), end drag.</summary>
+        /// the source, drop on the target (the pointer over it, at its position; or its nearest parent handling
+        /// drops), end drag.</summary>
         public static void Drag(GameObject source, GameObject target)
         {
             PointerEventData data = Pointer(source);
@@ -122,6 +123,7 @@ namespace UnityEngine
             Send<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
             Send<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
             data.pointerEnter = target;
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
             data.position += (Vector2)(target.transform.position - source.transform.position);
             Send<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
             Send<IDropHandler>(target, h => h.OnDrop(data));

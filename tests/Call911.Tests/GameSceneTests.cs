@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using Call911.GameLogic;
 using Call911.Managers;
+using Call911.Police;
 using LocalizationEditor;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,7 +52,7 @@ namespace Call911.Tests
 			LevelData level = StartGame().levelData;
 
 			Drag(Row("ShopPanel/Grid", 0), Find(M + "Resources"));
-			Assert.NotNull(PopUp());
+			Assert.Equal("Buy Patrol car for 10000$?", PopUp());
 			Answer("OK");
 			Assert.Equal(90000, level.cash);
 			Assert.Equal("90000$", Find(M + "CashButton/Text").GetComponent<Text>().text);
@@ -64,6 +66,52 @@ namespace Call911.Tests
 			Assert.Empty(level.unassignedVehicle);
 			Assert.Equal("ve_patrolcar", level.squads[3].vehicles[0].ofTypeId);
 			Assert.Equal(2, squad.GetComponentsInChildren<PolicemanSlotSquad>().Length);
+		}
+
+		[Fact]
+		public void InPolishTheBuyConfirmationNamesTheEquipmentAndItsPrice()
+		{
+			LEManager.CurrentLocSet = "pl-PL";
+			try
+			{
+				StartGame();
+				Drag(Row("EquipmentShopPanel/Grid", 1), Find(M + "Resources"));
+				Assert.Equal("Kupić: Pistolet za 1000$?", PopUp());
+			}
+			finally
+			{
+				LEManager.CurrentLocSet = "en-US";
+			}
+		}
+
+		[Fact]
+		public void ABoughtStationDroppedOnTheMapStandsAtTheNearestRoadPointAfterALoadTooAndIsAPoliceBase()
+		{
+			GameManager game = StartGame();
+			game.levelData.cash = 600000;
+			EngineHost.Click(Find(M + "InfrastructurePanel/Grid/ShopLabel/Buy"));
+			EngineHost.Frame();
+			WayNode corner = game.cityData.wayNodes.Last();
+			Vector3 at = game.latLonToVect(corner.lat, corner.lon);
+			GameObject spot = new GameObject("Spot");
+			spot.transform.position = at + new Vector3(2f, -2f, 0f);
+			Drag(Find("UIRoot (Assignment)/Canvas/InfraPanel/DragableTagInfrastructure"), spot);
+
+			Assert.Equal(100000, game.levelData.cash);
+			Assert.True(ManagmentManager.instance.gameObject.activeSelf);
+			Assert.False(ManagmentManager.instance.UIRootAssignment.gameObject.activeSelf);
+			Assert.Equal(at, game.infastructureList.Last().transform.position);
+			game.levelData.SaveXML();
+
+			game = StartGame();
+			Assert.Equal(at, game.infastructureList.Last().transform.position);
+			Assert.Equal("i_station", game.infastructureList.Last().infrastructure.ofTypeId);
+			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			EngineHost.Frame();
+			PoliceBase police = game.policeList.First(p => p.squad.vehicles[0].ofType.type == "police");
+			police.transform.position = at;
+			police.behaviour.stateOnsite.goToBase();
+			Assert.Equal(at, police.behaviour.currentOrder.getTargetPlace());
 		}
 
 		[Fact]

@@ -33,7 +33,8 @@ namespace Call911.GameLogic
 
 		/// <summary>
 		/// The bought building waits in getInfra for its place on the map (assignment screen), whose
-		/// return button takes it back (AssignmentManager.doNotBuyThis).
+		/// return button takes it back (AssignmentManager.doNotBuyThis); its tag in the InfraPanel
+		/// (the only one there) is dragged onto the map to place it.
 		/// </summary>
 		public override void buyThisType ()
 		{
@@ -42,6 +43,12 @@ namespace Call911.GameLogic
 			Singleton<ManagmentManager>.instance.getInfra = infra;
 			Singleton<ManagmentManager>.instance.UIRootAssignment.GetComponent<AssignmentManager> ().Show ();
 			Singleton<ManagmentManager>.instance.Hide ();
+			Transform panel = Singleton<ManagmentManager>.instance.UIRootAssignment.Find ("Canvas/InfraPanel");
+			foreach (DragableTagInfrastructure old in panel.GetComponentsInChildren<DragableTagInfrastructure> ())
+				UnityEngine.Object.Destroy (old.gameObject);
+			DragableTag tag = Singleton<ManagmentManager>.instance.CreateTag (infra);
+			tag.transform.SetParent (panel, false);
+			tag.myCanvas = panel.parent;
 		}
 
 		public override bool canSell ()

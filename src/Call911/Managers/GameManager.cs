@@ -71,18 +71,30 @@ namespace Call911.Managers
 		}
 
 		/// <summary>
-		/// The city's police stations, hospitals and fire stations on the map, the units' bases.
+		/// The city's police stations, hospitals and fire stations and the bought buildings on the map,
+		/// the units' bases.
 		/// </summary>
 		void placeStations()
 		{
 			foreach (string[] kind in new[] { new[] { "police", "i_station" }, new[] { "hospital", "i_hospital" }, new[] { "fire", "i_firestation" } }) {
 				foreach (MapPlace place in cityData.POIs.ContainsKey(kind[0]) ? cityData.POIs[kind[0]] : new List<MapPlace>()) {
-					ObjectBase station = PrefabsDatabase.instance.Spawn("ObjectBase").GetComponent<ObjectBase>();
-					station.infrastructure = new InfrastructureInst(GameContent.instance.getInfastructureTypeById(kind[1])) { mp = place };
-					station.transform.position = latLonToVect(place.lat, place.lon);
-					infastructureList.Add(station);
+					placeInfrastructure(new InfrastructureInst(GameContent.instance.getInfastructureTypeById(kind[1])) { mp = place });
 				}
 			}
+			// The buildings the player bought and placed.
+			levelData.infrastructure.FindAll(infra => infra.mp != null).ForEach(infra => placeInfrastructure(infra));
+		}
+
+		/// <summary>
+		/// The building on the map at its place, a base of the units of its homeFor type.
+		/// </summary>
+		public ObjectBase placeInfrastructure(InfrastructureInst infra)
+		{
+			ObjectBase station = PrefabsDatabase.instance.Spawn("ObjectBase").GetComponent<ObjectBase>();
+			station.infrastructure = infra;
+			station.transform.position = latLonToVect(infra.mp.lat, infra.mp.lon);
+			infastructureList.Add(station);
+			return station;
 		}
 
 		/// <summary>

@@ -122,15 +122,16 @@ namespace Call911.Managers
 		/// </summary>
 		public DragableTag CreateTag(GameLogicObject glo)
 		{
-			DragableTag tag = PrefabsDatabase.instance.Spawn(glo is InfrastructureType ? "DragableTagInfrastructure" : "DragableTag").GetComponent<DragableTag>();
+			InfrastructureType infraType = glo as InfrastructureType ?? (glo as InfrastructureInst)?.ofType;
+			DragableTag tag = PrefabsDatabase.instance.Spawn(infraType != null ? "DragableTagInfrastructure" : "DragableTag").GetComponent<DragableTag>();
 			tag.gameLogicObject = glo;
 			tag.myCanvas = Canvas;
 			PoliceVehicleType vehicleType = glo as PoliceVehicleType ?? (glo as PoliceVehicleInstance)?.ofType;
 			if (vehicleType != null) {
 				tag.GetComponent<Image>().color = UnitsColors.instance.getColor(vehicleType.type);
 				tag.SetIconSprite(vehicleType.iconSprite);
-			} else if (glo is InfrastructureType) {
-				tag.SetIconSprite((glo as InfrastructureType).icon);
+			} else if (infraType != null) {
+				tag.SetIconSprite(infraType.icon);
 			}
 			return tag;
 		}
