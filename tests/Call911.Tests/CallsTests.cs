@@ -10,9 +10,16 @@ using Xunit;
 
 namespace Call911.Tests
 {
-	/// <summary>Job G4: the shift's calls, answered in the report window, become reports on the map.</summary>
+	/// <summary>Job G4: the shift's calls, answered in the report window, become reports on the map; hung up before the
+	/// address, they had no reaction.</summary>
 	public class CallsTests : GameTest
 	{
+		public override void Dispose()
+		{
+			LevelData.careerMode = false;
+			base.Dispose();
+		}
+
 		static ScenarioConversations StartCalls() => StartGame(1f).levelData.scenarioConversations;
 
 		static void Load(ScenarioConversations calls)
@@ -49,6 +56,65 @@ namespace Call911.Tests
 
 			EngineHost.RunFor(2.5f);
 			Assert.Same(calls.conversations[1], GameManager.instance.newCallButton.conversation);
+		}
+
+		[Fact]
+		public void ACallHungUpBeforeTheAddressIsNoReactionAndOneRingingAtTheShiftsEndGoes()
+		{
+			ScenarioConversations calls = StartCalls();
+			GameManager game = GameManager.instance;
+			game.levelData.callTimesMin = game.levelData.callTimesMax = 2f;
+			PreferencesEdit.instance.dutyTimeDef = 5f;
+			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			EngineHost.RunFor(2f);
+			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
+			EngineHost.Frame();
+			EngineHost.Click(Find("UIRoot (Duty)/ReportWindow/Close"));
+			EngineHost.Frame();
+			Assert.Equal(ReportInstance.ResolveType.NOREACTION, calls.conversations[0].reportInstance.wayResolved);
+			Assert.Empty(game.reportList);
+
+			EngineHost.RunFor(2.5f);
+			Conversation ringing = game.newCallButton.conversation;
+			Assert.Same(calls.conversations[1], ringing);
+			EngineHost.RunFor(1f);
+			Assert.True(game.dutySummary.activeSelf);
+			Assert.Null(GameObject.Find("UIRoot (Duty)/NewCallButton"));
+			Assert.False(ringing.rolling);
+			Assert.Equal(ReportInstance.ResolveType.NOREACTION, ringing.reportInstance.wayResolved);
+
+			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			EngineHost.RunFor(2f);
+			Assert.NotNull(GameObject.Find("UIRoot (Duty)/NewCallButton"));
+			Assert.NotSame(ringing, game.newCallButton.conversation);
+		}
+
+		[Fact]
+		public void TheBigFireHungUpRingsAgainAndThenGoesOnTheMap()
+		{
+			LevelData.careerShort = false;
+			GameManager game = StartGame(1f, true);
+			game.levelData.scenarioEventid = "event_bigfire";
+			game.levelData.globalStatistics.dutiesDone = 2;
+			PreferencesEdit.instance.dutyTimeDef = 1000f;
+			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			game.setGameSpeed(10f);
+			EngineHost.RunFor(1.2f);
+			Conversation fire = game.newCallButton.conversation;
+			Assert.Equal("82a", fire.id);
+			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
+			EngineHost.Frame();
+			EngineHost.Click(Find("UIRoot (Duty)/ReportWindow/Close"));
+			EngineHost.RunFor(0.6f);
+
+			Assert.True(fire.rolling);
+			Assert.Same(fire, game.newCallButton.conversation);
+			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
+			EngineHost.Frame();
+			EngineHost.Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0).gameObject);
+			EngineHost.Frame();
+			Assert.Contains(fire.reportInstance.eventScene.reportBase, game.reportList);
+			Assert.Equal(ReportInstance.ResolveType.NONEYET, fire.reportInstance.wayResolved);
 		}
 
 		[Fact]

@@ -41,12 +41,13 @@ namespace Call911.Tests
 		static string State(PoliceBase unit) => unit.behaviour.getStateName();
 		static PoliceBase Unit(GameManager game, string service) => game.policeList.First(p => p.squad.vehicles[0].ofType.type == service);
 
-		/// <summary>A report of that type with the element on its scene, at the road corner far from the stations.</summary>
+		/// <summary>A report of that type with the element as its scene, at the road corner far from the stations.</summary>
 		static ReportBase Report(GameManager game, string type, Func<EventScene, EventElement> element)
 		{
 			ReportBase report = game.addReportByID(type);
 			WayNode corner = game.cityData.wayNodes.Last();
 			report.transform.position = game.latLonToVect(corner.lat, corner.lon);
+			report.reportInstance.eventScene.elements.Clear();
 			report.reportInstance.eventScene.addElement("s1", element(report.reportInstance.eventScene));
 			return report;
 		}

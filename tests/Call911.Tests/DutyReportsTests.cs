@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Call911.Tests
 {
-	/// <summary>Jobs G3 (the duty shift) and G5 (random reports), on the Game scene of a downloaded city.</summary>
+	/// <summary>Jobs G3 (the duty shift) and G5 (random reports and their scenes), on the Game scene of a downloaded city.</summary>
 	public class DutyReportsTests : GameTest
 	{
 		public override void Dispose()
@@ -144,6 +144,51 @@ namespace Call911.Tests
 			Assert.Equal(-15f, game.levelData.statistics.reputation);
 			Assert.Equal(new[] { reports[1], reports[2] }, game.reportList.Intersect(reports));
 			Assert.All(reports.Skip(1), r => Assert.Equal(0.1f, r.reportInstance.timeLeftToReact));
+		}
+
+		[Fact]
+		public void ARandomReportsSceneIsResolvedOnlyByTheRightUnitsWorkAndTheStuckUnitIsHeld()
+		{
+			GameManager game = StartDuty(1000f);
+			game.levelData.reportTimesMin = game.levelData.reportTimesMax = 10000;
+			game.setGameSpeed(10f);
+			PoliceBase Unit(string service) => game.policeList.First(p => p.squad.vehicles[0].ofType.type == service);
+			PoliceBase police = Unit("police"), ambulance = Unit("medical"), fire = Unit("fire");
+			ReportBase At(string type, PoliceBase unit) { ReportBase r = game.addReportByID(type); r.transform.position = unit.transform.position; return r; }
+			void Until(Func<bool> done) { for (int i = 0; i < 6000 && !done(); i++) EngineHost.Frame(); Assert.True(done()); }
+			Func<bool> Resolved(ReportBase r) => () => r.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED;
+
+			ReportBase twist = At("rep_twist", ambulance);
+			Assert.IsType<Injuried>(Assert.Single(twist.reportInstance.eventScene.elements.Values));
+			ambulance.GoToReport(twist);
+			Until(Resolved(twist));
+			Assert.Single(ambulance.injuriedInCar);
+
+			ReportBase fight = At("rep_fight", fire);
+			EventCriminal criminal = Assert.IsType<EventCriminal>(Assert.Single(fight.reportInstance.eventScene.elements.Values));
+			criminal.fightChance = criminal.runChance = 0f;
+			fire.GoToReport(fight);
+			Until(() => fight.reportInstance.eventScene.getSquads().Count > 0);
+			EngineHost.RunFor(3f);
+			Assert.Equal(ReportInstance.ResolveType.NONEYET, fight.reportInstance.wayResolved);
+			police.GoToReport(fight);
+			Until(Resolved(fight));
+			Assert.Same(criminal, Assert.Single(police.criminalsInCar));
+
+			ReportBase trash = At("rep_trashfire", fire);
+			fire.GoToReport(trash);
+			Until(Resolved(trash));
+			Assert.False(trash.reportInstance.eventScene.elements["s1"].isActive);
+
+			// The blizzard's unit stuck in the snow: held on site till a fire unit digs it out.
+			ReportBase block = At("rep_squadblock", police);
+			police.behaviour.GoToReport(block);
+			Until(() => police.behaviour.getStateName() == "ONSITE");
+			EngineHost.RunFor(3f);
+			police.GoToPoint(Vector3.zero);
+			Assert.Equal("ONSITE", police.behaviour.getStateName());
+			fire.GoToReport(block);
+			Until(Resolved(block));
 		}
 
 		[Fact]

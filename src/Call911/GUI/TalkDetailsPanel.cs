@@ -49,12 +49,12 @@ namespace Call911.GUI
 				}
 			}
 			if (asked)
-				conversation.rolling = false;
+				conversation.end();
 		}
 
 		void OnDisable() {
 			if (conversation != null) {
-				conversation.rolling = false;
+				conversation.end();
 				conversation.reportInstance.reportWindow = null;
 			}
 		}

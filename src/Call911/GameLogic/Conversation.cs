@@ -43,6 +43,15 @@ namespace Call911.GameLogic
 			}
 		}
 
+		/// <summary>
+		/// The call ends; hung up before its report was placed, its result is NOREACTION.
+		/// </summary>
+		public void end() {
+			rolling = false;
+			if (reportInstance.eventScene.reportBase == null)
+				reportInstance.wayResolved = ReportInstance.ResolveType.NOREACTION;
+		}
+
 		public ConversationElement getElementByID(string elementId) {
 			return elements.Find(e => e.id == elementId);
 		}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
 using UnityEngine;
 using Call911.GUI;
 using Call911.Managers;
@@ -47,6 +48,21 @@ namespace Call911.GameLogic
 			currentIcon = ofType.iconSprite;
 			eventScene = new EventScene();
 			eventScene.reportInstance = this;
+			if (ofType.scene != null)
+				foreach (XmlElement element in ofType.scene.ChildNodes)
+					eventScene.addElement(element.GetAttribute("id"), newElement(element.Name));
+		}
+
+		/// <summary>
+		/// An element of its type's scene, of the class a call's scene has for that tag
+		/// (ScenarioConversations.loadConversationNew); any other tag is a criminal.
+		/// </summary>
+		EventElement newElement(string tag) {
+			if (tag == "injured")
+				return new Injuried(eventScene, null);
+			if (tag == "fire" || tag == "tech")
+				return new FireJob(eventScene, tag == "tech");
+			return new EventCriminal(eventScene);
 		}
 
 		public string setAdress(string houseNo, string street) {

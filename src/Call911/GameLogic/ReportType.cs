@@ -6,7 +6,7 @@ namespace Call911.GameLogic
 {
 	/// <summary>
 	/// A kind of report; read from one child of reportTypes, whose attributes are named as the
-	/// fields (icon: sprite under Icons/Reports/).
+	/// fields (icon: sprite under Icons/Reports/) and whose scene child holds its scene.
 	/// </summary>
 	public class ReportType
 	{
@@ -35,6 +35,10 @@ namespace Call911.GameLogic
 		/// </summary>
 		public float timeToReact;
 		public Sprite iconSprite;
+		/// <summary>
+		/// The on-site scene of its reports, tagged as a call's scene; null for none.
+		/// </summary>
+		public XmlElement scene;
 
 		public ReportType() {
 		}
@@ -50,6 +54,7 @@ namespace Call911.GameLogic
 			visibility = float.Parse(e.GetAttribute("visibility"), CultureInfo.InvariantCulture);
 			timeToReact = float.Parse(e.GetAttribute("timeToReact"), CultureInfo.InvariantCulture);
 			iconSprite = Resources.Load<Sprite>("Icons/Reports/" + e.GetAttribute("icon"));
+			scene = e["scene"];
 		}
 	}
 }

@@ -133,10 +133,12 @@ namespace Call911.Managers
 		}
 
 		/// <summary>
-		/// The caller is located: the call's report goes on the map.
+		/// The caller is located: the call's report goes on the map, its result to come (a call rung
+		/// again after a hang-up had none).
 		/// </summary>
 		public void newCallAnswered(Conversation conversation)
 		{
+			conversation.reportInstance.wayResolved = ReportInstance.ResolveType.NONEYET;
 			addReportAtRandomPlace(conversation.reportInstance);
 		}
 
@@ -325,7 +327,8 @@ namespace Call911.Managers
 		}
 
 		/// <summary>
-		/// The units and the reports left go off the map; every squad's officer gains experience for
+		/// The call in progress ends (its button and the talk window go); the units and the reports
+		/// left go off the map; every squad's officer gains experience for
 		/// the reports resolved and is paid, as the duty pays for them; the injured recover; the
 		/// duty's statistics join the level's, a career level's end is checked, the level is saved,
 		/// and the summary shows over the management screen.
@@ -335,6 +338,10 @@ namespace Call911.Managers
 			dutyMode = false;
 			deploymentMode = false;
 			queuedReportsList.Clear();
+			newCallButton.gameObject.SetActive(false);
+			newCallButton.reportWindow.Hide();
+			if (newCallButton.conversation != null)
+				newCallButton.conversation.end();
 			foreach (ReportBase report in new List<ReportBase>(reportList))
 				DestroyReportBase(report);
 			foreach (PoliceBase police in policeList) {
