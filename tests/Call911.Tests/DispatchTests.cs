@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Call911.Behaviour;
 using Call911.Follower;
 using Call911.GameLogic;
@@ -147,6 +148,53 @@ namespace Call911.Tests
 			RunUntil(() => report.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED);
 			Assert.Single(police.criminalsInCar);
 			Assert.Equal("ONWAY", State(fire));
+		}
+
+		[Fact]
+		public void CallAllWaitsTillTheCallerIsLocatedAndACallsReportWinsOrLosesReputation()
+		{
+			GameManager game = StartDuty();
+			game.levelData.scenarioConversations.timeToNextCall = 10000f;
+			List<LogType> logged = new List<LogType>();
+			Application.LogCallback log = (message, stack, type) => logged.Add(type);
+			Application.logMessageReceived += log;
+			game.startCall("gen13", false);
+			Click("UIRoot (Duty)/NewCallButton");
+			Click("UIRoot (Duty)/ReportWindow/CallAll");
+			Application.logMessageReceived -= log;
+			Assert.DoesNotContain(LogType.Exception, logged);
+			Assert.All(game.policeList, p => Assert.Equal("PATROL", State(p)));
+
+			Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0));
+			Click("UIRoot (Duty)/ReportWindow/CallAll");
+			Assert.All(game.policeList, p => Assert.Equal("ONWAY", State(p)));
+			Text info = Find("UIRoot (Duty)/TopPanel/Info").GetComponent<Text>();
+			RunUntil(() => info.text.EndsWith(" 5"));
+
+			game.startCall("gen13", true);
+			Click("UIRoot (Duty)/NewCallButton");
+			Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0));
+			game.newCallButton.conversation.reportInstance.timeLeftToReact = 1f;
+			RunUntil(() => info.text.EndsWith(" 0"));
+		}
+
+		[Fact]
+		public void TheBombHurtsTheOfficersOnSiteWhoGoToTheHospitalAndAreSavedInjured()
+		{
+			GameManager game = StartDuty();
+			PoliceBase police = Unit(game, "police"), ambulance = Unit(game, "medical");
+			ReportBase report = Report(game, "rep_bombing_threat", scene => new FireJob(scene, true));
+			report.reportInstance.eventScene.addElement("t", new EventTimer(report.reportInstance.eventScene) { timeToResolve = 1f });
+			game.gameEvents.RaiseOnPoliceSelect(police);
+			game.gameEvents.RaiseOnReportSelected(report);
+
+			RunUntil(() => !police.gameObject.activeSelf);
+			Assert.Equal(2, report.reportInstance.eventScene.countType<Injuried>());
+			game.gameEvents.RaiseOnPoliceSelect(ambulance);
+			game.gameEvents.RaiseOnReportSelected(report);
+			RunUntil(() => game.levelData.statistics.injuriedInHospital == 2);
+			game.endDuty();
+			Assert.Equal(2, Regex.Matches(File.ReadAllText(Path.Combine(dir, "FreeGames", "150921582.xml")), "<healthPoints>40</healthPoints>").Count);
 		}
 
 		[Fact]

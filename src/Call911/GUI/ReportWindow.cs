@@ -10,11 +10,13 @@ namespace Call911.GUI
 		public TalkDetailsPanel talkDetailsPanel;
 
 		/// <summary>
-		/// The call-all button: every free unit goes to the report shown.
+		/// The call-all button: every free unit goes to the report shown; none while the caller is
+		/// still being located (no report on the map yet).
 		/// </summary>
 		public void callAll()
 		{
-			GameManager.instance.gameEvents.RaiseOnNewReport(GameManager.instance.DisplayedReport.eventScene.reportBase);
+			if (GameManager.instance.DisplayedReport != null)
+				GameManager.instance.gameEvents.RaiseOnNewReport(GameManager.instance.DisplayedReport.eventScene.reportBase);
 		}
 
 		public override void Hide()

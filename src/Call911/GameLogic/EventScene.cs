@@ -101,12 +101,13 @@ namespace Call911.GameLogic
 		}
 
 		/// <summary>
-		/// The bomb goes off: the camera shakes and every officer here is injured.
+		/// The bomb goes off: the camera shakes and every officer here loses 70 health points,
+		/// which leaves him injured (under the 50 a member needs to work) past the duty's recovery.
 		/// </summary>
 		public void executeBombEffect() {
 			CameraWork.instance.GetComponentInChildren<Animator>().Play("CamShake");
 			foreach (PoliceSquad squad in squads.ToArray())
-				squad.members.ToList().ForEach(member => member.notifyInjuried());
+				squad.members.ToList().ForEach(member => { member.fighter.healthPoints -= 70f; member.notifyInjuried(); });
 		}
 	}
 }

@@ -36,7 +36,12 @@ namespace Call911.GameLogic
 		public float timeToReact;
 		public Sprite iconSprite;
 
+		/// <summary>
+		/// A call's report type (ScenarioConversations): it counts for reputation as much as the
+		/// weightiest random report.
+		/// </summary>
 		public ReportType() {
+			opinionEffect = 5f;
 		}
 
 		public ReportType(XmlElement e) {
