@@ -40,7 +40,12 @@ namespace Call911.GameLogic
 		/// </summary>
 		public XmlElement scene;
 
+		/// <summary>
+		/// A call's report type (ScenarioConversations): it counts for reputation as much as the
+		/// weightiest random report.
+		/// </summary>
 		public ReportType() {
+			opinionEffect = 5f;
 		}
 
 		public ReportType(XmlElement e) {
