@@ -159,7 +159,7 @@ namespace Call911.Tests
 		[Fact]
 		public void PassingTheLastDutyUnlocksTheNextCityForTheMenu()
 		{
-			EndLevel(80f);
+			EndLevel(40f);
 			Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
 			Assert.True(ScenarioManager.canShowUnlockedCity);
 			Assert.Equal("150921582", Preferences.lastCityID);
@@ -169,7 +169,7 @@ namespace Call911.Tests
 		[Fact]
 		public void TooLowAReputationLosesTheCity()
 		{
-			EndLevel(79f);
+			EndLevel(39f);
 			Assert.True(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
 			Assert.False(ScenarioManager.canShowUnlockedCity);
 			Assert.Equal(LEManager.Get("popup.message.cityFailed"), PopUpManager.instance.message.text);
