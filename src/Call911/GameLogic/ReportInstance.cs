@@ -50,19 +50,7 @@ namespace Call911.GameLogic
 			eventScene.reportInstance = this;
 			if (ofType.scene != null)
 				foreach (XmlElement element in ofType.scene.ChildNodes)
-					eventScene.addElement(element.GetAttribute("id"), newElement(element.Name));
-		}
-
-		/// <summary>
-		/// An element of its type's scene, of the class a call's scene has for that tag
-		/// (ScenarioConversations.loadConversationNew); any other tag is a criminal.
-		/// </summary>
-		EventElement newElement(string tag) {
-			if (tag == "injured")
-				return new Injuried(eventScene, null);
-			if (tag == "fire" || tag == "tech")
-				return new FireJob(eventScene, tag == "tech");
-			return new EventCriminal(eventScene);
+					eventScene.addElement(element.GetAttribute("id"), ScenarioConversations.newElement(element.Name, eventScene));
 		}
 
 		public string setAdress(string houseNo, string street) {

@@ -466,56 +466,7 @@ namespace Call911.GameLogic
 
 				string type = elementXML.Name;
 
-				EventElement element = null;
-
-				if (type == "criminal" || type=="suspect")
-				{
-					element = new EventCriminal(scene);
-				}
-				else if (type == "injuried" || type=="injured")
-				{
-					element = new Injuried(scene,null);
-				}
-				else if (type == "fire" || type=="firework")
-				{
-					element = new FireJob(scene,false);
-				}
-				else if (type == "tech" || type=="work")
-				{
-					element = new FireJob(scene,true);
-				}
-				else if (type == "deco")
-				{
-					FireJob f=new FireJob(scene,true);
-					f.work = 0.0f;
-					element = f;
-				}
-				else if (type == "witness")
-				{
-					element =new EventCriminal(scene){typeName = LEManager.Get ("ee.witness")};
-				}
-				else if (type == "passerby")
-				{
-                    EventCriminal passerby = new EventCriminal(scene);
-                    passerby.typeName = LEManager.Get ("ee.passerby");
-                    passerby.timeToResolve = 0;
-                    element = passerby;
-				}
-				else if (type == "dead")
-				{
-					element = new EventDead(scene,null);
-				}
-				else if(type == "timer")
-				{
-					element = new EventTimer(scene);
-				}
-				else
-				{
-					// Unknown tags still load as a criminal, so one bad row does not break the
-					// whole call.
-					Debug.LogError("unknown type in XML: " + type);
-					element = new EventCriminal(scene);
-				}
+				EventElement element = newElement(type, scene);
 				string eprops = elementXML.GetAttribute ("elementProperties");
 				element.elementProperties = eprops;
 
@@ -546,6 +497,63 @@ namespace Call911.GameLogic
 			}
 			
 			return conversation;
+		}
+
+		/// <summary>
+		/// The element of a scene's tag (criminal, injured, fire, tech, ...); an unknown tag is a criminal.
+		/// </summary>
+		public static EventElement newElement(string type, EventScene scene) {
+			EventElement element = null;
+
+			if (type == "criminal" || type=="suspect")
+			{
+				element = new EventCriminal(scene);
+			}
+			else if (type == "injuried" || type=="injured")
+			{
+				element = new Injuried(scene,null);
+			}
+			else if (type == "fire" || type=="firework")
+			{
+				element = new FireJob(scene,false);
+			}
+			else if (type == "tech" || type=="work")
+			{
+				element = new FireJob(scene,true);
+			}
+			else if (type == "deco")
+			{
+				FireJob f=new FireJob(scene,true);
+				f.work = 0.0f;
+				element = f;
+			}
+			else if (type == "witness")
+			{
+				element =new EventCriminal(scene){typeName = LEManager.Get ("ee.witness")};
+			}
+			else if (type == "passerby")
+			{
+                    EventCriminal passerby = new EventCriminal(scene);
+                    passerby.typeName = LEManager.Get ("ee.passerby");
+                    passerby.timeToResolve = 0;
+                    element = passerby;
+			}
+			else if (type == "dead")
+			{
+				element = new EventDead(scene,null);
+			}
+			else if(type == "timer")
+			{
+				element = new EventTimer(scene);
+			}
+			else
+			{
+				// Unknown tags still load as a criminal, so one bad row does not break the
+				// whole call.
+				Debug.LogError("unknown type in XML: " + type);
+				element = new EventCriminal(scene);
+			}
+			return element;
 		}
 			
 		internal Conversation loadConversationByID(string id, List<string> deactivatedIDs=null, bool forcereload=false)
