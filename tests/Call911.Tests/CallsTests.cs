@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Call911.GameLogic;
 using Call911.Managers;
@@ -14,12 +13,6 @@ namespace Call911.Tests
 	/// address, they had no reaction.</summary>
 	public class CallsTests : GameTest
 	{
-		public override void Dispose()
-		{
-			LevelData.careerMode = false;
-			base.Dispose();
-		}
-
 		static ScenarioConversations StartCalls() => StartGame(1f).levelData.scenarioConversations;
 
 		static void Load(ScenarioConversations calls)
@@ -37,20 +30,17 @@ namespace Call911.Tests
 
 			Conversation call = calls.conversations[0];
 			Assert.True(GameManager.instance.isRollingConversation());
-			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
-			EngineHost.Frame();
+			Click("UIRoot (Duty)/NewCallButton");
 			Transform options = Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform;
 			Assert.Equal(2, options.childCount);
 			Assert.Equal(LEManager.Get("ReportPanel.Title.Locating"), Find("UIRoot (Duty)/ReportWindow/AddressPanel/Header").GetComponent<Text>().text);
-			EngineHost.Click(options.GetChild(0).gameObject);
-			EngineHost.Frame();
+			Click(options.GetChild(0));
 
 			ReportBase report = Assert.Single(GameManager.instance.reportList);
 			Assert.Same(call.reportInstance, report.reportInstance);
 			Assert.Contains(report.reportInstance.address.ToUpper(), Find("UIRoot (Duty)/ReportWindow/AddressPanel/Street").GetComponent<Text>().text);
 			Assert.Equal(1, Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.childCount);
-			EngineHost.Click(options.GetChild(0).gameObject);
-			EngineHost.Frame();
+			Click(options.GetChild(0));
 			Assert.Equal(0, options.childCount);
 			Assert.False(GameManager.instance.isRollingConversation());
 
@@ -67,10 +57,8 @@ namespace Call911.Tests
 			PreferencesEdit.instance.dutyTimeDef = 5f;
 			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
 			EngineHost.RunFor(2f);
-			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
-			EngineHost.Frame();
-			EngineHost.Click(Find("UIRoot (Duty)/ReportWindow/Close"));
-			EngineHost.Frame();
+			Click("UIRoot (Duty)/NewCallButton");
+			Click("UIRoot (Duty)/ReportWindow/Close");
 			Assert.Equal(ReportInstance.ResolveType.NOREACTION, calls.conversations[0].reportInstance.wayResolved);
 			Assert.Empty(game.reportList);
 
@@ -92,27 +80,18 @@ namespace Call911.Tests
 		[Fact]
 		public void TheBigFireHungUpRingsAgainAndThenGoesOnTheMap()
 		{
-			LevelData.careerShort = false;
-			GameManager game = StartGame(1f, true);
-			game.levelData.scenarioEventid = "event_bigfire";
-			game.levelData.globalStatistics.dutiesDone = 2;
-			PreferencesEdit.instance.dutyTimeDef = 1000f;
-			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
-			game.setGameSpeed(10f);
+			GameManager game = StartDuty("event_bigfire", 3);
 			EngineHost.RunFor(1.2f);
 			Conversation fire = game.newCallButton.conversation;
 			Assert.Equal("82a", fire.id);
-			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
-			EngineHost.Frame();
-			EngineHost.Click(Find("UIRoot (Duty)/ReportWindow/Close"));
+			Click("UIRoot (Duty)/NewCallButton");
+			Click("UIRoot (Duty)/ReportWindow/Close");
 			EngineHost.RunFor(0.6f);
 
 			Assert.True(fire.rolling);
 			Assert.Same(fire, game.newCallButton.conversation);
-			EngineHost.Click(Find("UIRoot (Duty)/NewCallButton"));
-			EngineHost.Frame();
-			EngineHost.Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0).gameObject);
-			EngineHost.Frame();
+			Click("UIRoot (Duty)/NewCallButton");
+			Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0));
 			Assert.Contains(fire.reportInstance.eventScene.reportBase, game.reportList);
 			Assert.Equal(ReportInstance.ResolveType.NONEYET, fire.reportInstance.wayResolved);
 		}

@@ -16,25 +16,9 @@ namespace Call911.Tests
 	{
 		public override void Dispose()
 		{
-			LevelData.careerMode = false;
 			ScenarioManager.canShowUnlockedCity = false;
 			Preferences.lastCityID = null;
 			base.Dispose();
-		}
-
-		// The career level of the first city (its base save) on that duty (counted from 1), with the
-		// event given, after the start duty button.
-		static GameManager StartDuty(string eventId, int duty)
-		{
-			LevelData.careerShort = false;
-			GameManager game = StartGame(1f, true);
-			game.levelData.scenarioEventid = eventId;
-			game.levelData.globalStatistics.dutiesDone = duty - 1;
-			PreferencesEdit.instance.dutyTimeDef = 1000f;
-			EngineHost.Click(GameObject.Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
-			EngineHost.Frame();
-			game.setGameSpeed(10f);
-			return game;
 		}
 
 		static string Sound() => ScenarioEventBehaviour.instance.GetComponent<AudioSource>().clip.name;
@@ -157,18 +141,15 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void PassingTheLastDutyUnlocksTheNextCityForTheMenu()
+		public void TheLastDutyUnlocksTheNextCityForTheMenuOrWithTooLowAReputationLosesIt()
 		{
 			EndLevel(40f);
 			Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
 			Assert.True(ScenarioManager.canShowUnlockedCity);
 			Assert.Equal("150921582", Preferences.lastCityID);
 			Assert.Contains("<locked>false</locked>", File.ReadAllText(Path.Combine(dir, "PlayerProfile.xml")).Split("158368533")[1]);
-		}
 
-		[Fact]
-		public void TooLowAReputationLosesTheCity()
-		{
+			ScenarioManager.canShowUnlockedCity = false;
 			EndLevel(39f);
 			Assert.True(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
 			Assert.False(ScenarioManager.canShowUnlockedCity);

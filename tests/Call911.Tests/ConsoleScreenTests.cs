@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Call911.GameLogic;
@@ -27,7 +26,6 @@ namespace Call911.Tests
 		}
 
 		static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }
-		static void Click(string path) { EngineHost.Click(GameObject.Find(path)); EngineHost.Frame(); }
 		static InputField Field => ConsoleManager.instance.inputField;
 
 		/// <summary>Types the line into the console and presses Return; gives the reply's last line.</summary>

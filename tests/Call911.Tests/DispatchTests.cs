@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Call911.Behaviour;
 using Call911.Follower;
 using Call911.GameLogic;
 using Call911.Managers;
@@ -29,18 +28,13 @@ namespace Call911.Tests
 
 		static GameManager StartDuty()
 		{
-			StartGame();
-			PreferencesEdit.instance.dutyTimeDef = 1000f;
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			GameManager game = StartDuty(1000f);
 			Click("UIRoot (Duty)/TimeControlPanel/Fast");
-			GameManager.instance.levelData.reportTimesMin = GameManager.instance.levelData.reportTimesMax = 10000;
-			return GameManager.instance;
+			game.levelData.reportTimesMin = game.levelData.reportTimesMax = 10000;
+			return game;
 		}
 
-		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.Frame(); }
-		static void Click(Component c) { EngineHost.Click(c.gameObject); EngineHost.Frame(); }
 		static string State(PoliceBase unit) => unit.behaviour.getStateName();
-		static PoliceBase Unit(GameManager game, string service) => game.policeList.First(p => p.squad.vehicles[0].ofType.type == service);
 
 		/// <summary>A report of that type with the element as its scene, at the road corner far from the stations.</summary>
 		static ReportBase Report(GameManager game, string type, Func<EventScene, EventElement> element)
@@ -54,19 +48,6 @@ namespace Call911.Tests
 		}
 
 		static ReportPanel Row(ReportBase report) => Find("UIRoot (Duty)/ReportsTab/Scroll/Container").GetComponentsInChildren<ReportPanel>().First(r => r.related == report);
-
-		/// <summary>Runs frames until the condition holds (at most the seconds given), recording the unit's positions.</summary>
-		static List<Vector3> RunUntil(Func<bool> done, PoliceBase unit = null, float seconds = 60f)
-		{
-			List<Vector3> track = new List<Vector3>();
-			for (int i = 0; i < seconds / Time.FrameStep && !done(); i++)
-			{
-				EngineHost.Frame();
-				if (unit != null) track.Add(unit.transform.position);
-			}
-			Assert.True(done());
-			return track;
-		}
 
 		[Fact]
 		public void ASelectedUnitDrivesTheRoadsToTheReportArrestsTheCriminalAndTakesHimToTheStation()

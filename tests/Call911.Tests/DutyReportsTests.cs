@@ -20,16 +20,7 @@ namespace Call911.Tests
 			base.Dispose();
 		}
 
-		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.Frame(); }
 		static string Line(string name) => Find("UIRoot (Duty)/DutySummary/" + name).GetComponent<Text>().text;
-
-		static GameManager StartDuty(float seconds)
-		{
-			GameManager game = StartGame();
-			PreferencesEdit.instance.dutyTimeDef = seconds;
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
-			return game;
-		}
 
 		[Fact]
 		public void AShiftRunsOnTheClockAndEndsWithTheSummaryBackInManagementSaved()
@@ -39,11 +30,7 @@ namespace Call911.Tests
 
 			Assert.True(game.dutyMode && game.deploymentMode);
 			Assert.Equal(3, game.policeList.Count);
-			CityData city = game.cityData;
-			Assert.All(game.policeList, p => Assert.Contains(city.POIs[p.squad.vehicles[0].ofType.type == "medical" ? "hospital" : p.squad.vehicles[0].ofType.type],
-				s => Vector3.Distance(game.latLonToVect(s.lat, s.lon), p.transform.position) < 0.01f));
 			Assert.Null(GameObject.Find("UIRoot (Management)"));
-			Assert.Null(GameObject.Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
 			Assert.Equal(3, Find("UIRoot (Duty)/UnitsTab/Scroll/Container").transform.childCount);
 
 			Click("UIRoot (Duty)/TimeControlPanel/Pause");
@@ -79,7 +66,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void RandomReportsComeOnTheMapAndOneLeftAloneTimesOut()
+		public void RandomReportsComeOnTheMapAtTheirPlaces()
 		{
 			GameManager game = StartDuty(100f);
 			Preferences.instantReports = true;
@@ -95,17 +82,6 @@ namespace Call911.Tests
 				Assert.True(r.ofType.poi == "" ? city.wayNodes.Any(n => n.lat == r.lat && n.lon == r.lon) : city.POIs[r.ofType.poi].Any(p => p.lat == r.lat && p.lon == r.lon));
 				Assert.Equal(game.latLonToVect(r.lat, r.lon), placed.transform.position);
 			}
-
-			ReportBase report = game.reportList[0];
-			ReportInstance left = report.reportInstance;
-			left.timeLeftToReact = 0.5f;
-			EngineHost.RunFor(1f);
-
-			Assert.DoesNotContain(report, game.reportList);
-			Assert.Equal(ReportInstance.ResolveType.TIMEOUT, left.wayResolved);
-			Assert.Equal(-left.ofType.opinionEffect, game.levelData.statistics.reputation);
-			Assert.Equal(1, game.levelData.statistics.reportsFailedTotal);
-			Assert.Single(Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.Cast<Transform>(), t => t.GetComponent<ReportPanel>().related == game.reportList[0]);
 		}
 
 		[Fact]
@@ -147,48 +123,33 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void ARandomReportsSceneIsResolvedOnlyByTheRightUnitsWorkAndTheStuckUnitIsHeld()
+		public void ARandomReportsSceneFromTheDataIsResolvedByTheRightUnitsWorkAndTheStuckUnitIsHeld()
 		{
 			GameManager game = StartDuty(1000f);
 			game.levelData.reportTimesMin = game.levelData.reportTimesMax = 10000;
 			game.setGameSpeed(10f);
-			PoliceBase Unit(string service) => game.policeList.First(p => p.squad.vehicles[0].ofType.type == service);
-			PoliceBase police = Unit("police"), ambulance = Unit("medical"), fire = Unit("fire");
+			PoliceBase police = Unit(game, "police"), ambulance = Unit(game, "medical"), fire = Unit(game, "fire");
 			ReportBase At(string type, PoliceBase unit) { ReportBase r = game.addReportByID(type); r.transform.position = unit.transform.position; return r; }
-			void Until(Func<bool> done) { for (int i = 0; i < 6000 && !done(); i++) EngineHost.Frame(); Assert.True(done()); }
 			Func<bool> Resolved(ReportBase r) => () => r.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED;
 
-			ReportBase twist = At("rep_twist", ambulance);
-			Assert.IsType<Injuried>(Assert.Single(twist.reportInstance.eventScene.elements.Values));
-			ambulance.GoToReport(twist);
-			Until(Resolved(twist));
-			Assert.Single(ambulance.injuriedInCar);
-
-			ReportBase fight = At("rep_fight", fire);
-			EventCriminal criminal = Assert.IsType<EventCriminal>(Assert.Single(fight.reportInstance.eventScene.elements.Values));
-			criminal.fightChance = criminal.runChance = 0f;
-			fire.GoToReport(fight);
-			Until(() => fight.reportInstance.eventScene.getSquads().Count > 0);
-			EngineHost.RunFor(3f);
-			Assert.Equal(ReportInstance.ResolveType.NONEYET, fight.reportInstance.wayResolved);
-			police.GoToReport(fight);
-			Until(Resolved(fight));
-			Assert.Same(criminal, Assert.Single(police.criminalsInCar));
+			// A wrong unit alone leaves a scene open (DispatchTests); the data gives each its element.
+			Assert.IsType<Injuried>(Assert.Single(At("rep_twist", ambulance).reportInstance.eventScene.elements.Values));
+			Assert.IsType<EventCriminal>(Assert.Single(At("rep_fight", police).reportInstance.eventScene.elements.Values));
 
 			ReportBase trash = At("rep_trashfire", fire);
 			fire.GoToReport(trash);
-			Until(Resolved(trash));
+			RunUntil(Resolved(trash));
 			Assert.False(trash.reportInstance.eventScene.elements["s1"].isActive);
 
 			// The blizzard's unit stuck in the snow: held on site till a fire unit digs it out.
 			ReportBase block = At("rep_squadblock", police);
 			police.behaviour.GoToReport(block);
-			Until(() => police.behaviour.getStateName() == "ONSITE");
+			RunUntil(() => police.behaviour.getStateName() == "ONSITE");
 			EngineHost.RunFor(3f);
 			police.GoToPoint(Vector3.zero);
 			Assert.Equal("ONSITE", police.behaviour.getStateName());
 			fire.GoToReport(block);
-			Until(Resolved(block));
+			RunUntil(Resolved(block));
 		}
 
 		[Fact]

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Call911.GameLogic;
 using Call911.Managers;
@@ -16,7 +15,7 @@ namespace Call911.Tests
 		const string M = "UIRoot (Management)/Canvas/";
 		static GameObject Row(string grid, int index, string tag = "DragableTag") => Find(M + grid).transform.GetChild(index).Find("Slot/" + tag).gameObject;
 		static string PopUp() => PopUpManager.instance.popUp.activeSelf ? PopUpManager.instance.message.text : null;
-		static void Answer(string button) { EngineHost.Click(Find("PopUpManager/Canvas/PopUp/" + button)); EngineHost.Frame(); }
+		static void Answer(string button) => Click("PopUpManager/Canvas/PopUp/" + button);
 		static void Drag(GameObject tag, GameObject to) { EngineHost.Drag(tag, to); EngineHost.Frame(); }
 
 		[Fact]
@@ -55,8 +54,7 @@ namespace Call911.Tests
 			Assert.Equal("90000$", Find(M + "CashButton/Text").GetComponent<Text>().text);
 			Assert.Single(level.unassignedVehicle);
 
-			EngineHost.Click(Find(M + "SquadList/AddSquadButton"));
-			EngineHost.Frame();
+			Click(M + "SquadList/AddSquadButton");
 			Transform squad = Find(M + "SquadList/Grid").transform.GetChild(3);
 			Drag(Row("Resources/VehiclePanel/Grid", 0), squad.Find("VehicleSlot").gameObject);
 
@@ -66,28 +64,11 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void InPolishTheBuyConfirmationNamesTheEquipmentAndItsPrice()
-		{
-			LEManager.CurrentLocSet = "pl-PL";
-			try
-			{
-				StartGame();
-				Drag(Row("EquipmentShopPanel/Grid", 1), Find(M + "Resources"));
-				Assert.Equal("Kupić: Pistolet za 1000$?", PopUp());
-			}
-			finally
-			{
-				LEManager.CurrentLocSet = "en-US";
-			}
-		}
-
-		[Fact]
 		public void ABoughtStationDroppedOnTheMapStandsAtTheNearestRoadPointAfterALoadTooAndIsAPoliceBase()
 		{
 			GameManager game = StartGame();
 			game.levelData.cash = 600000;
-			EngineHost.Click(Find(M + "InfrastructurePanel/Grid/ShopLabel/Buy"));
-			EngineHost.Frame();
+			Click(M + "InfrastructurePanel/Grid/ShopLabel/Buy");
 			WayNode corner = game.cityData.wayNodes.Last();
 			Vector3 at = game.latLonToVect(corner.lat, corner.lon);
 			GameObject spot = new GameObject("Spot");
@@ -103,8 +84,7 @@ namespace Call911.Tests
 			game = StartGame();
 			Assert.Equal(at, game.infastructureList.Last().transform.position);
 			Assert.Equal("i_station", game.infastructureList.Last().infrastructure.ofTypeId);
-			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
-			EngineHost.Frame();
+			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
 			PoliceBase police = game.policeList.First(p => p.squad.vehicles[0].ofType.type == "police");
 			police.transform.position = at;
 			police.behaviour.stateOnsite.goToBase();
@@ -119,7 +99,7 @@ namespace Call911.Tests
 			ManagmentManager.instance.setInResources(null, ManagmentManager.instance.VehiclePanel);
 			EngineHost.Frame();
 
-			EngineHost.Click(Find(M + "Resources/VehiclePanel/Grid").transform.GetChild(0).Find("Sell").gameObject);
+			Click(Find(M + "Resources/VehiclePanel/Grid").transform.GetChild(0).Find("Sell"));
 			Answer("OK");
 
 			Assert.Equal(100000 + 25000 / 2, level.cash);

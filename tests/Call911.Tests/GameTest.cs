@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Call911.Example;
 using Call911.GameLogic;
 using Call911.Managers;
+using Call911.Police;
 using UnityEngine;
+using Xunit;
 
 namespace Call911.Tests
 {
@@ -24,6 +28,7 @@ namespace Call911.Tests
 		public virtual void Dispose()
 		{
 			EngineHost.Reset();
+			LevelData.careerMode = false;
 			Directory.Delete(dir, true);
 		}
 
@@ -39,6 +44,45 @@ namespace Call911.Tests
 			return GameManager.instance;
 		}
 
+		/// <summary>The game started and its shift begun, that long.</summary>
+		protected static GameManager StartDuty(float seconds = 1000f)
+		{
+			GameManager game = StartGame();
+			PreferencesEdit.instance.dutyTimeDef = seconds;
+			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			return game;
+		}
+
+		// The career level of the first city (its base save) on that duty (counted from 1), with the
+		// event given, after the start duty button.
+		protected static GameManager StartDuty(string eventId, int duty)
+		{
+			LevelData.careerShort = false;
+			GameManager game = StartGame(1f, true);
+			game.levelData.scenarioEventid = eventId;
+			game.levelData.globalStatistics.dutiesDone = duty - 1;
+			PreferencesEdit.instance.dutyTimeDef = 1000f;
+			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			game.setGameSpeed(10f);
+			return game;
+		}
+
 		protected static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
+		protected static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.Frame(); }
+		protected static void Click(Component c) { EngineHost.Click(c.gameObject); EngineHost.Frame(); }
+		protected static PoliceBase Unit(GameManager game, string service) => game.policeList.First(p => p.squad.vehicles[0].ofType.type == service);
+
+		/// <summary>Runs frames until the condition holds (at most the seconds given), recording the unit's positions.</summary>
+		protected static List<Vector3> RunUntil(Func<bool> done, PoliceBase unit = null, float seconds = 200f)
+		{
+			List<Vector3> track = new List<Vector3>();
+			for (int i = 0; i < seconds / Time.FrameStep && !done(); i++)
+			{
+				EngineHost.Frame();
+				if (unit != null) track.Add(unit.transform.position);
+			}
+			Assert.True(done());
+			return track;
+		}
 	}
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using Call911.GameLogic;
 using Call911.Managers;
 using Call911.Report;
 using UnityEngine;
@@ -15,34 +13,16 @@ namespace Call911.Tests
 		/// <summary>A shift on hold: no report comes or goes by itself.</summary>
 		static GameManager StartDuty()
 		{
-			StartGame();
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
-			GameManager.instance.setGameSpeed(0f);
-			return GameManager.instance;
+			GameManager game = StartDuty(1000f);
+			game.setGameSpeed(0f);
+			return game;
 		}
 
 		/// <summary>Clicks, then lets a tab's slide end.</summary>
-		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.3f); }
+		static new void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.3f); }
 		static TabScrollController Tab(string name) => Find("UIRoot (Duty)/" + name).GetComponent<TabScrollController>();
 		static float Y(TabScrollController tab) => tab.GetComponent<RectTransform>().anchoredPosition.y;
 		static string[] Rows(TabScrollController tab) => tab.container.Cast<Transform>().Select(t => t.GetComponent<ReportPanel>().reportNo.text + " " + t.GetComponent<ReportPanel>().related.reportInstance.ofType.id).ToArray();
-
-		[Fact]
-		public void TheReportsTabListsTheShiftsReportsAndSlidesOpenByThem()
-		{
-			GameManager game = StartDuty();
-			game.addReportByID("rep_fight");
-			game.addReportByID("rep_pickpocket");
-			TabScrollController reports = Tab("ReportsTab");
-
-			Assert.Equal(new[] { "1 rep_fight", "2 rep_pickpocket" }, Rows(reports));
-			Click("UIRoot (Duty)/ReportsTab/Header/Button");
-
-			Assert.False(reports.hidden);
-			Assert.Equal(-600 + 2 * 80 + 50, Y(reports));
-			Assert.True(reports.clicker.interactable);
-			Assert.False(reports.scrollbar.activeSelf);
-		}
 
 		[Fact]
 		public void TimeControlsSetTheGameSpeedAndZoomStaysWithinItsLimits()
@@ -67,12 +47,15 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void ARemovedReportLeavesTheTabRenumberedAndTheLastOneClosesIt()
+		public void TheReportsTabListsTheShiftsReportsSlidesOpenByThemAndRenumbersAfterARemovalTillTheLastClosesIt()
 		{
 			GameManager game = StartDuty();
 			ReportBase[] added = new[] { "rep_fight", "rep_pickpocket", "rep_fight" }.Select(game.addReportByID).ToArray();
 			TabScrollController reports = Tab("ReportsTab");
+			Assert.Equal(new[] { "1 rep_fight", "2 rep_pickpocket", "3 rep_fight" }, Rows(reports));
 			Click("UIRoot (Duty)/ReportsTab/Header/Button");
+			Assert.False(reports.hidden || reports.scrollbar.activeSelf);
+			Assert.Equal(-600 + 3 * 80 + 50, Y(reports));
 
 			game.DestroyReportBase(added[1]);
 			EngineHost.Frame();

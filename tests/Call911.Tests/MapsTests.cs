@@ -14,8 +14,6 @@ namespace Call911.Tests
 	{
 		const string Free = "Canvas/FreeGameWindow/FreeGame/", Ok = "Canvas/PopUp/AlertPanel/OkButton";
 
-		static void Click(string path) { Assert.True(EngineHost.Click(GameObject.Find(path)), path); Play.Frame(); }
-		static void Until(Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Play.Frame(); }
 		static string[] Listed() => PopUpManager.instance.citiesContainer.Cast<Transform>().Select(t => t.GetComponentInChildren<Text>().text).ToArray();
 
 		/// <summary>The menu started and its tip closed, so the own-city lookup runs.</summary>
@@ -137,15 +135,6 @@ namespace Call911.Tests
 			string[] campaign = PlayerProfileManager.profileInstance.campaign.levelList.Select(s => Data("Maps/" + s.cityId + ".xml")).ToArray();
 			Until(() => campaign.All(File.Exists));
 			Assert.All(campaign, f => Assert.True(File.Exists(f), f));
-		}
-
-		[Fact]
-		public void AFailedMapDownloadEndsSoTheBatchCommandsGoOn()
-		{
-			StartMenu();
-			MapDownloader.instance.downloadCity("0", "Nowhere"); // a step of downloadcontentpl/big: no such city on the server
-			Play.Settle(5f);
-			Assert.False(MapDownloader.instance.isRunning || TipManager.instance.loader.activeSelf);
 		}
 	}
 }

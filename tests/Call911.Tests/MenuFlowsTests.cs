@@ -23,9 +23,6 @@ namespace Call911.Tests
 		}
 
 		static void Do(params string[] commands) { foreach (string c in commands) Play.Execute(c); }
-		static void Until(Func<bool> done, float seconds = 10f) { for (float t = 0; t < seconds && !done(); t += Time.FrameStep) Play.Frame(); }
-		static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("missing " + path);
-		static string Text(string path) => Find(path).GetComponent<Text>().text;
 
 		/// <summary>The menu started, its tip closed and the own-city offer declined.</summary>
 		static void StartMenu()
@@ -155,7 +152,7 @@ namespace Call911.Tests
 			StartMenu();
 			const string w = "Canvas/CanvasOverlay/OptionsWindow/";
 			Color active = new Color(0.29f, 0.067f, 0.086f);
-			Func<string, bool> marked = path => Find(w + path).GetComponent<Button>().colors.normalColor == active;
+			Func<string, bool> marked = path => GameObject.Find(w + path).GetComponent<Button>().colors.normalColor == active;
 			Do("click Canvas/MainMenu/OptionsButton");
 			Assert.Equal(new[] { true, false, false, false, true, false }, Array.ConvertAll(new[] { "Difficulty/Level1", "Difficulty/Level2",
 				"Difficulty/Level3", "Scale/SMALL", "Scale/MEDIUM", "Scale/BIG" }, p => marked(p)));

@@ -6,6 +6,7 @@ using Call911.Example;
 using Call911.Managers;
 using LocalizationEditor;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Call911.Tests
@@ -47,6 +48,9 @@ namespace Call911.Tests
 			Directory.Delete(dir, true);
 		}
 
+		protected static void Click(string path) { Assert.True(EngineHost.Click(GameObject.Find(path)), path); Play.Frame(); }
+		protected static void Until(Func<bool> done, float seconds = 20f) { for (float t = 0; t < seconds && !done(); t += Time.FrameStep) Play.Frame(); }
+		protected static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
 		protected static string PopUp() => PopUpManager.instance.alertPanel.activeSelf ? PopUpManager.instance.message.text : null;
 	}
 

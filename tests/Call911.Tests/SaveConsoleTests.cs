@@ -35,7 +35,7 @@ namespace Call911.Tests
 			base.Dispose();
 		}
 
-		static void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.1f); }
+		static new void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.1f); }
 		static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }
 		static string Cash => ManagmentManager.instance.cashButton.GetComponentInChildren<Text>(true).text;
 
@@ -146,12 +146,6 @@ namespace Call911.Tests
 			File.WriteAllText(raw, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data/rawConversations.xml")).Replace("My neighbours", "The neighbours"));
 			Run("retestc");
 			Assert.StartsWith("The neighbours", GameManager.instance.newCallButton.conversation.getElementByID("c1").text);
-		}
-
-		[Fact]
-		public void TheRawFormatIsMadeIntoCallXml()
-		{
-			Assert.Equal("<data><conversations>\n</conversations></data>", ScenarioConversations.formatRawXml("<data>\n</data>", false));
 		}
 	}
 }

@@ -33,10 +33,8 @@ namespace Call911.Tests
 		void Logged(string message, string stackTrace, LogType type) { lock (logs) logs.Add(message); }
 		string[] Logs() { lock (logs) return logs.ToArray(); }
 
-		static void Click(string path) { Assert.True(EngineHost.Click(GameObject.Find(path)), path); Play.Frame(); }
 		static Toggle Toggle(string product) => GameObject.Find(Store + product + "/ActiveToggle").GetComponent<Toggle>();
 		static void StartMenu() { MenuStartTests.StartMenu(); Click("Canvas/Tip/CloseTipButton"); }
-		static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
 
 		[Fact]
 		public void StoreShowsTheListedPricesAndStaysUnpaidWhateverTheSettingsSay()
