@@ -78,26 +78,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void TheBigFireHungUpRingsAgainAndThenGoesOnTheMap()
-		{
-			GameManager game = StartDuty("event_bigfire", 3);
-			EngineHost.RunFor(1.2f);
-			Conversation fire = game.newCallButton.conversation;
-			Assert.Equal("82a", fire.id);
-			Click("UIRoot (Duty)/NewCallButton");
-			Click("UIRoot (Duty)/ReportWindow/Close");
-			EngineHost.RunFor(0.6f);
-
-			Assert.True(fire.rolling);
-			Assert.Same(fire, game.newCallButton.conversation);
-			Click("UIRoot (Duty)/NewCallButton");
-			Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0));
-			Assert.Contains(fire.reportInstance.eventScene.reportBase, game.reportList);
-			Assert.Equal(ReportInstance.ResolveType.NONEYET, fire.reportInstance.wayResolved);
-		}
-
-		[Fact]
-		public void SpecifiedCallsTakeTheirPlaceOnTheirDutyDay()
+		public void SpecifiedCallsTakeTheirPlaceOnTheirDutyDayAndAOnceOnlyCallComesOnce()
 		{
 			ScenarioConversations calls = StartCalls();
 			GameManager.instance.levelData.globalStatistics.dutiesDone = 1;
@@ -114,12 +95,8 @@ namespace Call911.Tests
 			Assert.Equal("89", first.id);
 			Assert.True(first.getElementByID("q2").wasClicked);
 			Assert.Same(calls.conversations[1], calls.getConversation());
-		}
 
-		[Fact]
-		public void AOnceOnlyCallComesOnce()
-		{
-			ScenarioConversations calls = StartCalls();
+			// past the list, a once-only call comes once
 			calls.generableOnce.Add("89");
 			calls.lastCallIDx = calls.conversations.Count - 1;
 

@@ -76,13 +76,17 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void TheBigFireSpreadsFromTheFireworksUntilFireTrucksCome()
+		public void TheBigFireHungUpRingsAgainAndSpreadsFromTheFireworksUntilFireTrucksCome()
 		{
 			GameManager game = StartDuty("event_bigfire", 3);
 			EngineHost.RunFor(1.1f);
 			Assert.Equal("fireworks_start", Sound());
 			Conversation fire = game.newCallButton.conversation;
 			Assert.Equal("82a", fire.id);
+			Click("UIRoot (Duty)/NewCallButton");
+			Click("UIRoot (Duty)/ReportWindow/Close");
+			EngineHost.RunFor(0.6f);
+			Assert.Same(fire, game.newCallButton.conversation); // hung up, it rings again
 			game.newCallAnswered(fire);
 			game.finishReport(fire.reportInstance.eventScene.reportBase, ReportInstance.ResolveType.RESOLVED);
 			game.startCall("det1firework", false);

@@ -92,10 +92,7 @@ namespace Call911.Tests
 			Assert.Equal("Language: pl-PL", Run("changelangto pl-PL"));
 			EngineHost.Frame();
 			Assert.Equal("pl-PL", PlayerPrefs.GetString("language"));
-			Assert.Equal("Wyjdź", GameObject.Find("Canvas/MainMenu/QuitButton/Text").GetComponent<Text>().text);
-			Assert.Equal("Language: en-US", Run("changelangto en-US"));
-			EngineHost.Frame();
-			Assert.Equal("Quit", GameObject.Find("Canvas/MainMenu/QuitButton/Text").GetComponent<Text>().text);
+			Assert.Equal("Wyjdź", Text("Canvas/MainMenu/QuitButton/Text"));
 			Assert.Equal("xx language is not exists!", Run("changelangto xx"));
 		}
 

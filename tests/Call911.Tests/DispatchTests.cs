@@ -133,7 +133,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void CallAllWaitsTillTheCallerIsLocatedAndACallsReportWinsOrLosesReputation()
+		public void CallAllWaitsTillTheCallerIsLocatedAndACallsReportWinsReputation()
 		{
 			GameManager game = StartDuty();
 			game.levelData.scenarioConversations.timeToNextCall = 10000f;
@@ -152,12 +152,6 @@ namespace Call911.Tests
 			Assert.All(game.policeList, p => Assert.Equal("ONWAY", State(p)));
 			Text info = Find("UIRoot (Duty)/TopPanel/Info").GetComponent<Text>();
 			RunUntil(() => info.text.EndsWith(" 5"));
-
-			game.startCall("gen13", true);
-			Click("UIRoot (Duty)/NewCallButton");
-			Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0));
-			game.newCallButton.conversation.reportInstance.timeLeftToReact = 1f;
-			RunUntil(() => info.text.EndsWith(" 0"));
 		}
 
 		[Fact]

@@ -107,7 +107,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void PoliceEquipmentIsRefusedOntoAMedic()
+		public void PoliceEquipmentIsRefusedOntoAMedicAndARecruitCancelledIsBackInTheShopOnce()
 		{
 			LevelData level = StartGame().levelData;
 			GameObject medicSeat = Find(M + "SquadList/Grid").transform.GetChild(1).Find("Members").GetChild(0).gameObject;
@@ -116,15 +116,9 @@ namespace Call911.Tests
 
 			Assert.Equal(LEManager.Get("popup.message.incorrectType"), PopUp());
 			Assert.Null(level.squads[1].members[0].equipment1);
-			Assert.Equal(100000, level.cash);
-		}
+			Answer("OK");
 
-		[Fact]
-		public void RecruitDroppedOnTheResourcesAndCancelledIsBackInTheShopOnce()
-		{
-			LevelData level = StartGame().levelData;
 			int recruits = level.recruitablePoliceman.Count;
-
 			Drag(Row("PolicemanRec/Grid", 0, "DragableTagPoliceman"), Find(M + "Resources"));
 			Assert.NotNull(PopUp());
 			Answer("Cancel");

@@ -47,7 +47,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void TheReportsTabListsTheShiftsReportsSlidesOpenByThemAndRenumbersAfterARemovalTillTheLastClosesIt()
+		public void TheReportsTabListsTheShiftsReportsSlidesOpenByThemRenumbersAfterARemovalStaysShutEmptyAndClosesForTheUnitsTab()
 		{
 			GameManager game = StartDuty();
 			ReportBase[] added = new[] { "rep_fight", "rep_pickpocket", "rep_fight" }.Select(game.addReportByID).ToArray();
@@ -69,16 +69,12 @@ namespace Call911.Tests
 			Assert.True(reports.hidden);
 			Assert.Equal(-600, Y(reports));
 			Assert.True(reports.clicker.interactable);
-		}
-
-		[Fact]
-		public void OpeningOneTabClosesTheOtherAndAnEmptyTabStaysShut()
-		{
-			GameManager game = StartDuty();
-			TabScrollController reports = Tab("ReportsTab"), units = Tab("UnitsTab");
 			Click("UIRoot (Duty)/ReportsTab/Header/Button");
 			Assert.True(reports.hidden);
 			Assert.Equal(-600, Y(reports));
+
+			// opening one tab closes the other
+			TabScrollController units = Tab("UnitsTab");
 
 			game.addReportByID("rep_fight");
 			Click("UIRoot (Duty)/ReportsTab/Header/Button");

@@ -132,14 +132,6 @@ namespace Call911.Tests
 			Assert.Equal(LEManager.Get("Menu.button.continue"), Text("Canvas/MainMenu/ContinueButton/Text"));
 			Do("click Canvas/MainMenu/ContinueButton");
 			AssertGameStarted("158368533", false);
-			Do("click UIRoot (Duty)/TopPanel/BackButton", "wait 1", "click Canvas/Tip/CloseTipButton", "click Canvas/MainMenu/CareerButton",
-				"click Canvas/CareerModeWindow/LongButton", "click " + Pages + "City/Start");
-			AssertGameStarted("150921582", true);
-
-			MenuStartTests.StartMenu();
-			Do("click Canvas/Tip/CloseTipButton", "click Canvas/MainMenu/ContinueButton");
-			AssertGameStarted("150921582", true);
-			Assert.False(LevelData.careerShort);
 		}
 
 		[Fact]

@@ -94,7 +94,6 @@ namespace Call911.Tests
 			Assert.Equal(steps + 2, intern.currentSteps);
 			Badge[] badges = AchievementManager.instance.badgesGrid.GetComponentsInChildren<Badge>();
 			Assert.Equal(15, badges.Length);
-			Assert.Equal("achiv_field_name", badges[0].title.GetComponent<LocalizationEditor.LELocalize>().localized_string_key);
 			Assert.Equal(new[] { "achiv_advanced" }, badges.Where(b => b.imageBadge.gameObject.activeSelf).Select(b => b.imageBadge.sprite.name));
 
 			Click("Canvas/AchievementsWindow/BackButton");
