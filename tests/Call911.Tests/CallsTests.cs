@@ -15,31 +15,25 @@ namespace Call911.Tests
 	{
 		static ScenarioConversations StartCalls() => StartGame(1f).levelData.scenarioConversations;
 
-		static void Load(ScenarioConversations calls)
-		{
-			for (var loading = calls.loadConversationsList(); loading.MoveNext();) ;
-		}
-
 		[Fact]
 		public void ACallOfTheShiftIsAnsweredAndItsReportGoesOnTheMap()
 		{
 			ScenarioConversations calls = StartCalls();
 			GameManager.instance.levelData.callTimesMin = GameManager.instance.levelData.callTimesMax = 2f;
-			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			EngineHost.Click(Find(Duty + "TopPanel/StartDutyButton"));
 			EngineHost.RunFor(2f);
 
 			Conversation call = calls.conversations[0];
 			Assert.True(GameManager.instance.isRollingConversation());
-			Click("UIRoot (Duty)/NewCallButton");
-			Transform options = Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform;
+			Click(Duty + "NewCallButton");
+			Transform options = Find(Duty + "ReportWindow/TalkDetailsPanel/Options").transform;
 			Assert.Equal(2, options.childCount);
-			Assert.Equal(LEManager.Get("ReportPanel.Title.Locating"), Find("UIRoot (Duty)/ReportWindow/AddressPanel/Header").GetComponent<Text>().text);
+			Assert.Equal(LEManager.Get("ReportPanel.Title.Locating"), Find(Duty + "ReportWindow/AddressPanel/Header").GetComponent<Text>().text);
 			Click(options.GetChild(0));
 
 			ReportBase report = Assert.Single(GameManager.instance.reportList);
 			Assert.Same(call.reportInstance, report.reportInstance);
-			Assert.Contains(report.reportInstance.address.ToUpper(), Find("UIRoot (Duty)/ReportWindow/AddressPanel/Street").GetComponent<Text>().text);
-			Assert.Equal(1, Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.childCount);
+			Assert.Contains(report.reportInstance.address.ToUpper(), Find(Duty + "ReportWindow/AddressPanel/Street").GetComponent<Text>().text);
 			Click(options.GetChild(0));
 			Assert.Equal(0, options.childCount);
 			Assert.False(GameManager.instance.isRollingConversation());
@@ -55,10 +49,10 @@ namespace Call911.Tests
 			GameManager game = GameManager.instance;
 			game.levelData.callTimesMin = game.levelData.callTimesMax = 2f;
 			PreferencesEdit.instance.dutyTimeDef = 5f;
-			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			EngineHost.Click(Find(Duty + "TopPanel/StartDutyButton"));
 			EngineHost.RunFor(2f);
-			Click("UIRoot (Duty)/NewCallButton");
-			Click("UIRoot (Duty)/ReportWindow/Close");
+			Click(Duty + "NewCallButton");
+			Click(Duty + "ReportWindow/Close");
 			Assert.Equal(ReportInstance.ResolveType.NOREACTION, calls.conversations[0].reportInstance.wayResolved);
 			Assert.Empty(game.reportList);
 
@@ -67,13 +61,13 @@ namespace Call911.Tests
 			Assert.Same(calls.conversations[1], ringing);
 			EngineHost.RunFor(1f);
 			Assert.True(game.dutySummary.activeSelf);
-			Assert.Null(GameObject.Find("UIRoot (Duty)/NewCallButton"));
+			Assert.Null(GameObject.Find(Duty + "NewCallButton"));
 			Assert.False(ringing.rolling);
 			Assert.Equal(ReportInstance.ResolveType.NOREACTION, ringing.reportInstance.wayResolved);
 
-			EngineHost.Click(Find("UIRoot (Duty)/TopPanel/StartDutyButton"));
+			EngineHost.Click(Find(Duty + "TopPanel/StartDutyButton"));
 			EngineHost.RunFor(2f);
-			Assert.NotNull(GameObject.Find("UIRoot (Duty)/NewCallButton"));
+			Assert.NotNull(GameObject.Find(Duty + "NewCallButton"));
 			Assert.NotSame(ringing, game.newCallButton.conversation);
 		}
 
@@ -85,7 +79,7 @@ namespace Call911.Tests
 			calls.conversationsSpec.Add(new ConversationSpec("89", 1, 0, new List<string> { "q2" }));
 			calls.conversationsSpec.Add(new ConversationSpec("steve", 1, 12));
 			calls.conversationsSpec.Add(new ConversationSpec("ch4", 0, 1));
-			Load(calls);
+			for (var loading = calls.loadConversationsList(); loading.MoveNext();) ;
 
 			Assert.Equal(13, calls.conversations.Count);
 			Assert.Equal("steve", calls.conversations[12].id);

@@ -83,8 +83,8 @@ namespace Call911.Tests
 			Assert.Equal("fireworks_start", Sound());
 			Conversation fire = game.newCallButton.conversation;
 			Assert.Equal("82a", fire.id);
-			Click("UIRoot (Duty)/NewCallButton");
-			Click("UIRoot (Duty)/ReportWindow/Close");
+			Click(Duty + "NewCallButton");
+			Click(Duty + "ReportWindow/Close");
 			EngineHost.RunFor(0.6f);
 			Assert.Same(fire, game.newCallButton.conversation); // hung up, it rings again
 			game.newCallAnswered(fire);

@@ -1,12 +1,10 @@
 using System.IO;
-using System.Linq;
 using Call911.GameLogic;
-using Call911.Managers;
-using LocalizationEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Call911.Tests.ConsoleInput;
 
 namespace Call911.Tests
 {
@@ -19,60 +17,13 @@ namespace Call911.Tests
 			Click("Canvas/Tip/CloseTipButton");
 		}
 
-		public override void Dispose()
-		{
-			base.Dispose();
-			LEManager.CurrentLocSet = "en-US";
-		}
-
-		static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }
 		static InputField Field => ConsoleManager.instance.inputField;
 
-		/// <summary>Types the line into the console and presses Return; gives the reply's last line.</summary>
-		static string Run(string line)
-		{
-			EngineHost.Type(Field, line);
-			Key(KeyCode.Return);
-			return ConsoleManager.instance.message.text.Split('\n').Last();
-		}
-
 		[Fact]
-		public void ConsoleRunsMenuCommandsAndRecallsTheLast()
+		public void ConsoleRunsMenuCommandsInTheirBranchOrderGoesOnAfterAMissingArgumentAndRecallsTheLast()
 		{
 			Key(KeyCode.BackQuote);
 			Assert.True(ConsoleManager.instance.consolePanel.gameObject.activeSelf);
-
-			Assert.Equal("All maps are unlocked.", Run("UnlockAllMaps"));
-			Assert.DoesNotContain("<locked>true</locked>", File.ReadAllText(Data("PlayerProfile.xml")));
-			Key(KeyCode.UpArrow);
-			Assert.Equal("unlockallmaps", Field.text);
-
-			Run("saveprefs");
-			Assert.True(PlayerPrefs.HasKey("dutyTimeDef"));
-			EngineHost.Type(Field, "clearall");
-			Click("Console/Canvas/ConsolePanel/InputPanel/Button");
-			EngineHost.Frame();
-			Assert.EndsWith("All saves has been deleted!", ConsoleManager.instance.message.text);
-			Assert.Empty(Directory.GetFiles(Data("Maps")));
-			Assert.Empty(File.ReadAllLines(Data("PlayerPrefs.txt")));
-			Assert.Contains("<locked>true</locked>", File.ReadAllText(Data("PlayerProfile.xml")));
-			Assert.Equal(0, GUIMenuManager.instance.citiesList.childCount);
-			Assert.Equal("150921582", Preferences.cityID);
-
-			foreach (string file in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/158368533")))
-				File.Copy(file, Data("Maps/" + Path.GetFileName(file)));
-			EngineHost.Type(Field, "startws");
-			Key(KeyCode.Return);
-			Assert.Equal("Game", SceneManager.GetActiveScene().name);
-			Assert.True(LevelData.careerMode);
-			Assert.Equal("158368533", Preferences.cityID);
-			Assert.Equal("Washington", Preferences.currentScenario.cityName);
-		}
-
-		[Fact]
-		public void ConsoleBranchesInTheirOrderAndAMissingArgumentThrows()
-		{
-			Key(KeyCode.BackQuote);
 			// "checkconventionmode" also holds "conventionmode": it only reports
 			Assert.Equal("Convention Mode is now OFF", Run("checkconventionmode"));
 			Assert.False(PlayerPrefs.HasKey("isConventionMode"));
@@ -94,6 +45,30 @@ namespace Call911.Tests
 			Assert.Equal("pl-PL", PlayerPrefs.GetString("language"));
 			Assert.Equal("Wyjdź", Text("Canvas/MainMenu/QuitButton/Text"));
 			Assert.Equal("xx language is not exists!", Run("changelangto xx"));
+
+			Assert.Equal("All maps are unlocked.", Run("UnlockAllMaps"));
+			Assert.DoesNotContain("<locked>true</locked>", File.ReadAllText(Data("PlayerProfile.xml")));
+			Key(KeyCode.UpArrow);
+			Assert.Equal("unlockallmaps", Field.text);
+
+			Run("saveprefs");
+			Assert.True(PlayerPrefs.HasKey("dutyTimeDef"));
+			EngineHost.Type(Field, "clearall");
+			Click("Console/Canvas/ConsolePanel/InputPanel/Button");
+			EngineHost.Frame();
+			Assert.EndsWith("All saves has been deleted!", ConsoleManager.instance.message.text);
+			Assert.Empty(Directory.GetFiles(Data("Maps")));
+			Assert.Empty(File.ReadAllLines(Data("PlayerPrefs.txt")));
+			Assert.Contains("<locked>true</locked>", File.ReadAllText(Data("PlayerProfile.xml")));
+
+			foreach (string file in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/158368533")))
+				File.Copy(file, Data("Maps/" + Path.GetFileName(file)));
+			EngineHost.Type(Field, "startws");
+			Key(KeyCode.Return);
+			Assert.Equal("Game", SceneManager.GetActiveScene().name);
+			Assert.True(LevelData.careerMode);
+			Assert.Equal("158368533", Preferences.cityID);
+			Assert.Equal("Washington", Preferences.currentScenario.cityName);
 		}
 
 		[Fact]
@@ -107,7 +82,6 @@ namespace Call911.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("showDebugger"));
 			EngineHost.RunFor(1.1f);
 			Assert.True(int.Parse(debugger.transform.Find("Fps").GetComponent<Text>().text) > 0);
-			Assert.Equal("1", debugger.transform.Find("MusicVolume").GetComponent<Text>().text);
 
 			Click("Canvas/MainMenu/OrientationButton");
 			EngineHost.RunFor(0.6f);

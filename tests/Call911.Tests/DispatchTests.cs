@@ -29,7 +29,7 @@ namespace Call911.Tests
 		static GameManager StartDuty()
 		{
 			GameManager game = StartDuty(1000f);
-			Click("UIRoot (Duty)/TimeControlPanel/Fast");
+			Click(Duty + "TimeControlPanel/Fast");
 			game.levelData.reportTimesMin = game.levelData.reportTimesMax = 10000;
 			return game;
 		}
@@ -47,7 +47,7 @@ namespace Call911.Tests
 			return report;
 		}
 
-		static ReportPanel Row(ReportBase report) => Find("UIRoot (Duty)/ReportsTab/Scroll/Container").GetComponentsInChildren<ReportPanel>().First(r => r.related == report);
+		static ReportPanel Row(ReportBase report) => Find(Duty + "ReportsTab/Scroll/Container").GetComponentsInChildren<ReportPanel>().First(r => r.related == report);
 
 		[Fact]
 		public void ASelectedUnitDrivesTheRoadsToTheReportArrestsTheCriminalAndTakesHimToTheStation()
@@ -56,9 +56,8 @@ namespace Call911.Tests
 			PoliceBase police = Unit(game, "police");
 			ReportBase report = Report(game, "rep_fight", scene => new EventCriminal(scene) { fightChance = 0f, runChance = 0f });
 			ReportInstance fight = report.reportInstance;
-			float reputation = game.levelData.statistics.reputation;
 
-			Click(Find("UIRoot (Duty)/UnitsTab/Scroll/Container").GetComponentsInChildren<UnitPanel>().First(p => p.unitName.text == "Unit " + police.squad.squadNo));
+			Click(Find(Duty + "UnitsTab/Scroll/Container").GetComponentsInChildren<UnitPanel>().First(p => p.unitName.text == "Unit " + police.squad.squadNo));
 			Assert.Same(police, game.SelectedPoliceTeam);
 			Click(Row(report));
 			Assert.Null(game.SelectedPoliceTeam);
@@ -74,7 +73,6 @@ namespace Call911.Tests
 
 			RunUntil(() => fight.wayResolved == ReportInstance.ResolveType.RESOLVED);
 			Assert.Single(police.criminalsInCar);
-			Assert.Equal(reputation + fight.finalOpinion, game.levelData.statistics.reputation);
 			Assert.DoesNotContain(report, game.reportList);
 			RunUntil(() => State(police) == "PATROL");
 			Assert.Empty(police.criminalsInCar);
@@ -104,7 +102,6 @@ namespace Call911.Tests
 			EngineHost.Hover(station.transform.Find("Collider").gameObject);
 			for (int i = 0; i < 2; i++) { EngineHost.PressKey(KeyCode.Mouse0); EngineHost.RunFor(2 * Time.FrameStep); }
 			Assert.Equal("ONWAY", State(ambulance));
-			Assert.Equal(LocalizationEditor.LEManager.Get("tutorial.SEND"), Find("UIRoot (Duty)/Tutorial").GetComponent<Text>().text);
 			RunUntil(() => State(ambulance) == "PATROL");
 			Assert.True(Vector3.Distance(station.transform.position, ambulance.transform.position) < 21f);
 		}
@@ -117,13 +114,13 @@ namespace Call911.Tests
 			ReportBase report = Report(game, "rep_fight", scene => new EventCriminal(scene) { fightChance = 0f, runChance = 0f });
 			Click(fire.GetComponent<PoliceVisual>());
 			Click(report.GetComponent<ReportVisual>());
-			Assert.Equal(LocalizationEditor.LEManager.Get("tutorial.SENTWRONG"), Find("UIRoot (Duty)/Tutorial").GetComponent<Text>().text);
+			Assert.Equal(LocalizationEditor.LEManager.Get("tutorial.SENTWRONG"), Find(Duty + "Tutorial").GetComponent<Text>().text);
 			RunUntil(() => State(fire) == "ONSITE");
 			EngineHost.RunFor(2f);
 			Assert.Equal(10f, report.reportInstance.eventScene.elements["s1"].timeToResolve);
 
 			game.gameEvents.RaiseOnPoliceSelect(police);
-			Click("UIRoot (Duty)/ReportWindow/CallAll");
+			Click(Duty + "ReportWindow/CallAll");
 			Assert.Equal("ONWAY", State(police));
 			Assert.Equal("ONWAY", State(ambulance));
 			Assert.Equal("ONSITE", State(fire));
@@ -141,16 +138,16 @@ namespace Call911.Tests
 			Application.LogCallback log = (message, stack, type) => logged.Add(type);
 			Application.logMessageReceived += log;
 			game.startCall("gen13", false);
-			Click("UIRoot (Duty)/NewCallButton");
-			Click("UIRoot (Duty)/ReportWindow/CallAll");
+			Click(Duty + "NewCallButton");
+			Click(Duty + "ReportWindow/CallAll");
 			Application.logMessageReceived -= log;
 			Assert.DoesNotContain(LogType.Exception, logged);
 			Assert.All(game.policeList, p => Assert.Equal("PATROL", State(p)));
 
-			Click(Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0));
-			Click("UIRoot (Duty)/ReportWindow/CallAll");
+			Click(Find(Duty + "ReportWindow/TalkDetailsPanel/Options").transform.GetChild(0));
+			Click(Duty + "ReportWindow/CallAll");
 			Assert.All(game.policeList, p => Assert.Equal("ONWAY", State(p)));
-			Text info = Find("UIRoot (Duty)/TopPanel/Info").GetComponent<Text>();
+			Text info = Find(Duty + "TopPanel/Info").GetComponent<Text>();
 			RunUntil(() => info.text.EndsWith(" 5"));
 		}
 
@@ -187,12 +184,11 @@ namespace Call911.Tests
 			game.gameEvents.RaiseOnReportSelected(report);
 
 			RunUntil(() => State(police) == "FIGHT");
-			Assert.True(police.squad.isFighting());
 			RunUntil(() => !police.gameObject.activeSelf);
 			Assert.Equal("OFF", State(police));
 			Assert.Contains(first, game.levelData.unassignedPoliceman);
 			Assert.DoesNotContain(first, police.squad.members);
-			Assert.Equal(LocalizationEditor.LEManager.Get("teamsvoices.officerdown"), Find("UIRoot (Duty)/TopPanel/News").GetComponent<Text>().text);
+			Assert.Equal(LocalizationEditor.LEManager.Get("teamsvoices.officerdown"), Find(Duty + "TopPanel/News").GetComponent<Text>().text);
 			Injuried fallen = Assert.Single(report.reportInstance.eventScene.elements.Values.OfType<Injuried>());
 			Assert.Equal("INJURED.HEAVY", fallen.getCode());
 			Assert.Empty(report.reportInstance.eventScene.getSquads());

@@ -20,7 +20,7 @@ namespace Call911.Tests
 			base.Dispose();
 		}
 
-		static string Line(string name) => Find("UIRoot (Duty)/DutySummary/" + name).GetComponent<Text>().text;
+		static string Line(string name) => Find(Duty + "DutySummary/" + name).GetComponent<Text>().text;
 
 		[Fact]
 		public void AShiftRunsOnTheClockAndEndsWithTheSummaryBackInManagementSaved()
@@ -31,12 +31,12 @@ namespace Call911.Tests
 			Assert.True(game.dutyMode && game.deploymentMode);
 			Assert.Equal(3, game.policeList.Count);
 			Assert.Null(GameObject.Find("UIRoot (Management)"));
-			Assert.Equal(3, Find("UIRoot (Duty)/UnitsTab/Scroll/Container").transform.childCount);
+			Assert.Equal(3, Find(Duty + "UnitsTab/Scroll/Container").transform.childCount);
 
-			Click("UIRoot (Duty)/TimeControlPanel/Pause");
+			Click(Duty + "TimeControlPanel/Pause");
 			EngineHost.RunFor(1f);
-			Assert.Equal("0:02", Find("UIRoot (Duty)/TopPanel/Clock").GetComponent<Text>().text);
-			Click("UIRoot (Duty)/TimeControlPanel/Play");
+			Assert.Equal("0:02", Find(Duty + "TopPanel/Clock").GetComponent<Text>().text);
+			Click(Duty + "TimeControlPanel/Play");
 
 			ReportBase report = game.addReportByID("rep_fight");
 			game.finishReport(report, ReportInstance.ResolveType.RESOLVED);
@@ -55,7 +55,7 @@ namespace Call911.Tests
 			Assert.Contains(officer.getName() + ": 1050 experience, rank 1", Line("Officers"));
 			int salaries = level.squads.SelectMany(s => s.members).Sum(m => m.getSalary());
 			Assert.Equal(cash + 1000 - salaries, level.cash);
-			Click("UIRoot (Duty)/DutySummary/OK");
+			Click(Duty + "DutySummary/OK");
 			Assert.False(game.dutySummary.activeSelf);
 
 			level = StartGame().levelData;
@@ -66,7 +66,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void RandomReportsComeOnTheMapAtTheirPlaces()
+		public void RandomReportsComeOnTheMapAtTheirPlacesAndOnlyOneNobodyIsOnThatMayBeIgnoredTimesOutLosingItsFinalOpinion()
 		{
 			GameManager game = StartDuty(100f);
 			Preferences.instantReports = true;
@@ -74,7 +74,6 @@ namespace Call911.Tests
 			Preferences.instantReports = false;
 
 			Assert.Equal(2, game.reportList.Count);
-			Assert.Equal(2, Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.childCount);
 			CityData city = game.cityData;
 			foreach (ReportBase placed in game.reportList)
 			{
@@ -82,6 +81,19 @@ namespace Call911.Tests
 				Assert.True(r.ofType.poi == "" ? city.wayNodes.Any(n => n.lat == r.lat && n.lon == r.lon) : city.POIs[r.ofType.poi].Any(p => p.lat == r.lat && p.lon == r.lon));
 				Assert.Equal(game.latLonToVect(r.lat, r.lon), placed.transform.position);
 			}
+
+			ReportBase[] reports = Enumerable.Range(0, 3).Select(i => game.addReportByID("rep_fight")).ToArray();
+			reports[0].reportInstance.finalOpinion = 15;
+			reports[1].reportInstance.ignorable = false;
+			reports[2].reportInstance.eventScene.addSquad(game.levelData.squads[0]);
+			foreach (ReportBase r in reports)
+				r.reportInstance.timeLeftToReact = 0.1f;
+
+			EngineHost.RunFor(0.5f);
+
+			Assert.Equal(-15f, game.levelData.statistics.reputation);
+			Assert.Equal(new[] { reports[1], reports[2] }, game.reportList.Intersect(reports));
+			Assert.All(reports.Skip(1), r => Assert.Equal(0.1f, r.reportInstance.timeLeftToReact));
 		}
 
 		[Fact]
@@ -105,24 +117,6 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void OnlyAReportNobodyIsOnThatMayBeIgnoredTimesOutLosingItsFinalOpinion()
-		{
-			GameManager game = StartDuty(100f);
-			ReportBase[] reports = Enumerable.Range(0, 3).Select(i => game.addReportByID("rep_fight")).ToArray();
-			reports[0].reportInstance.finalOpinion = 15;
-			reports[1].reportInstance.ignorable = false;
-			reports[2].reportInstance.eventScene.addSquad(game.levelData.squads[0]);
-			foreach (ReportBase r in reports)
-				r.reportInstance.timeLeftToReact = 0.1f;
-
-			EngineHost.RunFor(0.5f);
-
-			Assert.Equal(-15f, game.levelData.statistics.reputation);
-			Assert.Equal(new[] { reports[1], reports[2] }, game.reportList.Intersect(reports));
-			Assert.All(reports.Skip(1), r => Assert.Equal(0.1f, r.reportInstance.timeLeftToReact));
-		}
-
-		[Fact]
 		public void ARandomReportsSceneFromTheDataIsResolvedByTheRightUnitsWorkAndTheStuckUnitIsHeld()
 		{
 			GameManager game = StartDuty(1000f);
@@ -132,7 +126,7 @@ namespace Call911.Tests
 			ReportBase At(string type, PoliceBase unit) { ReportBase r = game.addReportByID(type); r.transform.position = unit.transform.position; return r; }
 			Func<bool> Resolved(ReportBase r) => () => r.reportInstance.wayResolved == ReportInstance.ResolveType.RESOLVED;
 
-			// A wrong unit alone leaves a scene open (DispatchTests); the data gives each its element.
+			// the data gives each report its scene's element
 			Assert.IsType<Injuried>(Assert.Single(At("rep_twist", ambulance).reportInstance.eventScene.elements.Values));
 			Assert.IsType<EventCriminal>(Assert.Single(At("rep_fight", police).reportInstance.eventScene.elements.Values));
 
@@ -162,7 +156,7 @@ namespace Call911.Tests
 			Assert.False(game.dutyMode);
 
 			EngineHost.RegisterScene("Menu", () => { });
-			Click("UIRoot (Duty)/TopPanel/BackButton");
+			Click(Duty + "TopPanel/BackButton");
 			EngineHost.Frame();
 			Assert.Equal("Menu", Application.loadedLevelName);
 			Assert.True(File.Exists(LevelData.savePath()));

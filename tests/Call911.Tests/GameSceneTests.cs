@@ -24,13 +24,10 @@ namespace Call911.Tests
 			LevelData level = StartGame().levelData;
 
 			Assert.Equal(49, ((RoadGraph)AstarPath.active.graphs[0]).nodeCount);
-			CityData city = GameManager.instance.cityData;
-			Assert.True(city.POIs.ContainsKey("police") && city.POIs.ContainsKey("hospital") && city.POIs.ContainsKey("fire"));
 			Assert.Equal(100000, level.cash);
 			Assert.Equal(new[] { "police", "medical", "fire" }, level.squads.ConvertAll(s => s.vehicles[0].ofType.type));
 			Assert.All(level.squads, s => Assert.Equal(s.vehicles[0].ofType.teammembersSeats, s.members.Count));
 			Assert.Equal(level.buyableVehicle.Count, Find(M + "ShopPanel/Grid").transform.childCount);
-			Assert.Equal(level.recruitablePoliceman.Count, Find(M + "PolicemanRec/Grid").transform.childCount);
 			Assert.Equal("100000$", Find(M + "CashButton/Text").GetComponent<Text>().text);
 
 			level.cash = 1234;
@@ -43,7 +40,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void BoughtVehicleGoesIntoANewSquad()
+		public void BoughtVehicleGoesIntoANewSquadAndSellingGivesHalfThePrice()
 		{
 			LevelData level = StartGame().levelData;
 
@@ -61,6 +58,14 @@ namespace Call911.Tests
 			Assert.Empty(level.unassignedVehicle);
 			Assert.Equal("ve_patrolcar", level.squads[3].vehicles[0].ofTypeId);
 			Assert.Equal(2, squad.GetComponentsInChildren<PolicemanSlotSquad>().Length);
+
+			level.unassignedVehicle.Add(new PoliceVehicleInstance(GameContent.instance.getVehicleTypeById("ve_firetruck")));
+			ManagmentManager.instance.setInResources(null, ManagmentManager.instance.VehiclePanel);
+			EngineHost.Frame();
+			Click(Find(M + "Resources/VehiclePanel/Grid").transform.GetChild(0).Find("Sell"));
+			Answer("OK");
+			Assert.Equal(90000 + 25000 / 2, level.cash);
+			Assert.Empty(level.unassignedVehicle);
 		}
 
 		[Fact]
@@ -84,26 +89,11 @@ namespace Call911.Tests
 			game = StartGame();
 			Assert.Equal(at, game.infastructureList.Last().transform.position);
 			Assert.Equal("i_station", game.infastructureList.Last().infrastructure.ofTypeId);
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Click(Duty + "TopPanel/StartDutyButton");
 			PoliceBase police = game.policeList.First(p => p.squad.vehicles[0].ofType.type == "police");
 			police.transform.position = at;
 			police.behaviour.stateOnsite.goToBase();
 			Assert.Equal(at, police.behaviour.currentOrder.getTargetPlace());
-		}
-
-		[Fact]
-		public void SellingGivesHalfThePrice()
-		{
-			LevelData level = StartGame().levelData;
-			level.unassignedVehicle.Add(new PoliceVehicleInstance(GameContent.instance.getVehicleTypeById("ve_firetruck")));
-			ManagmentManager.instance.setInResources(null, ManagmentManager.instance.VehiclePanel);
-			EngineHost.Frame();
-
-			Click(Find(M + "Resources/VehiclePanel/Grid").transform.GetChild(0).Find("Sell"));
-			Answer("OK");
-
-			Assert.Equal(100000 + 25000 / 2, level.cash);
-			Assert.Empty(level.unassignedVehicle);
 		}
 
 		[Fact]

@@ -15,6 +15,7 @@ namespace Call911.Tests
 	/// city's map in Maps/, the engine reset and the folder deleted at the end.</summary>
 	public abstract class GameTest : IDisposable
 	{
+		protected const string Duty = "UIRoot (Duty)/";
 		protected readonly string dir = Path.Combine(Path.GetTempPath(), "call911-game-" + Guid.NewGuid().ToString("N"));
 
 		protected GameTest()
@@ -49,12 +50,11 @@ namespace Call911.Tests
 		{
 			GameManager game = StartGame();
 			PreferencesEdit.instance.dutyTimeDef = seconds;
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Click(Duty + "TopPanel/StartDutyButton");
 			return game;
 		}
 
-		// The career level of the first city (its base save) on that duty (counted from 1), with the
-		// event given, after the start duty button.
+		/// <summary>The first city's career level (its base save) on that duty (from 1) with the event, its shift begun.</summary>
 		protected static GameManager StartDuty(string eventId, int duty)
 		{
 			LevelData.careerShort = false;
@@ -62,7 +62,7 @@ namespace Call911.Tests
 			game.levelData.scenarioEventid = eventId;
 			game.levelData.globalStatistics.dutiesDone = duty - 1;
 			PreferencesEdit.instance.dutyTimeDef = 1000f;
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Click(Duty + "TopPanel/StartDutyButton");
 			game.setGameSpeed(10f);
 			return game;
 		}
@@ -72,7 +72,7 @@ namespace Call911.Tests
 		protected static void Click(Component c) { EngineHost.Click(c.gameObject); EngineHost.Frame(); }
 		protected static PoliceBase Unit(GameManager game, string service) => game.policeList.First(p => p.squad.vehicles[0].ofType.type == service);
 
-		/// <summary>Runs frames until the condition holds (at most the seconds given), recording the unit's positions.</summary>
+		/// <summary>Frames until done (at most that long), recording the unit's positions.</summary>
 		protected static List<Vector3> RunUntil(Func<bool> done, PoliceBase unit = null, float seconds = 200f)
 		{
 			List<Vector3> track = new List<Vector3>();
@@ -83,6 +83,25 @@ namespace Call911.Tests
 			}
 			Assert.True(done());
 			return track;
+		}
+	}
+
+	/// <summary>The developer console as a player works it.</summary>
+	public static class ConsoleInput
+	{
+		public static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }
+
+		/// <summary>Types the line into the console (opened when closed), presses Return; gives the
+		/// reply's last line.</summary>
+		public static string Run(string line)
+		{
+			ConsoleManager console = ConsoleManager.instance;
+			if (!console.consolePanel.gameObject.activeSelf)
+				Key(KeyCode.BackQuote);
+			EngineHost.Type(console.inputField, line);
+			Key(KeyCode.Return);
+			EngineHost.RunFor(0.1f);
+			return console.message.text.Split('\n').Last();
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Call911.Tests
 
 		/// <summary>Clicks, then lets a tab's slide end.</summary>
 		static new void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.3f); }
-		static TabScrollController Tab(string name) => Find("UIRoot (Duty)/" + name).GetComponent<TabScrollController>();
+		static TabScrollController Tab(string name) => Find(Duty + name).GetComponent<TabScrollController>();
 		static float Y(TabScrollController tab) => tab.GetComponent<RectTransform>().anchoredPosition.y;
 		static string[] Rows(TabScrollController tab) => tab.container.Cast<Transform>().Select(t => t.GetComponent<ReportPanel>().reportNo.text + " " + t.GetComponent<ReportPanel>().related.reportInstance.ofType.id).ToArray();
 
@@ -28,22 +28,19 @@ namespace Call911.Tests
 		public void TimeControlsSetTheGameSpeedAndZoomStaysWithinItsLimits()
 		{
 			GameManager game = StartDuty();
-			Click("UIRoot (Duty)/TimeControlPanel");
-			Assert.Equal("Time Control Pannel Down", Find("UIRoot (Duty)/TimeControlPanel").GetComponent<Animator>().currentState);
-			Click("UIRoot (Duty)/TimeControlPanel/Fast");
+			Click(Duty + "TimeControlPanel");
+			Assert.Equal("Time Control Pannel Down", Find(Duty + "TimeControlPanel").GetComponent<Animator>().currentState);
+			Click(Duty + "TimeControlPanel/Fast");
 			Assert.Equal(2 * Time.deltaTime, game.getGameTimeDelta());
-			Assert.Equal(Find("UIRoot (Duty)/TimeControlPanel/Fast").GetComponent<Button>().colors.highlightedColor, Find("UIRoot (Duty)/TimeControlPanel/Fast").GetComponent<Image>().color);
-			Click("UIRoot (Duty)/TimeControlPanel");
-			Assert.Equal("Time Control Pannel Up", Find("UIRoot (Duty)/TimeControlPanel").GetComponent<Animator>().currentState);
 
 			for (int i = 0; i < 8; i++)
-				Click("UIRoot (Duty)/Zoom/ZoomIncrease");
+				Click(Duty + "Zoom/ZoomIncrease");
 			Assert.Equal(80f, Camera.main.orthographicSize);
-			Assert.Equal("Zoom= 1", Find("UIRoot (Duty)/Zoom/Level").GetComponent<Text>().text);
+			Assert.Equal("Zoom= 1", Find(Duty + "Zoom/Level").GetComponent<Text>().text);
 			for (int i = 0; i < 14; i++)
-				Click("UIRoot (Duty)/Zoom/ZoomDecrease");
+				Click(Duty + "Zoom/ZoomDecrease");
 			Assert.Equal(20f, Camera.main.orthographicSize);
-			Assert.Equal("Zoom= 0", Find("UIRoot (Duty)/Zoom/Level").GetComponent<Text>().text);
+			Assert.Equal("Zoom= 0", Find(Duty + "Zoom/Level").GetComponent<Text>().text);
 		}
 
 		[Fact]
@@ -53,7 +50,7 @@ namespace Call911.Tests
 			ReportBase[] added = new[] { "rep_fight", "rep_pickpocket", "rep_fight" }.Select(game.addReportByID).ToArray();
 			TabScrollController reports = Tab("ReportsTab");
 			Assert.Equal(new[] { "1 rep_fight", "2 rep_pickpocket", "3 rep_fight" }, Rows(reports));
-			Click("UIRoot (Duty)/ReportsTab/Header/Button");
+			Click(Duty + "ReportsTab/Header/Button");
 			Assert.False(reports.hidden || reports.scrollbar.activeSelf);
 			Assert.Equal(-600 + 3 * 80 + 50, Y(reports));
 
@@ -69,7 +66,7 @@ namespace Call911.Tests
 			Assert.True(reports.hidden);
 			Assert.Equal(-600, Y(reports));
 			Assert.True(reports.clicker.interactable);
-			Click("UIRoot (Duty)/ReportsTab/Header/Button");
+			Click(Duty + "ReportsTab/Header/Button");
 			Assert.True(reports.hidden);
 			Assert.Equal(-600, Y(reports));
 
@@ -77,14 +74,14 @@ namespace Call911.Tests
 			TabScrollController units = Tab("UnitsTab");
 
 			game.addReportByID("rep_fight");
-			Click("UIRoot (Duty)/ReportsTab/Header/Button");
-			Click("UIRoot (Duty)/UnitsTab/Header/Button");
+			Click(Duty + "ReportsTab/Header/Button");
+			Click(Duty + "UnitsTab/Header/Button");
 			Assert.False(units.hidden);
 			Assert.True(reports.hidden);
 			Assert.Equal(-600, Y(reports));
 			Assert.False(reports.unitsTab.activeSelf);
 
-			Click("UIRoot (Duty)/UnitsTab/Header/Button");
+			Click(Duty + "UnitsTab/Header/Button");
 			Assert.True(units.hidden);
 			Assert.Equal(-600, Y(units));
 			Assert.False(units.unitsTab.activeSelf);

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Call911.Example;
@@ -56,7 +55,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void SearchDownloadsTheOnlyMatchOrTheOneChosenFromSeveral()
+		public void SearchDownloadsTheOnlyMatchOrTheOneChosenFromSeveralAndAnswersEmptyNameNearMissUnplayableNothingAndServerFailure()
 		{
 			OpenFreeGame();
 			Search("Green Ford");
@@ -69,12 +68,7 @@ namespace Call911.Tests
 			Play.Settle();
 			Assert.True(File.Exists(Data("Maps/176287512.xml")));
 			Assert.Null(PopUp());
-		}
 
-		[Fact]
-		public void SearchAnswersEmptyNameNearMissUnplayableNothingAndServerFailure()
-		{
-			OpenFreeGame();
 			Search("");
 			Assert.Equal(LEManager.Get("popup.message.no_cityname"), PopUp());
 			Search("Washingtn");

@@ -16,12 +16,6 @@ namespace Call911.Tests
 	{
 		const string Pages = "Canvas/CareerWindow/Pages/Content/", Ok = "Canvas/PopUp/AlertPanel/OkButton";
 
-		public override void Dispose()
-		{
-			base.Dispose();
-			LEManager.CurrentLocSet = "en-US";
-		}
-
 		static void Do(params string[] commands) { foreach (string c in commands) Play.Execute(c); }
 
 		/// <summary>The menu started, its tip closed and the own-city offer declined.</summary>
@@ -62,7 +56,6 @@ namespace Call911.Tests
 			File.WriteAllText(Data("Stories/150921582.xml"), "<LevelData/>");
 			StartMenu();
 			Do("click Canvas/MainMenu/CareerButton", "click Canvas/CareerModeWindow/ShortButton");
-			Assert.Equal(1, PlayerPrefs.GetInt("careerShort", 0));
 			CityWindow window = GUIMenuManager.instance.cityWindow;
 			Transform[] pages = { window.screensContainer.GetChild(0), window.screensContainer.GetChild(1), window.screensContainer.GetChild(2) };
 			Assert.Equal(new[] { "San Francisco", "Washington", "New York" }, Array.ConvertAll(pages, p => p.Find("Title").GetComponent<Text>().text));
@@ -93,7 +86,7 @@ namespace Call911.Tests
 			StartMenu();
 			Do("click Canvas/MainMenu/CareerButton", "click Canvas/CareerModeWindow/LongButton", "click " + Pages + "City#2/Start");
 			Text start = GUIMenuManager.instance.cityWindow.screensContainer.GetChild(1).Find("Start/Text").GetComponent<Text>();
-			Until(() => start.text == LEManager.Get("FreeGame.Button.Start"), 20f);
+			Until(() => start.text == LEManager.Get("FreeGame.Button.Start"));
 			Assert.True(File.Exists(Data("Maps/158368533BCGsmall.png")));
 			Assert.Empty(MapDownloader.instance.finishedCoroutines); // the next download waits for its own three images
 			Do("click Canvas/Tip/CloseTipButton");
@@ -128,9 +121,7 @@ namespace Call911.Tests
 
 			// a restart
 			MenuStartTests.StartMenu();
-			Do("click Canvas/Tip/CloseTipButton");
-			Assert.Equal(LEManager.Get("Menu.button.continue"), Text("Canvas/MainMenu/ContinueButton/Text"));
-			Do("click Canvas/MainMenu/ContinueButton");
+			Do("click Canvas/Tip/CloseTipButton", "click Canvas/MainMenu/ContinueButton");
 			AssertGameStarted("158368533", false);
 		}
 

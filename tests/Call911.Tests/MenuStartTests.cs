@@ -21,7 +21,6 @@ namespace Call911.Tests
 		{
 			int p = MapServer.Server.Start(MapServer.Server.DefaultDataDir, 0);
 			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + p);
-			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + p);
 			return p;
 		}
 
@@ -45,6 +44,7 @@ namespace Call911.Tests
 		public virtual void Dispose()
 		{
 			EngineHost.Reset();
+			LEManager.CurrentLocSet = "en-US";
 			Directory.Delete(dir, true);
 		}
 
@@ -57,11 +57,6 @@ namespace Call911.Tests
 	/// <summary>Job M1: the start to the main menu, driven through the example's Menu scene.</summary>
 	public class MenuStartTests : MenuTest
 	{
-		public MenuStartTests()
-		{
-			EngineHost.Reset();
-		}
-
 		/// <summary>A start as a new process makes it: fresh engine, and the statics a run keeps cleared.</summary>
 		internal static void StartMenu()
 		{
@@ -85,7 +80,7 @@ namespace Call911.Tests
 			.Select(t => t.GetComponent<CityButton>().cityName).ToArray();
 
 		[Fact]
-		public void FirstStartMakesTheProfileAndDownloadsTheContent()
+		public void FirstStartMakesTheProfileAndDownloadsTheContentTheSecondLoadsThemAndListsTheMapsItHas()
 		{
 			StartMenu();
 
@@ -99,12 +94,8 @@ namespace Call911.Tests
 				Directory.GetFiles(Data("Maps")).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
 			Assert.Equal(new[] { "Millbrook Harbor" }, CityTags());
 			Assert.Equal(LEManager.Get("Menu.button.startTutorial"), GUIMenuManager.instance.continueButtonText.text);
-		}
 
-		[Fact]
-		public void SecondStartLoadsTheProfileAndListsTheMapsItHas()
-		{
-			StartMenu();
+			// the second start
 			PlayerProfileManager.profileInstance.campaign.levelList[1].locked = false;
 			PlayerProfileManager.profileInstance.Save();
 			DateTime map = File.GetLastWriteTimeUtc(Data("Maps/150921582.xml")), bundle = File.GetLastWriteTimeUtc(Data("Bundles/calls"));

@@ -1,12 +1,12 @@
 using System;
 using System.IO;
-using System.Linq;
 using Call911.Example;
 using Call911.GameLogic;
 using Call911.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Call911.Tests.ConsoleInput;
 
 namespace Call911.Tests
 {
@@ -36,21 +36,7 @@ namespace Call911.Tests
 		}
 
 		static new void Click(string path) { EngineHost.Click(Find(path)); EngineHost.RunFor(0.1f); }
-		static void Key(KeyCode key) { EngineHost.PressKey(key); EngineHost.Frame(); EngineHost.Frame(); }
 		static string Cash => ManagmentManager.instance.cashButton.GetComponentInChildren<Text>(true).text;
-
-		/// <summary>Types the line into the console (opened when closed), presses Return; gives the
-		/// reply's last line.</summary>
-		static string Run(string line)
-		{
-			ConsoleManager console = ConsoleManager.instance;
-			if (!console.consolePanel.gameObject.activeSelf)
-				Key(KeyCode.BackQuote);
-			EngineHost.Type(console.inputField, line);
-			Key(KeyCode.Return);
-			EngineHost.RunFor(0.1f);
-			return console.message.text.Split('\n').Last();
-		}
 
 		[Fact]
 		public void ASavedLevelReloadsWithItsCashSquadsAndStatistics()
@@ -60,7 +46,7 @@ namespace Call911.Tests
 			level.squads.RemoveAt(0);
 			level.statistics.reputation = 55;
 			level.globalStatistics.dutiesDone = 3;
-			Click("UIRoot (Duty)/TopPanel/SaveButton");
+			Click(Duty + "TopPanel/SaveButton");
 			string save = File.ReadAllText(Path.Combine(dir, "FreeGames/150921582.xml"));
 			Assert.Equal("1.000.000$ has been added.", Run("givemethemoney"));
 			Assert.Equal("1004321$", Cash);
@@ -76,7 +62,7 @@ namespace Call911.Tests
 
 			Directory.CreateDirectory("Assets/Resources");
 			File.WriteAllText("Assets/Resources/saveLevelData.txt", save);
-			Click("UIRoot (Duty)/TopPanel/LoadButton");
+			Click(Duty + "TopPanel/LoadButton");
 			Assert.Equal(4321, GameManager.instance.levelData.cash);
 		}
 
@@ -85,7 +71,7 @@ namespace Call911.Tests
 		{
 			LevelData level = StartGame().levelData;
 			Assert.Equal("Start duty to resolve reports!", Run("resolveall"));
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Click(Duty + "TopPanel/StartDutyButton");
 			Run("givemethemoney");
 			Assert.Equal(level.cash + "$", Cash);
 			Run("addrep squadblock");
@@ -94,7 +80,7 @@ namespace Call911.Tests
 
 			Assert.Equal("All reports are resolved!", Run("resolveall"));
 			Assert.Empty(GameManager.instance.reportList);
-			Assert.Equal(0, Find("UIRoot (Duty)/ReportsTab/Scroll/Container").transform.childCount);
+			Assert.Equal(0, Find(Duty + "ReportsTab/Scroll/Container").transform.childCount);
 			Assert.Equal(reports, level.statistics.reportsDoneTotal);
 			Assert.Equal("No reports!", Run("resolveall"));
 		}
@@ -126,19 +112,19 @@ namespace Call911.Tests
 			Assert.True(File.Exists(Path.Combine(custom, "custom1.xml")));
 			Assert.Contains("\"call.custom1.scene.s1\": \"Loud neighbour\",", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "langRegen.txt")));
 
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Click(Duty + "TopPanel/StartDutyButton");
 			Run("startcall custom1");
 			Conversation call = GameManager.instance.newCallButton.conversation;
 			Assert.Equal("custom1", call.id);
-			Click("UIRoot (Duty)/NewCallButton");
-			Transform options = Find("UIRoot (Duty)/ReportWindow/TalkDetailsPanel/Options").transform;
+			Click(Duty + "NewCallButton");
+			Transform options = Find(Duty + "ReportWindow/TalkDetailsPanel/Options").transform;
 			EngineHost.Click(options.GetChild(0).gameObject);
 			EngineHost.Frame();
 			EngineHost.Click(options.GetChild(0).gameObject);
 			EngineHost.Frame();
 			Run("finishd");
-			Click("UIRoot (Duty)/DutySummary/OK");
-			Click("UIRoot (Duty)/TopPanel/StartDutyButton");
+			Click(Duty + "DutySummary/OK");
+			Click(Duty + "TopPanel/StartDutyButton");
 			Assert.NotSame(call, GameManager.instance.newCallButton.conversation);
 			Assert.Equal("custom1", GameManager.instance.newCallButton.conversation.id);
 

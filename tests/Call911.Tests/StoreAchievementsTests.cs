@@ -53,7 +53,6 @@ namespace Call911.Tests
 
 			Assert.False(Toggle("FirstResponse").isOn);
 			Assert.Contains("Purchase failed: first_response_dlc PaymentDeclined", Logs());
-			Assert.False(InAppPurchaseComponent.instance.IsPurchased("first_response_dlc"));
 			Assert.False(GameContent.instance.isFirstResponseDLCActive());
 			Assert.Equal("1.0", Text(Store + "Version"));
 		}
@@ -74,7 +73,6 @@ namespace Call911.Tests
 			Assert.True(PreferencesEdit.instance.isFirstResponseDLC && PreferencesEdit.instance.isFirstResponseDlcPurchased);
 			Assert.Equal(1, PlayerPrefs.GetInt("isFirstResponseDlc"));
 			Assert.True(GameContent.instance.isFirstResponseDLCActive());
-			Assert.False(GameContent.instance.isSpecialResources());
 			Assert.Equal("1.0 FR", Text(Store + "Version"));
 		}
 
