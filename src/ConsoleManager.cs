@@ -222,17 +222,17 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
 			MapDownloader.instance.StartCoroutine(GUIMenuManager.instance.preloadAll());
             addComand("preloading...");
         }
-        else if (s.Contains("startcall") && Application.loadedLevelName == "Game")
+        else if (s.Contains("startcall ") && Application.loadedLevelName == "Game")
         {   
             // Substring(10) drops "startcall " (9 letters plus a space). For example, "startcall
-            // c12" gives "c12".
+            // c12" gives "c12". Without the space the command is unknown.
             string id = s.Substring(10);
             
             addComand("starting call " + id);
             PreferencesEdit.instance.testConversation = id;
             GameManager.instance.startCall(id, false);
         }
-        else if (s.Contains("addrep") && Application.loadedLevelName == "Game")
+        else if (s.Contains("addrep ") && Application.loadedLevelName == "Game")
         {
             // "addrep " is 7 characters, so "addrep 5" starts report "rep_5".
             string id = s.Substring(7);
@@ -272,11 +272,12 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             PreferencesEdit.instance.quickQuotes = !PreferencesEdit.instance.quickQuotes;
             addComand("PreferencesEdit.quickQuotes is now " + PreferencesEdit.instance.quickQuotes);
         }
-        else if (s.Contains("setdutytime"))
+        else if (s.Contains("setdutytime ") && System.Single.TryParse(s.Substring(s.IndexOf(" ")), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dutyTime))
         {
-            // The substring keeps the leading space, which Single.Parse accepts, so "setdutytime
-            // 300" gives 300. Text with no space makes IndexOf return -1 and Substring throw.
-            PreferencesEdit.instance.dutyTimeDef = System.Single.Parse(s.Substring(s.IndexOf(" ")));
+            // The substring keeps the leading space, which Single.TryParse accepts, so "setdutytime
+            // 300" gives 300 (a dot before decimals in every locale). Without a number the command
+            // is unknown.
+            PreferencesEdit.instance.dutyTimeDef = dutyTime;
             addComand("dutyTimeDef is now " + PreferencesEdit.instance.dutyTimeDef);
         }
         else if (s.Contains("checkconventionmode"))
@@ -307,7 +308,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             PlayerPrefs.SetInt("isConventionMode", PreferencesEdit.instance.isConventionMode ? 1 : 0);
         
         }
-        else if (s.Contains("changelangto"))
+        else if (s.Contains("changelangto "))
         {
             // "changelangto " is 13 characters, so "changelangto en" gives "en". A matching .txt
             // file must exist under StreamingAssets/Languages.
@@ -361,7 +362,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             }            
 
         }
-        else if (s.Contains("downloadcity") && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game")
+        else if (s.Contains("downloadcity ") && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game")
         {
             // "downloadcity " is 13 characters. Nothing is downloaded when the map XML already
             // exists.

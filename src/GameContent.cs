@@ -104,13 +104,13 @@ public class GameContent : Singleton<GameContent> {
 	}
 
 	/// <summary>
-	/// Each call appends the same ids again to the shared list, so calling twice yields duplicates;
-	/// callers receive the live list, not a copy.
+	/// Each call fills the shared list anew; callers receive the live list, not a copy.
 	/// </summary>
 	public List<string> getAllGenerableOnceConversations() {
 		if (generableOnceConv == null) {
 			groupConversations ();
 		}
+			generableOnceConv.Clear ();
 			generableOnceConv.Add ("89");
 			generableOnceConv.Add("97");
 			generableOnceConv.Add("81");
@@ -136,13 +136,13 @@ public class GameContent : Singleton<GameContent> {
 
 	/// <summary>
 	/// Ids such as gen12, gen19, gen21 and gen22 are added twice, so a uniform random pick from
-	/// this list favours them two to one; repeated calls append the whole set again.
+	/// this list favours them two to one; repeated calls fill the list anew.
 	/// </summary>
 	public List<string> getAllGenerableConversations() {
 		if (generableConv == null) {
 			groupConversations ();
 		}
-			
+			generableConv.Clear ();
 			generableConv.Add("gen10");
 			generableConv.Add("gen10_3");
 			generableConv.Add("gen11");
@@ -343,7 +343,7 @@ public class GameContent : Singleton<GameContent> {
 		string envValue = null;
 		XmlReaderSettings settings = new XmlReaderSettings();
 		settings.IgnoreWhitespace=true;
-		XmlReader xmlReader = XmlReader.Create(xmlPath,settings);
+		using XmlReader xmlReader = XmlReader.Create(xmlPath,settings);
 		xmlReader.ReadToFollowing("city");
 
 		XmlReader tagsSubtree = xmlReader.ReadSubtree();

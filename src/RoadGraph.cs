@@ -61,18 +61,18 @@ public class RoadGraph : NavGraph
             PointNode pn = nodes[wn.id];
                 // set the new neighbours of the point node linking to other point nodes
                 int tmpCount = 0;
-                // This only logs; a null neighbours list still reaches the foreach below and
-                // throws.
+                // A null neighbours list is logged and read as no connections.
                 if (wn.neighbours == null)
                 {
                     Debug.Log("null neighbours? "+wn.id);
+                    wn.neighbours = new List<WayConnection>();
                 }
                 // First pass counts the valid connections so the array below has exactly that
                 // size, with no empty slots for skipped entries.
                 foreach (WayConnection neighbout in wn.neighbours)
                 {
 
-                    if (neighbout.to == null)
+                    if (neighbout == null || neighbout.to == null)
                     {
                         Debug.Log("null to? ");
                         continue;
@@ -180,10 +180,8 @@ public class RoadGraph : NavGraph
                 minNode = node;
             }
 
-            // With a null constraint every node passes; minConstNode then ends on the last
-            // non-null node rather than the nearest, but minNode below still tracks the true
-            // nearest.
-            if (constraint == null || (dist < minConstDist && dist < maxDistSqr && constraint.Suitable(node)))
+            // With a null constraint every node passes, so minConstNode is the nearest of all.
+            if (dist < minConstDist && (constraint == null || (dist < maxDistSqr && constraint.Suitable(node))))
             {
                 minConstDist = dist;
                 minConstNode = node;

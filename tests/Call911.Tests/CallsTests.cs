@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using Call911.GameLogic;
 using Call911.Managers;
 using Call911.Report;
@@ -100,6 +101,13 @@ namespace Call911.Tests
 
 			Assert.Single(ids, "89");
 			Assert.Empty(calls.generableOnce);
+
+			// more gaps than the pool has calls: some calls repeat and the loading ends
+			calls.conversationsSpec.Add(new ConversationSpec("ch4", 1, 40));
+			Thread load = new Thread(() => { for (var loading = calls.loadConversationsList(); loading.MoveNext();) ; }) { IsBackground = true };
+			load.Start();
+			Assert.True(load.Join(30000));
+			Assert.Equal(41, calls.conversations.Count);
 		}
 	}
 }

@@ -35,8 +35,12 @@ namespace Call911.Tests
 			Assert.Equal("earthquake2", Sound());
 			Assert.Equal("CamShake", CameraWork.instance.GetComponentInChildren<Animator>().currentState);
 			Assert.Equal(40, game.reportGenerator.reportTypes["rep_collhouse"].popularity);
+			int reports = game.reportList.Count + game.levelData.statistics.removedReports.Count;
 			EngineHost.RunFor(1.3f);
 			Assert.InRange(Count(game, "rep_collhouse", "rep_water", "rep_trapped", "rep_roaddamage"), 5, 9);
+			// the aftershocks are all: random reports stop for the rest of the shift
+			EngineHost.RunFor(2.2f);
+			Assert.Equal(reports + 5, game.reportList.Count + game.levelData.statistics.removedReports.Count);
 		}
 
 		[Fact]
@@ -100,6 +104,17 @@ namespace Call911.Tests
 			game.setGameSpeed(100f);
 			EngineHost.RunFor(2.7f);
 			Assert.Equal(5, game.policeList.Count(p => p.squad.vehicles[0].ofTypeId == "ve_firetruck"));
+		}
+
+		[Fact]
+		public void TheBigFireStartedInAFreeGameIsAWarehouseFireInTheCentre()
+		{
+			GameManager game = StartDuty();
+			Assert.Equal("event started!event_bigfire", ConsoleInput.Run("startevent bigfire"));
+			game.setGameSpeed(10f);
+			EngineHost.RunFor(1.1f);
+			Assert.False(LevelData.careerMode);
+			Assert.Contains(game.reportList, r => r.reportInstance.ofType.id == "rep_warehouse");
 		}
 
 		[Fact]

@@ -33,9 +33,8 @@ namespace Call911.Tests
 			// a Game-only command is unknown in the Menu
 			Assert.Equal("Unknow command", Run("givemethemoney"));
 
-			// no argument: Substring throws, the engine logs it, nothing changes and the console goes on
-			Run("setdutytime");
-			Assert.Equal("setdutytime", Field.text);
+			// no argument: the command is unknown and nothing changes
+			Assert.Equal("Unknow command", Run("setdutytime"));
 			Assert.Equal(240f, PreferencesEdit.instance.dutyTimeDef);
 			Assert.Equal("dutyTimeDef is now 300", Run("setdutytime 300"));
 

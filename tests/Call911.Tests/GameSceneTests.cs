@@ -3,6 +3,7 @@ using Call911.GameLogic;
 using Call911.Managers;
 using Call911.Police;
 using LocalizationEditor;
+using Pathfinding;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -23,7 +24,10 @@ namespace Call911.Tests
 		{
 			LevelData level = StartGame().levelData;
 
-			Assert.Equal(49, ((RoadGraph)AstarPath.active.graphs[0]).nodeCount);
+			RoadGraph graph = (RoadGraph)AstarPath.active.graphs[0];
+			Assert.Equal(49, graph.nodeCount);
+			NNInfoInternal nearest = graph.GetNearest((Vector3)graph.nodes[0].position, null, null);
+			Assert.Same(graph.nodes[0], nearest.constrainedNode);
 			Assert.Equal(100000, level.cash);
 			Assert.Equal(new[] { "police", "medical", "fire" }, level.squads.ConvertAll(s => s.vehicles[0].ofType.type));
 			Assert.All(level.squads, s => Assert.Equal(s.vehicles[0].ofType.teammembersSeats, s.members.Count));

@@ -129,9 +129,9 @@ namespace Call911.Tests
 			Assert.Equal("custom1", GameManager.instance.newCallButton.conversation.id);
 
 			// retestc imports the file again and rings the call as it now reads.
-			File.WriteAllText(raw, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data/rawConversations.xml")).Replace("My neighbours", "The neighbours"));
+			File.WriteAllText(raw, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data/rawConversations.xml")).Replace("My neighbours", "Zoë's neighbours"));
 			Run("retestc");
-			Assert.StartsWith("The neighbours", GameManager.instance.newCallButton.conversation.getElementByID("c1").text);
+			Assert.StartsWith("Zoë's neighbours", GameManager.instance.newCallButton.conversation.getElementByID("c1").text);
 		}
 	}
 }

@@ -432,7 +432,7 @@ namespace Call911.Behaviour
         {
             base.behave();
             PoliceBase pb = controller.BaseObject as PoliceBase; 
-            if (!pb.squad.canWork())
+            if (!pb.squad.canWork() && controller.getState() == this)
             {
                 controller.goOff();
             }

@@ -39,15 +39,11 @@ namespace Call911.GameLogic
         /// </param>
         public PoliceSquad(LevelData ld)
         {
-            // Picks a number by one pass over ld.squads. For example, squads numbered 1, 2, 4 in
-            // that order give 3.
+            // Picks the lowest number no squad has. For example, squads numbered 4, 1, 2 give 3.
             int newNo = 1;
-            foreach (PoliceSquad sq in ld.squads)
+            while (ld.squads.Exists(sq => sq.squadNo == newNo))
             {
-                if (sq.squadNo == newNo)
-                {
-                    newNo++;
-                }
+                newNo++;
             }
 
             this.squadNo = newNo;
@@ -66,10 +62,10 @@ namespace Call911.GameLogic
         public bool assignVehicle(PoliceVehicleInstance vehicle)
         {
             // An empty squad takes any vehicle. A squad that already has vehicles also needs a
-            // matching type and maxInTeam below the current count. The vehicle is linked back to
+            // matching type and a current count below maxInTeam. The vehicle is linked back to
             // the squad only when it is added.
             if ((this.vehicles.Count > 0
-                && this.vehicles[0].ofType.maxInTeam < this.vehicles.Count
+                && this.vehicles.Count < this.vehicles[0].ofType.maxInTeam
                 && this.vehicles[0].ofType == vehicle.ofType) || this.vehicles.Count == 0)
             {
                 this.vehicles.Add(vehicle);

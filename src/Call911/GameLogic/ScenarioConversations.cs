@@ -384,13 +384,14 @@ namespace Call911.GameLogic
 		string getUngeneratedID() {
 			bool check = false;
 			string id=string.Empty;
-			// Has no retry limit. If every generable id is already queued or used, or the pool is
-			// empty, this never exits.
+			int count = 0;
+			// After 100 draws the last one is taken even if already queued or used, so a pool
+			// smaller than the gaps repeats calls instead of never exiting.
 			while (!check) {
 				id = getNewGenerableCallID ();
-				if (
+				if (++count >= 100 || (
 					conversations.Find (x => x != null && x.id == id) == null &&
-					!generatedOnceCalls.Contains (id)) {
+					!generatedOnceCalls.Contains (id))) {
 					
 					check = true;
 				} else {
@@ -663,8 +664,7 @@ namespace Call911.GameLogic
 
 		public static List<string> parseAndSave(string txt, string destDirectory, string directoryParent=null) {
 			
-			// The text is encoded as ASCII, so any non-ASCII character becomes '?' before parsing.
-			XmlTextReader reader = new XmlTextReader(new MemoryStream(ASCIIEncoding.ASCII.GetBytes ( txt??string.Empty)));
+			XmlTextReader reader = new XmlTextReader(new MemoryStream(UTF8Encoding.UTF8.GetBytes ( txt??string.Empty)));
 			reader.XmlResolver = null;
 
 			if (directoryParent == null) {
@@ -711,7 +711,7 @@ namespace Call911.GameLogic
 					rootedxml.AppendLine("</conversations></data>");
 
 					// Restores the line breaks that serialization escaped as character references.
-					File.WriteAllText(path + "/" + convName + ".xml", rootedxml.ToString().Replace("&#xD;","\r").Replace("&#xA;","\n"), ASCIIEncoding.ASCII);
+					File.WriteAllText(path + "/" + convName + ".xml", rootedxml.ToString().Replace("&#xD;","\r").Replace("&#xA;","\n"), new UTF8Encoding (false));
 				}
 			}
 			// Always returns an empty list. Nothing is ever added to it.

@@ -60,8 +60,6 @@ namespace Call911.GameLogic
 
             yield return this.waitByGameplayTime(5f);
 
-            LevelData.careerMode = true;
-
             if (LevelData.careerMode)
             {
                 Debug.LogError("Conversation starts!");

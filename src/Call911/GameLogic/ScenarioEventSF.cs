@@ -69,7 +69,7 @@ namespace Call911.GameLogic
 					}
 					// Holding the generation timer back by the frame time every frame keeps
 					// regular generation frozen for the rest of the shift.
-					GameManager.instance.reportGenerator.timeToNextGeneration-=GameManager.instance.getGameTimeDelta();//no more reports					
+					GameManager.instance.reportGenerator.timeToNextGeneration+=GameManager.instance.getGameTimeDelta();//no more reports					
 				}
 		}
 		
