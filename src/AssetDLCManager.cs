@@ -53,9 +53,7 @@ public class AssetDLCManager : Singleton<AssetDLCManager>
                 {
                     AssetBundle assetBundle = www.assetBundle;
 
-                    // Assets and names are paired by index j, which relies on both arrays coming
-                    // back in the same order.
-                    Object[] allAssets = assetBundle.LoadAllAssets();
+                    // Each asset is loaded by its own name, so the order of the names does not matter.
                     string[] assetsPaths = assetBundle.GetAllAssetNames();
 
                     for(int j = 0; j < assetsPaths.Length; j++)
@@ -66,13 +64,13 @@ public class AssetDLCManager : Singleton<AssetDLCManager>
 
                         if (Path.GetExtension(assetsPaths[j]) == ".xml")
                         {
-                            dlcConversations.Add(id, (allAssets[j] as TextAsset).text);
+                            dlcConversations.Add(id, assetBundle.LoadAsset<TextAsset>(assetsPaths[j]).text);
 
                             Debug.Log("ADDED DLC CONVERSATION id: " + id);
                         }
                         else if(Path.GetExtension(assetsPaths[j]) == ".mp3" || Path.GetExtension(assetsPaths[j]) == ".ogg")
                         {
-                            dlcAudioClips.Add(id, allAssets[j] as AudioClip);
+                            dlcAudioClips.Add(id, assetBundle.LoadAsset<AudioClip>(assetsPaths[j]));
                         }
                     }
                 }

@@ -25,7 +25,7 @@ public class CityHeaderData{
 	internal void parseFromSubtree(XmlReader inner){
 		while (inner.Read()) {
 			if(inner.Name != String.Empty){
-				if(inner.Name == "node"){
+				if(inner.Name == "node" && inner.NodeType == XmlNodeType.Element){
 					this.id = inner.GetAttribute("id");
 				}
 				if(inner.Name == "tag"){

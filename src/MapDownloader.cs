@@ -248,6 +248,8 @@ public class MapDownloader : Singleton<MapDownloader>{
         Debug.Log("parsing xml at:" + url);
         XmlReaderSettings readerSettings = new XmlReaderSettings();
         readerSettings.IgnoreWhitespace = true;
+        // Closing the reader closes the reply's stream too.
+        readerSettings.CloseInput = true;
         XmlReader xmlReader = XmlReader.Create(streamReader, readerSettings);
 
         while (xmlReader.Read())
@@ -494,7 +496,7 @@ public class MapDownloader : Singleton<MapDownloader>{
         File.WriteAllBytes(fullTempPath, www.bytes);
 
         FileInfo fileInfo = new FileInfo(fullTempPath);
-        // An empty map file stops here; the images are not fetched and the loader stays open.
+        // An empty map file stops here; the images are not fetched and the loader closes.
         if (fileInfo.Length != 0)
         {
             StartCoroutine(WaitForImage(cityId));
@@ -558,6 +560,10 @@ public class MapDownloader : Singleton<MapDownloader>{
             }
             finishedCoroutines.Clear();
             isRunning = false;
+        }
+        else
+        {
+            if (quietDownloading) isRunning = false; else turnOffLoader();
         }
     }
     /// <summary>

@@ -61,6 +61,10 @@ namespace Call911.Tests
 			Search("Green Ford");
 			Assert.True(File.Exists(Data("Maps/61785451.xml")));
 			Assert.Contains("Green Ford", MenuStartTests.CityTags());
+			// a reply whose node holds the city's tags names the same city
+			MapDownloader.instance.StartCoroutine(MapDownloader.instance.parseXML(new StringReader("<osm><city><node id=\"61785451\"><tag k=\"name\" v=\"Green Ford\"/></node></city></osm>"), "Green Ford", "reply"));
+			Play.Settle();
+			Assert.Equal(LEManager.Get("popup.message.re_map").Replace("{1}", "Green Ford"), PopUp());
 
 			Search("Washington");
 			Assert.Equal(new[] { "Washington, population: 61350", "Washington, population: 13176, United States, Pennsylvania" }, Listed());
@@ -94,11 +98,13 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void OutdatedMapIsUpdatedDeletedMapIsGoneAbortStopsAndCampaignMapsAreFetched()
+		public void OutdatedMapIsUpdatedDeletedMapIsGoneOtherCitysFilesStayAbortAndEmptyMapStopAndCampaignMapsAreFetched()
 		{
 			OpenFreeGame();
 			string map = Data("Maps/150921582.xml");
 			File.WriteAllText(map, File.ReadAllText(map).Replace("version=\"3.4\"", "version=\"3.3\""));
+			string[] other = { "1509215820.xml", "1509215820BCG.png" }; // a city whose id starts with this one
+			foreach (string f in other) File.WriteAllText(Data("Maps/" + f), "");
 			GameObject tag = GameObject.Find(Free + "CityList/Content/CityTag");
 			EngineHost.Hover(tag);
 			EngineHost.PressKey(KeyCode.Mouse0);
@@ -108,12 +114,19 @@ namespace Call911.Tests
 			Click(Ok);
 			Play.Settle();
 			Assert.Contains("version=\"3.4\"", File.ReadAllText(map));
-			Assert.Equal(4, Directory.GetFiles(Data("Maps"), "150921582*").Length);
+			Assert.Equal(4 + other.Length, Directory.GetFiles(Data("Maps"), "150921582*").Length);
 
 			Click(Free + "CityList/Content/CityTag/CloseButton");
 			Assert.Equal(LEManager.Get("popup.message.remove").Replace("{1}", "Millbrook Harbor"), PopUp());
 			Click(Ok);
-			Assert.Empty(Directory.GetFiles(Data("Maps")));
+			Assert.Equal(other, Directory.GetFiles(Data("Maps")).Select(Path.GetFileName).Order());
+
+			MapDownloader.serviceAddr = dir; // a map service that answers an empty map
+			File.WriteAllText(Path.Combine(dir, "map?cityID=42"), "");
+			MapDownloader.instance.downloadCity("42", "Empty");
+			Until(() => !MapDownloader.instance.isRunning, 5f);
+			MapDownloader.serviceAddr = MapDownloader.serviceAddrDef;
+			Assert.False(MapDownloader.instance.isRunning || TipManager.instance.loader.activeSelf);
 
 			Click("Canvas/Tip/CloseTipButton"); // the tip the update opened; a new one comes with the abort button
 			Search("Cedar Bend", false); // its images never come

@@ -889,7 +889,7 @@ namespace Call911.Managers
       StartCoroutine(Call911.General.Singleton<MapDownloader>.instance.GetCity (cityId, cityName));
 
       // WAIT
-      while (System.IO.Directory.GetFiles(Application.persistentDataPath+"/Maps/", cityId + "*").Length != 4)
+      while (System.IO.Directory.GetFiles(Application.persistentDataPath+"/Maps/", cityId + "*").Count(f => !isOtherCityFile(f, cityId)) != 4)
         yield return null;
     }
 
@@ -899,12 +899,18 @@ namespace Call911.Managers
       string[] files = System.IO.Directory.GetFiles (Application.persistentDataPath+"/Maps/", cityId+"*");
 
       foreach (string f in files) {
-        System.IO.File.Delete (f);
+        if (!isOtherCityFile(f, cityId))
+          System.IO.File.Delete (f);
       }
       
       // File.Delete does not throw when the file is absent, so cities without a free game save are
       // fine here.
       System.IO.File.Delete (Application.persistentDataPath + "/FreeGames/" + cityId + ".xml");
+    }
+
+    // a file of another city whose id starts with this one: its name goes on with a digit
+    private static bool isOtherCityFile(string path, string cityId) {
+      return char.IsDigit(System.IO.Path.GetFileName(path).Substring(cityId.Length).FirstOrDefault());
     }
   }
 
