@@ -78,6 +78,7 @@ public class AssetDLCManager : Singleton<AssetDLCManager>
                 {
                     Debug.LogError(www.error);
                 }
+                www.Dispose();
             }
         }
     }

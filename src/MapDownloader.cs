@@ -509,10 +509,10 @@ public class MapDownloader : Singleton<MapDownloader>{
             if (finishedCoroutines.Count == 3)
             {
                 // Moves every temp file starting with the ID: the XML and the three images.
-                // File.Move throws if the target already exists.
+                // A file of the same name left in Maps is replaced.
                 string[] fileTab = Directory.GetFiles(tempPath, cityId + "*");
                 foreach (string file in fileTab)
-                    File.Move(file, Application.persistentDataPath + "/Maps/" + file.Replace(tempPath, string.Empty));
+                    File.Move(file, Application.persistentDataPath + "/Maps/" + file.Replace(tempPath, string.Empty), true);
 
                 string cityname = Singleton<GameContent>.instance.getLocalizedName(cityId);
 

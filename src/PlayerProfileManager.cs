@@ -31,9 +31,12 @@ public class PlayerProfileManager : Singleton<PlayerProfileManager> {
 		settings.DtdProcessing = DtdProcessing.Prohibit;
 		settings.XmlResolver = null;
 		XmlReader reader = XmlReader.Create(stream, settings);
-		profileInstance = serializer.Deserialize(reader) as PlayerProfile;
-		reader.Close();
-		stream.Close();
+		try {
+			profileInstance = serializer.Deserialize(reader) as PlayerProfile;
+		} finally {
+			reader.Close();
+			stream.Close();
+		}
 
 		if (GameContent.instance.isELMDLC()){
 			//reset the scenario

@@ -165,6 +165,7 @@ namespace Call911.Managers
         // abort after 3s
         if (Time.realtimeSinceStartup - start > 3) {
           Debug.LogWarning("ip check timeout: " + www.error);
+          www.Dispose();
           yield break;
         }
         yield return null;
@@ -204,6 +205,7 @@ namespace Call911.Managers
       } else {
         Debug.LogWarning ("server error? : " + www.error);
       }
+      www.Dispose();
     }
 
     /// <summary>
@@ -238,13 +240,16 @@ namespace Call911.Managers
      */
     public string getFromFirstNode (string path, string attribute) {
       XmlReader reader = readXML (path);
-      // Only the first "node" element is read. If none exists the reader is at end and
-      // GetAttribute returns null.
-      reader.ReadToFollowing ("node");
+      string att;
+      try {
+        // Only the first "node" element is read. If none exists the reader is at end and
+        // GetAttribute returns null.
+        reader.ReadToFollowing ("node");
 
-      string att = reader.GetAttribute (attribute);
-
-      reader.Close();
+        att = reader.GetAttribute (attribute);
+      } finally {
+        reader.Close();
+      }
 
       return att;
     }
@@ -859,8 +864,8 @@ namespace Call911.Managers
         
         // do not forget to stop when it ends
         if (creditsContainer.verticalNormalizedPosition == 0){
-          // This stops every coroutine on this component, not only the scroll.
-          StopAllCoroutines();
+          // Only the scroll stops; other coroutines on this component go on.
+          yield break;
         }
         
         yield return null;
