@@ -165,6 +165,7 @@ namespace Call911.Managers
         // abort after 3s
         if (Time.realtimeSinceStartup - start > 3) {
           Debug.LogWarning("ip check timeout: " + www.error);
+          www.Dispose();
           yield break;
         }
         yield return null;
@@ -204,6 +205,7 @@ namespace Call911.Managers
       } else {
         Debug.LogWarning ("server error? : " + www.error);
       }
+      www.Dispose();
     }
 
     /// <summary>
@@ -238,13 +240,16 @@ namespace Call911.Managers
      */
     public string getFromFirstNode (string path, string attribute) {
       XmlReader reader = readXML (path);
-      // Only the first "node" element is read. If none exists the reader is at end and
-      // GetAttribute returns null.
-      reader.ReadToFollowing ("node");
+      string att;
+      try {
+        // Only the first "node" element is read. If none exists the reader is at end and
+        // GetAttribute returns null.
+        reader.ReadToFollowing ("node");
 
-      string att = reader.GetAttribute (attribute);
-
-      reader.Close();
+        att = reader.GetAttribute (attribute);
+      } finally {
+        reader.Close();
+      }
 
       return att;
     }
@@ -859,8 +864,8 @@ namespace Call911.Managers
         
         // do not forget to stop when it ends
         if (creditsContainer.verticalNormalizedPosition == 0){
-          // This stops every coroutine on this component, not only the scroll.
-          StopAllCoroutines();
+          // Only the scroll stops; other coroutines on this component go on.
+          yield break;
         }
         
         yield return null;
@@ -889,7 +894,7 @@ namespace Call911.Managers
       StartCoroutine(Call911.General.Singleton<MapDownloader>.instance.GetCity (cityId, cityName));
 
       // WAIT
-      while (System.IO.Directory.GetFiles(Application.persistentDataPath+"/Maps/", cityId + "*").Length != 4)
+      while (System.IO.Directory.GetFiles(Application.persistentDataPath+"/Maps/", cityId + "*").Count(f => !isOtherCityFile(f, cityId)) != 4)
         yield return null;
     }
 
@@ -899,12 +904,18 @@ namespace Call911.Managers
       string[] files = System.IO.Directory.GetFiles (Application.persistentDataPath+"/Maps/", cityId+"*");
 
       foreach (string f in files) {
-        System.IO.File.Delete (f);
+        if (!isOtherCityFile(f, cityId))
+          System.IO.File.Delete (f);
       }
       
       // File.Delete does not throw when the file is absent, so cities without a free game save are
       // fine here.
       System.IO.File.Delete (Application.persistentDataPath + "/FreeGames/" + cityId + ".xml");
+    }
+
+    // a file of another city whose id starts with this one: its name goes on with a digit
+    private static bool isOtherCityFile(string path, string cityId) {
+      return char.IsDigit(System.IO.Path.GetFileName(path).Substring(cityId.Length).FirstOrDefault());
     }
   }
 
