@@ -18,7 +18,7 @@ public class PolicemanSlot : MonoBehaviour, IDropHandler {
     #region IDropHandler implementation
 
     public void OnDrop(PointerEventData eventData) {
-        if (!item) {
+        if (!item && Singleton<DragHandeler>.instance.tagBeingDragged != null) {
             // Reparents only into an empty slot.
             Singleton<DragHandeler>.instance.tagBeingDragged.transform.SetParent(transform);
 

@@ -26,7 +26,7 @@ public class Slot : MonoBehaviour, IDropHandler {
 
     public virtual void OnDrop(PointerEventData eventData) {
         // Safty check
-        if (!item) {
+        if (!item && Singleton<DragHandeler>.instance.tagBeingDragged != null) {
             Singleton<DragHandeler>.instance.tagBeingDragged.transform.SetParent(transform);
         }
 

@@ -19,7 +19,7 @@ public class SlotPoliceman : MonoBehaviour, IDropHandler {
 
     public void OnDrop(PointerEventData eventData) {
         // Reparents only into an empty slot.
-        if (!item) {
+        if (!item && Singleton<DragHandeler>.instance.tagBeingDragged != null) {
             Singleton<DragHandeler>.instance.tagBeingDragged.transform.SetParent(transform);
         }
 

@@ -23,7 +23,7 @@ public class SlotVehicle : MonoBehaviour, IDropHandler {
     /// PoliceVehicleInstance tags go into an empty slot, and Origin is left unchanged.
     /// </summary>
     public void OnDrop(PointerEventData eventData) {
-        if (!item) {
+        if (!item && VehicleDragHandeler.itemBeingDragged != null) {
             GameLogicObject ofTypeId = VehicleDragHandeler.itemBeingDragged.GetComponent<DragableTag>().gameLogicObject;
             if (ofTypeId.GetType() == typeof(PoliceVehicleInstance)) {
                 VehicleDragHandeler.itemBeingDragged.transform.SetParent(transform);
