@@ -40,7 +40,7 @@ namespace Call911.Tests
 		}
 
 		[Fact]
-		public void BoughtVehicleGoesIntoANewSquadAndSellingGivesHalfThePrice()
+		public void BoughtVehicleGoesIntoANewSquadSellingGivesHalfThePriceAndDismissingTakesThatOfficer()
 		{
 			LevelData level = StartGame().levelData;
 
@@ -66,6 +66,14 @@ namespace Call911.Tests
 			Answer("OK");
 			Assert.Equal(90000 + 25000 / 2, level.cash);
 			Assert.Empty(level.unassignedVehicle);
+
+			// two recruits of one type: dismissing the second takes him, not the first
+			for (int i = 0; i < 2; i++) { Drag(Row("PolicemanRec/Grid", 0, "DragableTagPoliceman"), Find(M + "Resources")); Answer("OK"); }
+			TeamMember kept = level.unassignedPoliceman[0];
+			Assert.Equal(kept.ofTypeId, level.unassignedPoliceman[1].ofTypeId);
+			Click(Find(M + "Resources/PolicemanPanel/Grid").transform.GetChild(1).Find("Sell"));
+			Answer("OK");
+			Assert.Equal(new[] { kept }, level.unassignedPoliceman);
 		}
 
 		[Fact]
