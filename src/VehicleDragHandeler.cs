@@ -26,10 +26,6 @@ public class VehicleDragHandeler : MonoBehaviour, IDragHandler, IBeginDragHandle
         startParent = transform.parent;
         itemBeingDragged.transform.SetParent(myCanvas.transform);
         GetComponent<CanvasGroup>().blocksRaycasts = false;
-
-        if (myVehiclePanel) {
-            Singleton<PrefabsDatabase>.instance.Despawn(myVehiclePanel);
-        }
     }
     #endregion
 
@@ -42,7 +38,7 @@ public class VehicleDragHandeler : MonoBehaviour, IDragHandler, IBeginDragHandle
     #region IEndDragHandler implementation
     /// <summary>
     /// If no drop handler reparented the item, it is still under the canvas and is returned to
-    /// where it started.
+    /// where it started. Otherwise the panel it left is despawned.
     /// </summary>
     public void OnEndDrag(PointerEventData eventData) {
         itemBeingDragged = null;
@@ -50,6 +46,8 @@ public class VehicleDragHandeler : MonoBehaviour, IDragHandler, IBeginDragHandle
         if (transform.parent == myCanvas.transform) {
             transform.position = startPosition;
             transform.SetParent(startParent);
+        } else if (myVehiclePanel) {
+            Singleton<PrefabsDatabase>.instance.Despawn(myVehiclePanel);
         }
     }
     #endregion
