@@ -80,11 +80,13 @@ public class AchievementManager : Singleton<AchievementManager> {
 				Debug.Log("Google Play Game Services: error during authentication");
 				//show popup
 				if (UnityEngine.SceneManagement.SceneManager.GetActiveScene ().name.Equals ("Menu") && Singleton<TipManager>.instance) {
-					// Only one of the two tips needs to exist, but all six objects are then
-					// switched off.
+					// Only one of the two tips needs to exist; each existing tip and the four loader
+					// objects are then switched off.
 					if (Singleton<TipManager>.instance.tip || Singleton<TipManager>.instance.tipMobile) {//disable tip
-						Singleton<TipManager>.instance.tip.SetActive (false);
-						Singleton<TipManager>.instance.tipMobile.SetActive (false);
+						if (Singleton<TipManager>.instance.tip)
+							Singleton<TipManager>.instance.tip.SetActive (false);
+						if (Singleton<TipManager>.instance.tipMobile)
+							Singleton<TipManager>.instance.tipMobile.SetActive (false);
 						Singleton<TipManager>.instance.loader.SetActive (false);
 						Singleton<TipManager>.instance.loaderMobile.SetActive (false);
 						Singleton<TipManager>.instance.abortButton.gameObject.SetActive (false);
