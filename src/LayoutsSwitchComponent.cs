@@ -20,9 +20,11 @@ public class LayoutsSwitchComponent : MonoBehaviour
 	public bool isAutoCheckEnabled = true;
 
 	private bool isActive = true;
+	private bool isStarted = false;
 
 	private void Start()
 	{	
+		isStarted = true;
 		if ( isAutoCheckEnabled )
 		{
 			// With auto-check on, layouts are polled every 0.5 seconds; otherwise they change only
@@ -50,10 +52,18 @@ public class LayoutsSwitchComponent : MonoBehaviour
 		}
 	}
 
+	private void OnEnable()
+	{
+		// Start does not run again, so the polling stopped by OnDisable restarts here.
+		if ( isStarted && isAutoCheckEnabled )
+		{
+			StartCoroutine( layoutSwitchChecker() );
+		}
+	}
+
 	private void OnDisable()
 	{
-		// Stops the polling while disabled; Start does not run again, so re-enabling does not
-		// restart it.
+		// Stops the polling while disabled; OnEnable restarts it.
 		StopAllCoroutines();
 	}
 	
