@@ -41,6 +41,8 @@ public class BasicSlidingPanelComponent : MonoBehaviour, IEventSystemHandler, ID
             // the origin. For example, a page at x 800 gives the target -800.
             this.pagePositions.Add(new Vector2(-page.GetComponent<RectTransform>().anchoredPosition.x, 0));
         }
+        // A swipe as long as the view's width or longer is not a fast swipe.
+        this._fastSwipeThresholdMaxLimit = (int)this.GetComponent<RectTransform>().rect.width;
 
         checkDirectionalButtonsActivity();
     }

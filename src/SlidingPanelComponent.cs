@@ -235,6 +235,8 @@ public class SlidingPanelComponent : MonoBehaviour
                 (this.containerCanvas.GetComponent<RectTransform>().rect.width - panel.width) / 2, 0));
             offset += panel.width + spacing;
         }
+        // A swipe as long as the canvas width or longer is not a fast swipe.
+        _fastSwipeThresholdMaxLimit = (int)this.containerCanvas.GetComponent<RectTransform>().rect.width;
 
         this.displayPage(this.defaultIndex);
 
@@ -298,7 +300,8 @@ public class SlidingPanelComponent : MonoBehaviour
         {
             if (difference > 0)
             {
-                displayPage(currentID + 1);
+                // displayPage ignores an id past the last page, so the last page is kept.
+                displayPage(Mathf.Min(currentID + 1, pages.Length - 1));
             }
             else
             {
