@@ -15,9 +15,9 @@ public class MenuAudio : Singleton<MenuAudio>
 	internal void fadeout() {
 		AudioSource[] audioSources = GetComponents<AudioSource> ();
 		foreach (AudioSource audioSource in audioSources) {
-			// The end time is an absolute AudioSettings.dspTime value in seconds, not a delay from
-			// now.
-			audioSource.SetScheduledEndTime (1);
+			// The end time is an absolute AudioSettings.dspTime value in seconds, so one second from
+			// now is dspTime + 1.
+			audioSource.SetScheduledEndTime (AudioSettings.dspTime + 1);
 			audioSource.loop = false;
 		}
 	}

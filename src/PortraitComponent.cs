@@ -58,8 +58,8 @@ public class GameOrientationHelper
 		}
 		using ( AndroidJavaClass actUnity = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" ) )
 		{
-			AndroidJavaObject currentActivity = actUnity.GetStatic< AndroidJavaObject >( "currentActivity" );
-			AndroidJavaClass systemSettings = new AndroidJavaClass( "android.provider.Settings$System" );
+			using AndroidJavaObject currentActivity = actUnity.GetStatic< AndroidJavaObject >( "currentActivity" );
+			using AndroidJavaClass systemSettings = new AndroidJavaClass( "android.provider.Settings$System" );
 			// Reads the system auto-rotate setting, where 1 means rotation is on; this needs the
 			// Android player to run.
 			var rotation = systemSettings.CallStatic< int >( "getInt", currentActivity.Call< AndroidJavaObject >( "getContentResolver" ), "accelerometer_rotation" );

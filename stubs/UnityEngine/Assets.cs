@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's assets and plain components (UnityEngine): Resources (files under
 // dataPath/Resources), TextAsset, Texture2D (PNG header only, no pixels), Sprite, AudioClip, and
-// renderers, camera, animator, audio source and physics that let scripts run without drawing or sound.
+// renderers, camera, animator, audio source and clock, and physics that let scripts run without
+// drawing or sound.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -184,6 +185,9 @@ namespace UnityEngine
         /// <summary>There is no mixer clock: the sound ends now.</summary>
         public void SetScheduledEndTime(double time) { playing = false; }
     }
+
+    /// <summary>The audio clock (dspTime, seconds): game time, as no mixer runs.</summary>
+    public static class AudioSettings { public static double dspTime => Time.time; }
 
     /// <summary>The stand-in's one shape: a sphere of radius round its object's position. Overlapping
     /// colliders send each other OnTriggerEnter, then OnTriggerStay, each frame (Engine.Triggers).</summary>

@@ -8,8 +8,9 @@ namespace Call911.GUI{
 		private TabScrollController tabController;
 
 		public TabScrollController TabController{
-			// Each get looks up TabScrollController on this object.
-			get{ return this.GetComponent<TabScrollController> (); }
+			// A set controller is kept; until one is set, each get looks up TabScrollController on
+			// this object.
+			get{ return tabController ? tabController : this.GetComponent<TabScrollController> (); }
 			set{ tabController = value; }
 		}
 
