@@ -300,7 +300,8 @@ public class SlidingPanelComponent : MonoBehaviour
         {
             if (difference > 0)
             {
-                // displayPage ignores an id past the last page, so the last page is kept.
+                // displayPage ignores an id past the last page, which would leave the panel where the
+                // drag left it, so on the last page that page is shown again.
                 displayPage(Mathf.Min(currentID + 1, pages.Length - 1));
             }
             else
