@@ -289,8 +289,7 @@ namespace UnityEngine
             lock (later) { now = later.ToList(); later.Clear(); }
             foreach (Action a in now)
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
-            foreach (MonoBehaviour mb in behaviours.ToList())
-                if (Runs(mb) && !mb.m_started) { mb.m_started = true; CallMagic(mb, "Start"); }
+            RunPendingStarts();
             Triggers();
             if (mouseOver != null && mouseOver.activeInHierarchy && mouseOver.GetComponent<Collider>() != null)
                 foreach (MonoBehaviour mb in mouseOver.GetComponents<MonoBehaviour>().Where(Runs).ToList()) CallMagic(mb, "OnMouseOver");
@@ -301,6 +300,14 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (Runs(mb) && mb.m_started) CallMagic(mb, "LateUpdate");
             EndOfFrame();
+        }
+
+        /// <summary>Start of each running script that has not had it yet (before its first Update, and
+        /// before the event system hands on input, as in the engine).</summary>
+        internal static void RunPendingStarts()
+        {
+            foreach (MonoBehaviour mb in behaviours.ToList())
+                if (Runs(mb) && !mb.m_started) { mb.m_started = true; CallMagic(mb, "Start"); }
         }
 
         /// <summary>The object the pointer is over (EngineHost.Hover); its scripts get OnMouseOver each frame while it has a collider.</summary>

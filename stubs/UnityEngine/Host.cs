@@ -73,7 +73,8 @@ namespace UnityEngine
         /// <summary>What EventSystem.IsPointerOverGameObject answers (default false).</summary>
         public static bool PointerOverUI { get { return EventSystem.pointerOverGameObject; } set { EventSystem.pointerOverGameObject = value; } }
 
-        // ---- UI events; an exception from a game handler is logged ----
+        // ---- UI events, each after the pending Starts (as the engine's event system takes input in its
+        // Update, after them); an exception from a game handler is logged ----
         /// <summary>Calls T's handlers on the nearest object, from target up through its parents, that has
         /// enabled ones (all such objects when everyLevel); false if none did.</summary>
         static bool Send<T>(GameObject target, Action<T> call, bool everyLevel = false)
@@ -97,6 +98,7 @@ namespace UnityEngine
         /// parent handling clicks; false if nothing took it.</summary>
         public static bool Click(GameObject target, int clickCount = 1)
         {
+            Engine.RunPendingStarts();
             PointerEventData data = Pointer(target);
             data.clickCount = clickCount;
             return Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
@@ -105,6 +107,7 @@ namespace UnityEngine
         /// <summary>Pointer enter on the object and its parents; the pointer stays over it (OnMouseOver) until the next hover.</summary>
         public static bool Hover(GameObject target)
         {
+            Engine.RunPendingStarts();
             Engine.mouseOver = target;
             PointerEventData data = Pointer(target);
             return Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data), true);
@@ -115,6 +118,7 @@ namespace UnityEngine
         /// drops), end drag.</summary>
         public static void Drag(GameObject source, GameObject target)
         {
+            Engine.RunPendingStarts();
             PointerEventData data = Pointer(source);
             for (Transform t = source.transform; t != null && data.pointerDrag == null; t = t.parent)
                 if (t.GetComponents<IDragHandler>().Any()) data.pointerDrag = t.gameObject;
@@ -134,6 +138,7 @@ namespace UnityEngine
         /// <summary>Focuses the field, sets its text (onValueChanged) and ends the edit (onEndEdit).</summary>
         public static void Type(InputField field, string text)
         {
+            Engine.RunPendingStarts();
             try
             {
                 field.ActivateInputField();

@@ -156,6 +156,7 @@ namespace Call911.Tests
 		{
 			GameManager game = StartDuty();
 			PoliceBase police = Unit(game, "police"), ambulance = Unit(game, "medical");
+			police.squad.members[1].appearance.name = police.squad.members[0].appearance.name;
 			ReportBase report = Report(game, "rep_bombing_threat", scene => new FireJob(scene, true));
 			report.reportInstance.eventScene.addElement("t", new EventTimer(report.reportInstance.eventScene) { timeToResolve = 1f });
 			game.gameEvents.RaiseOnPoliceSelect(police);

@@ -21,6 +21,7 @@ namespace Call911.Tests
 		protected GameTest()
 		{
 			Environment.SetEnvironmentVariable("CALL911_DATA", dir);
+			UnityEngine.Random.InitState(911);
 			Directory.CreateDirectory(Path.Combine(dir, "Maps"));
 			foreach (string f in Directory.GetFiles(Path.Combine(MapServer.Server.DefaultDataDir, "911maps/3.4/150921582")))
 				File.Copy(f, Path.Combine(dir, "Maps", Path.GetFileName(f)));

@@ -37,6 +37,7 @@ namespace Call911.Tests
 		protected MenuTest()
 		{
 			Net.Ensure();
+			UnityEngine.Random.InitState(911);
 			Environment.SetEnvironmentVariable("CALL911_DATA", Path.Combine(dir, "data"));
 			Environment.SetEnvironmentVariable("CALL911_CACHE", Path.Combine(dir, "cache"));
 		}

@@ -25,9 +25,15 @@ namespace Call911.GameLogic
 		public EventScene() {
 		}
 
+		/// <summary>
+		/// An id already taken (two injured officers of one name) gets a number: "id 2", "id 3", ...
+		/// </summary>
 		public void addElement(string id, EventElement element) {
-			elements.Add(id, element);
-			element.id = id;
+			string key = id;
+			for (int n = 2; elements.ContainsKey(key); n++)
+				key = id + " " + n;
+			elements.Add(key, element);
+			element.id = key;
 		}
 
 		public EventElement getElement(string id) {
