@@ -4,3 +4,4 @@ namespace Call911.KeyHinting { }
 namespace Call911.News { }
 namespace Call911.Globals { }
 namespace Call911.Generators { }
+namespace Call911.Utils { }

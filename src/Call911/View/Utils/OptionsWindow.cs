@@ -31,7 +31,3 @@ namespace Call911.View.Utils
 		}
 	}
 }
-
-namespace Call911.Utils
-{
-}
