@@ -272,8 +272,8 @@ namespace Call911.Managers
       extensionsButton.onClick.AddListener(showExtensionsWindow);
       extensionsButtonMobile.onClick.AddListener(showExtensionsWindow);
 
-      string cPath = Application.persistentDataPath + "/Career";
-      string dPath = Application.persistentDataPath + "/FreeGames";
+      string careerPath = Application.persistentDataPath + "/Career";
+      string freeGamesPath = Application.persistentDataPath + "/FreeGames";
 
 
       //analytics
@@ -291,11 +291,11 @@ namespace Call911.Managers
       GetCities();
 
       // make sure the save directories exist
-      if (!Directory.Exists(cPath)) {
-        Directory.CreateDirectory(cPath);
+      if (!Directory.Exists(careerPath)) {
+        Directory.CreateDirectory(careerPath);
       }
-      if (!Directory.Exists(dPath)) {
-        Directory.CreateDirectory(dPath);
+      if (!Directory.Exists(freeGamesPath)) {
+        Directory.CreateDirectory(freeGamesPath);
       }
       if (!Directory.Exists(Application.persistentDataPath + "/Screenshots")) {
         Directory.CreateDirectory(Application.persistentDataPath + "/Screenshots");
@@ -305,8 +305,8 @@ namespace Call911.Managers
       }
 
       //if there is no save, buttons will start tutorial
-      if (Directory.GetFiles(cPath, "*.xml").Count() == 0 &&
-        Directory.GetFiles(dPath, "*.xml").Count() == 0 &&
+      if (Directory.GetFiles(careerPath, "*.xml").Count() == 0 &&
+        Directory.GetFiles(freeGamesPath, "*.xml").Count() == 0 &&
         Directory.GetFiles(Application.persistentDataPath + "/Stories", "*.xml").Count() == 0 ||
         Preferences.showTutorial
       )
@@ -596,15 +596,15 @@ namespace Call911.Managers
 
       // build a list of cities
       var list = new System.Collections.Generic.List<CityHeaderData> ();
-      foreach (string p in filePaths) {
+      foreach (string filePath in filePaths) {
         // The file name without ".xml" is used as the city id everywhere else, for example in
         // checkMode and deleteMapFiles.
-        string v = Path.GetFileNameWithoutExtension (p);
+        string cityId = Path.GetFileNameWithoutExtension (filePath);
         var city = new CityHeaderData ();
-        city.id = v;
+        city.id = cityId;
 
         // add localized name
-        city.name = GameContent.instance.getLocalizedName (v);
+        city.name = GameContent.instance.getLocalizedName (cityId);
         list.Add(city);
       }
 
@@ -612,8 +612,8 @@ namespace Call911.Managers
       list = list.OrderBy(x => x.name).ToList();
 
       // build the city tags list
-      foreach (CityHeaderData p in list){
-        addCityButton(p.name, p.id);
+      foreach (CityHeaderData city in list){
+        addCityButton(city.name, city.id);
       }
     }
 
