@@ -33,12 +33,12 @@ namespace Call911.General
 			}
 		}
 
-		public static void PerformActionOnComponents<T>(this GameObject component, Action<T> action) where T : class
+		public static void PerformActionOnComponents<T>(this GameObject go, Action<T> action) where T : class
 		{
-			var components = component.GetComponents(typeof(T)).Cast<T>().Where(obj => obj != null);
-			foreach (var newComponent in components)
+			var components = go.GetComponents(typeof(T)).Cast<T>().Where(obj => obj != null);
+			foreach (var component in components)
 			{
-				action.Invoke(newComponent);
+				action.Invoke(component);
 			}
 		}
 
