@@ -29,8 +29,7 @@ namespace Call911.Assets
 				if (Prefab != null)
 				{
 					const string prefix = " (Pooled : initial {0}, max {1})";
-					var name = Prefab.name + (IsPooled ? string.Format(prefix, InitialPool, MaxPool) : string.Empty);
-					return name;
+					return Prefab.name + (IsPooled ? string.Format(prefix, InitialPool, MaxPool) : string.Empty);
 				}
 
 				return "EMPTY";

@@ -22,8 +22,7 @@ namespace Call911.General
 				return this.objects.Pop();
 			}
 
-			var obj = new T();
-			return obj;
+			return new T();
 		}
 
 		public void ReturnObject(T obj)

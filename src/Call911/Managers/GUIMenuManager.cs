@@ -580,8 +580,7 @@ namespace Call911.Managers
     {
       XmlReaderSettings settings = new XmlReaderSettings();
       settings.IgnoreWhitespace = true;
-      XmlReader reader = XmlReader.Create(xmlPath, settings);
-      return reader;
+      return XmlReader.Create(xmlPath, settings);
     }
 
     private void GetCitiesFrom(string path)
