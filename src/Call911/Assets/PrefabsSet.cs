@@ -28,8 +28,8 @@ namespace Call911.Assets
 			{
 				if (Prefab != null)
 				{
-					const string prefix = " (Pooled : initial {0}, max {1})";
-					return Prefab.name + (IsPooled ? string.Format(prefix, InitialPool, MaxPool) : string.Empty);
+					const string suffix = " (Pooled : initial {0}, max {1})";
+					return Prefab.name + (IsPooled ? string.Format(suffix, InitialPool, MaxPool) : string.Empty);
 				}
 
 				return "EMPTY";
