@@ -78,12 +78,12 @@ namespace Call911.Managers
     public GameObject backgroundEffectsMobile;
 
     // control flag
-    private static bool checkip = true;
-
     /// <summary>
     /// Static, so it outlives this component and scene reloads; once cleared, the city lookup is
     /// skipped until the process restarts.
     /// </summary>
+    private static bool checkip = true;
+
     protected override void InitializeSingleton() {
       // start location service
       Debug.Log("GUIMenuManager InitializeSingleton");
