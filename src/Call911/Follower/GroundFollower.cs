@@ -52,7 +52,7 @@ namespace Call911.Follower
 		public override void drawLine ()
 		{
 			// Exact type match, so subclasses of PoliceBase get no route line.
-			if (((object)BaseObject).GetType () == typeof(PoliceBase)) {
+			if (BaseObject.GetType () == typeof(PoliceBase)) {
 				if (pathObject != null) { 
 					PrefabsDatabase.instance.Despawn(pathObject.gameObject);
 				}

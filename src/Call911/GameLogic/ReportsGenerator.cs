@@ -42,7 +42,7 @@ namespace Call911.GameLogic
             XmlDocument document = new XmlDocument();
             Debug.Log("Loading report types... \n ");
             TextAsset asset = Resources.Load(Preferences.reportsDB) as TextAsset;
-            document.LoadXml((string)asset.text);
+            document.LoadXml(asset.text);
             XmlElement documentElement = document.DocumentElement;
             XmlNode types = documentElement.SelectSingleNode("reportTypes");
             foreach (XmlElement entry in types.ChildNodes)
