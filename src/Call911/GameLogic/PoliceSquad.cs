@@ -173,19 +173,19 @@ namespace Call911.GameLogic
         {
             #region Variables
 
-            int prevSeat;
+            int seats;
 
             #endregion
 
-            prevSeat = 0;
+            seats = 0;
 
             // Seats add up over all vehicles. An empty squad gives 0.
             foreach (PoliceVehicleInstance vic in this.vehicles)
             {
-                prevSeat += vic.ofType.teammembersSeats;
+                seats += vic.ofType.teammembersSeats;
             }
 
-            return prevSeat;
+            return seats;
         }
 
         /// <summary>
@@ -196,18 +196,18 @@ namespace Call911.GameLogic
         {
             #region Variables
 
-            int prevB;
+            int seats;
 
             #endregion
 
-            prevB = 0;
+            seats = 0;
 
             foreach (PoliceVehicleInstance vic in this.vehicles)
             {
-                prevB += vic.ofType.criminalsSeats;
+                seats += vic.ofType.criminalsSeats;
             }
 
-            return prevB;
+            return seats;
         }
 
         /// <summary>
