@@ -58,13 +58,13 @@ namespace Call911.GameLogic
                 repi.showAllHelpNeeded = true;
                 repi.setInCityCentre("park");
 
-                Sprite i = Resources.Load<Sprite>("Icons/Reports/polmedfire");
-                repi.currentIcon = i;
+                Sprite icon = Resources.Load<Sprite>("Icons/Reports/polmedfire");
+                repi.currentIcon = icon;
 
-                repi.eventScene.reportBase.GetComponent<ReportVisual>().icon.sprite = i;
+                repi.eventScene.reportBase.GetComponent<ReportVisual>().icon.sprite = icon;
                 // Assumes the first report panel belongs to this report.
                 ReportPanel rp = Singleton<ReportsTab>.instance.tabController.container.GetChild(0).GetComponent<ReportPanel>();
-                rp.reportIcon.sprite = i;
+                rp.reportIcon.sprite = icon;
                 rp.time.gameObject.SetActive(false);
             }
         }
