@@ -170,10 +170,10 @@ namespace Call911.GameLogic
 				this.equipment2 = null;
 		}
 
-		internal bool hasEquipment (string v)
+		internal bool hasEquipment (string typeId)
 		{
 			// Equipment slots can be empty; both are checked by type id, so either slot counts.
-			return  ((equipment1 != null) && (equipment1.ofTypeId.Equals (v))) || ((equipment2 != null) && equipment2.ofTypeId.Equals (v));
+			return  ((equipment1 != null) && (equipment1.ofTypeId.Equals (typeId))) || ((equipment2 != null) && equipment2.ofTypeId.Equals (typeId));
 		}
 
 
