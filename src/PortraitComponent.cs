@@ -8,8 +8,6 @@ using Call911.Managers;
 public class GameOrientation
 { 
 	public enum ORIENTATION_MODE { LANDSCAPE, PORTRAIT, UNKNOWN}; 
-	public static class Orientation { public const ORIENTATION_MODE Landscape = ORIENTATION_MODE.LANDSCAPE; }
-	public static class Orientations { public const ORIENTATION_MODE LEFT = ORIENTATION_MODE.LANDSCAPE; }
 	/// <summary>
 	/// Starting mode follows IsTablet: landscape for tablets, portrait for phones.
 	/// </summary>

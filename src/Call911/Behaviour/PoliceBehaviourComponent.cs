@@ -700,10 +700,10 @@ namespace Call911.Behaviour
                     if ((Singleton<GameManager>.instance.DisplayedReport == report.reportInstance)
                         || (Singleton<GameManager>.instance.SelectedPoliceTeam == controller.GetComponent<PoliceBase>() && Singleton<GameManager>.instance.DisplayedReport == null))
                     {
-                        // The report panel opens automatically only in LEFT orientation, and only
+                        // The report panel opens automatically only in landscape, and only
                         // for the displayed report or for the selected team when nothing is
                         // displayed.
-                        if (GameOrientation.current == GameOrientation.Orientations.LEFT)
+                        if (GameOrientation.current == GameOrientation.ORIENTATION_MODE.LANDSCAPE)
                         {
                             Singleton<GameManager>.instance.showReportPanel(report.reportInstance);
                         }

@@ -39,7 +39,7 @@ namespace Call911.Police
 			tellOnRadio ("choose", 2, true);
 
 			// The report panel opens only in landscape.
-			if (behaviour.targetReport != null && GameOrientation.current == GameOrientation.Orientation.Landscape) {
+			if (behaviour.targetReport != null && GameOrientation.current == GameOrientation.ORIENTATION_MODE.LANDSCAPE) {
 				GameManager.instance.showReportPanel(behaviour.targetReport.reportInstance);
 			}			
 		}
