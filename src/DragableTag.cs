@@ -71,19 +71,19 @@ public class DragableTag : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
 			newLogic = gameLogicObject;
 		}
 		
-		DragableTag jackJeff = ManagmentManager.instance.CreateTag(newLogic);
+		DragableTag copy = ManagmentManager.instance.CreateTag(newLogic);
 		
-		jackJeff.transform.SetParent(this.transform.parent, false);
+		copy.transform.SetParent(this.transform.parent, false);
 		// First sibling, so the copy sits at the start of the list while this tag is lifted out.
-		jackJeff.transform.SetAsFirstSibling();
+		copy.transform.SetAsFirstSibling();
 		
-		jackJeff.Origin = origin;
+		copy.Origin = origin;
 		
-		if(jackJeff.gameLogicObject.GetType() == typeof(PoliceVehicleInstance))
+		if(copy.gameLogicObject.GetType() == typeof(PoliceVehicleInstance))
 		{
-			jackJeff.GetComponent<Image>().color = UnitsColors.instance.getColor((jackJeff.gameLogicObject as PoliceVehicleInstance).ofType.type);
+			copy.GetComponent<Image>().color = UnitsColors.instance.getColor((copy.gameLogicObject as PoliceVehicleInstance).ofType.type);
 		}
-		return jackJeff;
+		return copy;
 	}
 	
 	
