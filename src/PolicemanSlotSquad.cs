@@ -87,8 +87,8 @@ public class PolicemanSlotSquad : Slot {
 
         base.buyByDrag(glo);
 
-        DragableTagPoliceman endorDragableTagPoliceman = ManagmentManager.instance.createTeamMemberTag(glo as TeamMember);
-        dropToSlot(endorDragableTagPoliceman, glo);
+        DragableTagPoliceman memberTag = ManagmentManager.instance.createTeamMemberTag(glo as TeamMember);
+        dropToSlot(memberTag, glo);
 
         Singleton<GameManager>.instance.levelData.recruitablePoliceman.Remove(glo as TeamMember);
     }
