@@ -78,10 +78,10 @@ public class DragableTagPoliceman : DragableTag, IDragHandler, IBeginDragHandler
 	/// <summary>
 	/// A part hidden here is never shown again by this method.
 	/// </summary>
-	private void setImage(string v1, string v2, Color colord, bool setc=false)
+	private void setImage(string partName, string spritePath, Color colord, bool setc=false)
 	{
-		Sprite s = Resources.Load<Sprite>(v2);
-		Image i = this.transform.Find(v1).GetComponent<Image>();
+		Sprite s = Resources.Load<Sprite>(spritePath);
+		Image i = this.transform.Find(partName).GetComponent<Image>();
 		if(s && i)
 		{
 			i.sprite = s;
