@@ -136,19 +136,19 @@ public class DragableTagPoliceman : DragableTag, IDragHandler, IBeginDragHandler
 		}
         else if(Origin == ManagmentManager.instance.SquadList){
 			Debug.Log("UnassingPoliceman");
-			TeamMember unlogicmem = gameLogicObject as TeamMember;
+			TeamMember member = gameLogicObject as TeamMember;
 			// The squad is read before unassignThis.
-			PoliceSquad s = unlogicmem.assignedTo;
+			PoliceSquad s = member.assignedTo;
             int size = 0;
 
-            unlogicmem.unassignThis();
+            member.unassignThis();
 
             // The panel's equipment tags are destroyed along with the officer leaving it.
-            if (unlogicmem.equipment1 != null)
+            if (member.equipment1 != null)
             {
                 DestroyObject(transform.parent.parent.GetComponent<PolicemanPanel>().equipSlot1.transform.GetChild(0).gameObject);
             }
-            if (unlogicmem.equipment2 != null)
+            if (member.equipment2 != null)
             {
                 DestroyObject(transform.parent.parent.GetComponent<PolicemanPanel>().equipSlot2.transform.GetChild(0).gameObject);
             }
