@@ -51,7 +51,7 @@ public class TabScrollController : MonoBehaviour
             container.transform.parent.GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
             Vector2 currpos = thisWindow.anchoredPosition; //own position
 
-            float xxx;
+            float slideHeight;
 
             // Shown height is the content, capped at the viewport, plus the header. For example,
             // content 300, viewport 550 and header 50 give a 350 slide; content 800 gives 600 and
@@ -61,19 +61,19 @@ public class TabScrollController : MonoBehaviour
             //get the calc'ed height
             if (container.rect.height < ph)
             {
-                xxx = container.rect.height + headerPanel.rect.height;
+                slideHeight = container.rect.height + headerPanel.rect.height;
                 scrollbar.SetActive(false);
             }
             else
             {
-                xxx = ph + headerPanel.rect.height;
+                slideHeight = ph + headerPanel.rect.height;
                 scrollbar.SetActive(true);
             }
 
             //adjust
             if (hidden)
             {
-                currpos.y += xxx;
+                currpos.y += slideHeight;
                 moveTo(currpos, turnOnButton);
                 hidden = false;
 
