@@ -24,8 +24,8 @@ public class SlotVehicle : MonoBehaviour, IDropHandler {
     /// </summary>
     public void OnDrop(PointerEventData eventData) {
         if (!item && VehicleDragHandeler.itemBeingDragged != null) {
-            GameLogicObject ofTypeId = VehicleDragHandeler.itemBeingDragged.GetComponent<DragableTag>().gameLogicObject;
-            if (ofTypeId.GetType() == typeof(PoliceVehicleInstance)) {
+            GameLogicObject draggedObject = VehicleDragHandeler.itemBeingDragged.GetComponent<DragableTag>().gameLogicObject;
+            if (draggedObject.GetType() == typeof(PoliceVehicleInstance)) {
                 VehicleDragHandeler.itemBeingDragged.transform.SetParent(transform);
             }
         }
