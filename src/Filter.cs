@@ -13,7 +13,7 @@ public class Filter : MonoBehaviour {
 	/// tag, keep their current state. Each item needs at least two children, with the tag under the
 	/// second.
 	/// </summary>
-	public void filterAll(Transform collection, string type, bool boolean) {
+	public void filterAll(Transform collection, string type, bool active) {
         foreach (Transform item in collection) {
             Transform drag_vehicle = item.GetChild(1).transform.Find("DragableTag");
             Transform drag_man = item.GetChild(1).transform.Find("DragableTagPoliceman");
@@ -22,20 +22,20 @@ public class Filter : MonoBehaviour {
             if(drag_vehicle && drag_vehicle.GetComponent<DragableTag>().gameLogicObject.GetType() == typeof(Call911.GameLogic.PoliceVehicleInstance)) {
                 Call911.GameLogic.PoliceVehicleType objectToFilter = (drag_vehicle.GetComponent<DragableTag>().gameLogicObject as Call911.GameLogic.PoliceVehicleInstance).ofType;
                 if(objectToFilter.type == type) {
-                    item.gameObject.SetActive(boolean);
+                    item.gameObject.SetActive(active);
                 }
 
             } else if(drag_vehicle && drag_vehicle.GetComponent<DragableTag>().gameLogicObject.GetType() == typeof(Call911.GameLogic.PoliceVehicleType)) {
                 Call911.GameLogic.PoliceVehicleType objectToFilter = drag_vehicle.GetComponent<DragableTag>().gameLogicObject as Call911.GameLogic.PoliceVehicleType;
                 if(objectToFilter.type == type) {
-                    item.gameObject.SetActive(boolean);
+                    item.gameObject.SetActive(active);
                 }
             } else if((type == "police") && drag_man && drag_man.GetComponent<DragableTagPoliceman>().gameLogicObject.GetType() == typeof(Call911.GameLogic.Policeman)) {
-                item.gameObject.SetActive(boolean);
+                item.gameObject.SetActive(active);
             } else if((type == "medical") && drag_man && drag_man.GetComponent<DragableTagPoliceman>().gameLogicObject.GetType() == typeof(Call911.GameLogic.Medic)) {
-                item.gameObject.SetActive(boolean);
+                item.gameObject.SetActive(active);
             } else if((type == "fire") && drag_man && drag_man.GetComponent<DragableTagPoliceman>().gameLogicObject.GetType() == typeof(Call911.GameLogic.Fireman)) {
-                item.gameObject.SetActive(boolean);
+                item.gameObject.SetActive(active);
             }
         }
     }
