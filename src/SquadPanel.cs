@@ -37,10 +37,10 @@ public class SquadPanel : MonoBehaviour {
     /// <summary>
     /// An empty name keeps the old code, but the label is shown again either way.
     /// </summary>
-    void renameTeam(string arg0) {
-        if (arg0 != string.Empty) {
-            policeSquad.code = arg0;
-            unitNo.text = arg0;
+    void renameTeam(string newName) {
+        if (newName != string.Empty) {
+            policeSquad.code = newName;
+            unitNo.text = newName;
         }
 
         unitNo.gameObject.SetActive(true);
