@@ -10,13 +10,13 @@ public class DetailsPanel : BaseWindow
 	/// Docks into the report window as its second child at unit scale, keeping world position on
 	/// reparent.
 	/// </summary>
-	internal void configurePanel(ReportWindow dp)
+	internal void configurePanel(ReportWindow reportWindow)
 	{
 		GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-		gameObject.transform.SetParent(dp.transform, true);
+		gameObject.transform.SetParent(reportWindow.transform, true);
 		gameObject.SetActive(true);
 		transform.SetSiblingIndex(1);
 		transform.localScale = Vector3.one;
-		mainFrame = dp;
+		mainFrame = reportWindow;
 	}
 }
