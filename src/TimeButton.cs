@@ -24,17 +24,17 @@ public class TimeButton : UnityEngine.UI.Button {
 	/// True makes the highlighted colour the normal colour so it persists without hover, and paints
 	/// the graphic now; false restores the Awake colour.
 	/// </summary>
-	public void setHightlight(bool v){
-		isHighlighted = v;
-		if (v) {
-			var colors1 = base.colors;
-			colors1.normalColor = base.colors.highlightedColor;
-			base.colors = colors1;
+	public void setHightlight(bool highlight){
+		isHighlighted = highlight;
+		if (highlight) {
+			var colors = base.colors;
+			colors.normalColor = base.colors.highlightedColor;
+			base.colors = colors;
 			base.targetGraphic.color = base.colors.highlightedColor;
 		} else {
-			var colors2 = base.colors;
-			colors2.normalColor = colorBackup;
-			base.colors = colors2;
+			var colors = base.colors;
+			colors.normalColor = colorBackup;
+			base.colors = colors;
 			base.targetGraphic.color = colorBackup;
 		}
 	}
