@@ -8,7 +8,7 @@ public class TimeButton : UnityEngine.UI.Button {
 	bool isHighlighted = false;
 	Color colorBackup;
 	protected override void Awake(){
-		colorBackup = new Color((float)(153f / 255.0), (float)(147 / 255.0), (float)(217 / 255.0));
+		colorBackup = new Color((float)(153 / 255.0), (float)(147 / 255.0), (float)(217 / 255.0));
 	}
 
 	void Update () {
