@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class InfraPanel : MonoBehaviour {
