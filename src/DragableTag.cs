@@ -187,13 +187,13 @@ public class DragableTag : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
 		}
 		else if (transform.parent.GetComponent<PolicemanEquipSlot>())
 		{
-			EquipmentInstance pol;
-			pol = gameLogicObject as EquipmentInstance;
+			EquipmentInstance equipment;
+			equipment = gameLogicObject as EquipmentInstance;
 			// Equipment lifted from an officer's slot goes back to the 77x77 list size and shows
 			// its frame.
 			this.GetComponent<RectTransform>().sizeDelta = new Vector2(77f, 77f);
 			this.transform.Find("xframe").gameObject.SetActive(true);
-			pol.unassignEquipPol(); 		
+			equipment.unassignEquipPol(); 		
 		}
 		
 		
