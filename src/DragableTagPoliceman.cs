@@ -78,10 +78,10 @@ public class DragableTagPoliceman : DragableTag, IDragHandler, IBeginDragHandler
 	/// <summary>
 	/// A part hidden here is never shown again by this method.
 	/// </summary>
-	private void setImage(string v1, string v2, Color colord, bool setc=false)
+	private void setImage(string partName, string spritePath, Color colord, bool setc=false)
 	{
-		Sprite s = Resources.Load<Sprite>(v2);
-		Image i = this.transform.Find(v1).GetComponent<Image>();
+		Sprite s = Resources.Load<Sprite>(spritePath);
+		Image i = this.transform.Find(partName).GetComponent<Image>();
 		if(s && i)
 		{
 			i.sprite = s;
@@ -136,19 +136,19 @@ public class DragableTagPoliceman : DragableTag, IDragHandler, IBeginDragHandler
 		}
         else if(Origin == ManagmentManager.instance.SquadList){
 			Debug.Log("UnassingPoliceman");
-			TeamMember unlogicmem = gameLogicObject as TeamMember;
+			TeamMember member = gameLogicObject as TeamMember;
 			// The squad is read before unassignThis.
-			PoliceSquad s = unlogicmem.assignedTo;
+			PoliceSquad s = member.assignedTo;
             int size = 0;
 
-            unlogicmem.unassignThis();
+            member.unassignThis();
 
             // The panel's equipment tags are destroyed along with the officer leaving it.
-            if (unlogicmem.equipment1 != null)
+            if (member.equipment1 != null)
             {
                 DestroyObject(transform.parent.parent.GetComponent<PolicemanPanel>().equipSlot1.transform.GetChild(0).gameObject);
             }
-            if (unlogicmem.equipment2 != null)
+            if (member.equipment2 != null)
             {
                 DestroyObject(transform.parent.parent.GetComponent<PolicemanPanel>().equipSlot2.transform.GetChild(0).gameObject);
             }
