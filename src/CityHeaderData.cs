@@ -29,10 +29,10 @@ public class CityHeaderData{
 					this.id = inner.GetAttribute("id");
 				}
 				if(inner.Name == "tag"){
-					string stre = inner.GetAttribute("k");
-					if(stre == "country"){
+					string key = inner.GetAttribute("k");
+					if(key == "country"){
 						this.Country = inner.GetAttribute("v");
-					}else if(stre == "population"){
+					}else if(key == "population"){
 						// Keeps digits only, so "12,500 est." gives 12500; with no digits, a
 						// missing value or an overflow, population keeps its prior value.
 						try {
@@ -45,9 +45,9 @@ public class CityHeaderData{
 							this.population = Convert.ToInt32(sb.ToString ());
 						} catch(Exception){
 						}
-					}else if(stre == "region"){
+					}else if(key == "region"){
 						this.region = inner.GetAttribute("v");
-					}else if(stre == "is_in"){
+					}else if(key == "is_in"){
 						this.is_in = inner.GetAttribute("v");
 					}
 					this.tags.Add(inner.GetAttribute("k"),inner.GetAttribute("v"));
