@@ -284,9 +284,9 @@ public class MapDownloader : Singleton<MapDownloader>{
                         if (xmlReader.EOF)
                         {
                             Singleton<PopUpManager>.instance.displayPopUpWithList(LEManager.Get("popup.message.whatDidYouMean"));
-                            foreach(CityHeaderData cft in citiesXML)
+                            foreach(CityHeaderData city in citiesXML)
                             {
-                                addDetectedCityButt(cft, cft.name, cft.name);
+                                addDetectedCityButt(city, city.name, city.name);
                             }
                         }
                     }
@@ -307,10 +307,10 @@ public class MapDownloader : Singleton<MapDownloader>{
                     int fuse = 0;
                     do {
                         fuse += 1;
-                        CityHeaderData cft = new CityHeaderData();
+                        CityHeaderData city = new CityHeaderData();
                         XmlReader inner = xmlReader.ReadSubtree();
-                        cft.parseFromSubtree(inner);
-                        citiesXML.Add(cft);
+                        city.parseFromSubtree(inner);
+                        citiesXML.Add(city);
                     }
                     while (xmlReader.ReadToFollowing("city") && fuse < 1000);
                     if (xmlReader.EOF)
@@ -321,16 +321,16 @@ public class MapDownloader : Singleton<MapDownloader>{
                         {
                             turnOffLoader();
                             Singleton<PopUpManager>.instance.displayPopUpWithList(LEManager.Get("menu.singlegame.selectCity") + ":");
-                            foreach (CityHeaderData cft in citiesXML)
+                            foreach (CityHeaderData city in citiesXML)
                             {
                                 string cityInfo = cityname;
-                                if (cft.population != 0)
-                                    cityInfo = cityInfo + ", population: " + cft.population;
-                                if (cft.Country != null && cft.region != null)
-                                { cityInfo = cityInfo + ", " + cft.Country; cityInfo = cityInfo + ", " + cft.region; }
-                                else if (cft.is_in != null)
-                                    cityInfo = cityInfo + ", " + cft.is_in;
-                                addDetectedCityButt(cft, cityname, cityInfo);
+                                if (city.population != 0)
+                                    cityInfo = cityInfo + ", population: " + city.population;
+                                if (city.Country != null && city.region != null)
+                                { cityInfo = cityInfo + ", " + city.Country; cityInfo = cityInfo + ", " + city.region; }
+                                else if (city.is_in != null)
+                                    cityInfo = cityInfo + ", " + city.is_in;
+                                addDetectedCityButt(city, cityname, cityInfo);
                             }
                         }
                         else  StartCoroutine(checkMaps(citiesXML[0].id, cityname));
@@ -718,13 +718,13 @@ public class MapDownloader : Singleton<MapDownloader>{
         }
         else downloadCity(id, cityName);
     }
-    public void addDetectedCityButt(CityHeaderData cft, string cityname, string cityInfo)
+    public void addDetectedCityButt(CityHeaderData city, string cityname, string cityInfo)
     {
         GameObject cityButton = Singleton<PrefabsDatabase>.instance.Spawn("DetectedCityTag");
         DetectedCityTag tag = cityButton.AddComponent<DetectedCityTag>();
-        tag.cityId = cft.id;
+        tag.cityId = city.id;
         tag.cityName = cityname;
-        tag.population = cft.population;
+        tag.population = city.population;
         cityButton.GetComponentInChildren<Text>().text = cityInfo;
         cityButton.transform.SetParent(Singleton<PopUpManager>.instance.citiesContainer, false);
     }
