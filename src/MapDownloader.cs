@@ -382,7 +382,7 @@ public class MapDownloader : Singleton<MapDownloader>{
         {
             if (cityID != "0")
             {
-                GoogleAnalyticsV3.getInstance().LogEvent("MENU", "DOWNLOAD", cityID, (long)0);
+                GoogleAnalyticsV3.getInstance().LogEvent("MENU", "DOWNLOAD", cityID, 0);
                 StartCoroutine(GetCity(cityID, cityName));
             }
             else
