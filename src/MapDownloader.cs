@@ -626,8 +626,8 @@ public class MapDownloader : Singleton<MapDownloader>{
             yield return null;
         }
 
-        string jpgPath = Application.temporaryCachePath + "/Maps/" + cityID + postfix;
-        File.WriteAllBytes(jpgPath, www.bytes);
+        string imagePath = Application.temporaryCachePath + "/Maps/" + cityID + postfix;
+        File.WriteAllBytes(imagePath, www.bytes);
 
         // Signals GetCity; the postfix is recorded even if the download failed and the bytes are
         // empty.
