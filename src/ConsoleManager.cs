@@ -442,9 +442,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
     /// </summary>
     public void deleteFiles(string path)
     {
-        var tempPath = System.IO.Directory.GetFiles(path);
-
-        foreach (string fileName in tempPath)
+        foreach (string fileName in System.IO.Directory.GetFiles(path))
         {
             System.IO.File.Delete(fileName);
         }
