@@ -510,8 +510,7 @@ public class MapDownloader : Singleton<MapDownloader>{
             {
                 // Moves every temp file starting with the ID: the XML and the three images.
                 // A file of the same name left in Maps is replaced.
-                string[] fileTab = Directory.GetFiles(tempPath, cityId + "*");
-                foreach (string file in fileTab)
+                foreach (string file in Directory.GetFiles(tempPath, cityId + "*"))
                     File.Move(file, Application.persistentDataPath + "/Maps/" + file.Replace(tempPath, string.Empty), true);
 
                 string cityname = Singleton<GameContent>.instance.getLocalizedName(cityId);
