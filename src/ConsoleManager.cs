@@ -428,11 +428,10 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
         deleteFiles(Application.persistentDataPath + "/Career");
         deleteFiles(Application.persistentDataPath + "/Stories");
 
-        System.Collections.Generic.List<Achievement> tmp = new System.Collections.Generic.List<Achievement>();
-        tmp = PlayerProfileManager.profileInstance.achievementList;
+        System.Collections.Generic.List<Achievement> achievements = PlayerProfileManager.profileInstance.achievementList;
 
         System.IO.File.Delete(Application.persistentDataPath + "/PlayerProfile.xml");
-        PlayerProfileManager.instance.createNewPlayerProfile(tmp);
+        PlayerProfileManager.instance.createNewPlayerProfile(achievements);
 
 
     }
