@@ -87,15 +87,15 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
 
         // Exact matches come first. The later branches use Contains, so their order decides which
         // one a command reaches.
-        string s = inputField.text.ToLower();
-        lastCmd = s;
-        if (s == "givemethemoney" && Application.loadedLevelName == "Game")
+        string cmd = inputField.text.ToLower();
+        lastCmd = cmd;
+        if (cmd == "givemethemoney" && Application.loadedLevelName == "Game")
         {
             addComand("1.000.000$ has been added.");
             GameManager.instance.levelData.cash += 1000000;
             ManagmentManager.instance.setCashButton(GameManager.instance.levelData.cash);
         }
-        else if (s == "unlockallmaps" && Application.loadedLevelName == "Menu")
+        else if (cmd == "unlockallmaps" && Application.loadedLevelName == "Menu")
         {
             addComand("All maps are unlocked.");
 
@@ -106,7 +106,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
 
             PlayerProfileManager.profileInstance.Save();
         }
-        else if (s == "resolveall" && Application.loadedLevelName == "Game")
+        else if (cmd == "resolveall" && Application.loadedLevelName == "Game")
         {
             if (GameManager.instance.dutyMode)
             {
@@ -133,28 +133,28 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
                 addComand("Start duty to resolve reports!");
             }
         }
-        else if (s == "resetcamp" && Application.loadedLevelName == "Menu")
+        else if (cmd == "resetcamp" && Application.loadedLevelName == "Menu")
         {
             resetCamp();
 
             addComand("All maps are locked.");
         }
-        else if (s == "finishd" && Application.loadedLevelName == "Game" && GameManager.instance.dutyMode)
+        else if (cmd == "finishd" && Application.loadedLevelName == "Game" && GameManager.instance.dutyMode)
         {
             addComand("Duty has been finished.");
             GameManager.instance.endDuty();
         }
-        else if (s == "saveg" && Application.loadedLevelName == "Game")
+        else if (cmd == "saveg" && Application.loadedLevelName == "Game")
         {
             addComand("Game has been saved.");
             GameManager.instance.levelData.SaveXML();
         }
-        else if (s == "loadg" && Application.loadedLevelName == "Game")
+        else if (cmd == "loadg" && Application.loadedLevelName == "Game")
         {
             Application.LoadLevel("Game");
             addComand("Game has been loaded.");
         }
-        else if (s == "resetl")
+        else if (cmd == "resetl")
         {
             // In career mode only one save is deleted: Career is tried first, then Stories. The
             // Game scene is then reloaded.
@@ -177,17 +177,17 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
 
             addComand("Level has been reset.");
         }
-        else if (s == "instantcalls")
+        else if (cmd == "instantcalls")
         {
             Preferences.instantReports = !Preferences.instantReports;
             addComand("Instant Call is " + Preferences.instantReports);
         }
-        else if (s == "alwaysfight")
+        else if (cmd == "alwaysfight")
         {
             Preferences.alwaysFight = !Preferences.alwaysFight;
             addComand("AlwaysFight is " + Preferences.alwaysFight);
         }
-        else if (s == "makebasesave")
+        else if (cmd == "makebasesave")
         {
             // Writes into the project's Resources folder under Application.dataPath, not into
             // persistent data.
@@ -195,84 +195,84 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             GameManager.instance.levelData.Save(path);
             addComand("Base save made at " + path);
         }
-        else if (s == "clearall")
+        else if (cmd == "clearall")
         {
             ClearAll();
             addComand("All saves has been deleted!");
         }
-        else if (s == "downloadcontent")
+        else if (cmd == "downloadcontent")
         {
             // This coroutine runs on the console object. The other downloads run on MapDownloader,
             // so each stops with its own host.
             StartCoroutine(MapDownloader.instance.downloadContent(null));
             addComand("Start downloading maps!");
         }
-        else if (s == "downloadcontentpl")
+        else if (cmd == "downloadcontentpl")
         {
 			MapDownloader.instance.StartCoroutine(MapDownloader.instance.downloadContentPL());
             addComand("Start downloading maps!");
         }
-        else if (s == "downloadcontentbig")
+        else if (cmd == "downloadcontentbig")
         {
 			MapDownloader.instance.StartCoroutine(MapDownloader.instance.downloadContentBIG());
             addComand("Start downloading BIG maps!");
         }
-        else if (s == "preload")
+        else if (cmd == "preload")
         {
 			MapDownloader.instance.StartCoroutine(GUIMenuManager.instance.preloadAll());
             addComand("preloading...");
         }
-        else if (s.Contains("startcall ") && Application.loadedLevelName == "Game")
+        else if (cmd.Contains("startcall ") && Application.loadedLevelName == "Game")
         {   
             // Substring(10) drops "startcall " (9 letters plus a space). For example, "startcall
             // c12" gives "c12". Without the space the command is unknown.
-            string id = s.Substring(10);
+            string id = cmd.Substring(10);
             
             addComand("starting call " + id);
             PreferencesEdit.instance.testConversation = id;
             GameManager.instance.startCall(id, false);
         }
-        else if (s.Contains("addrep ") && Application.loadedLevelName == "Game")
+        else if (cmd.Contains("addrep ") && Application.loadedLevelName == "Game")
         {
             // "addrep " is 7 characters, so "addrep 5" starts report "rep_5".
-            string id = s.Substring(7);
+            string id = cmd.Substring(7);
 
             addComand("starting report " + id);
             GameManager.instance.addReportByID("rep_" + id);
         }
-        else if (s.Contains("retestc"))
+        else if (cmd.Contains("retestc"))
         {
             GameManager.instance.levelData.scenarioConversations.loadLocal();
             GameManager.instance.startCall(PreferencesEdit.instance.testConversation, true);
         }
-        else if (s.Contains("reputation"))
+        else if (cmd.Contains("reputation"))
         {
             GameManager.instance.levelData.statistics.reputation += 100;
             addComand("+100 Reputation");
         }
-        else if (s.Contains("saveprefs"))
+        else if (cmd.Contains("saveprefs"))
         {
             addComand("Saving prefs...");
             PreferencesEdit.instance.savePreferences();
             addComand("preferences saved!");
         }
-        else if (s.Contains("importloc"))
+        else if (cmd.Contains("importloc"))
         {
             addComand("Loading local conversations");
             GameManager.instance.levelData.scenarioConversations.loadLocal();
             addComand("Loaded!");
         }
-        else if (s.Contains("selftalk"))
+        else if (cmd.Contains("selftalk"))
         {
             Preferences.selfTalk = !Preferences.selfTalk;
             addComand("Preferences.selfTalk is now " + Preferences.selfTalk);
         }
-        else if (s.Contains("quickd"))
+        else if (cmd.Contains("quickd"))
         {
             PreferencesEdit.instance.quickQuotes = !PreferencesEdit.instance.quickQuotes;
             addComand("PreferencesEdit.quickQuotes is now " + PreferencesEdit.instance.quickQuotes);
         }
-        else if (s.Contains("setdutytime ") && System.Single.TryParse(s.Substring(s.IndexOf(" ")), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dutyTime))
+        else if (cmd.Contains("setdutytime ") && System.Single.TryParse(cmd.Substring(cmd.IndexOf(" ")), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dutyTime))
         {
             // The substring keeps the leading space, which Single.TryParse accepts, so "setdutytime
             // 300" gives 300 (a dot before decimals in every locale). Without a number the command
@@ -280,11 +280,11 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             PreferencesEdit.instance.dutyTimeDef = dutyTime;
             addComand("dutyTimeDef is now " + PreferencesEdit.instance.dutyTimeDef);
         }
-        else if (s.Contains("checkconventionmode"))
+        else if (cmd.Contains("checkconventionmode"))
         {
             addComand("Convention Mode is now " + (PreferencesEdit.instance.isConventionMode ? "ON" : "OFF"));
         }
-        else if (s.Contains("conventionmode"))
+        else if (cmd.Contains("conventionmode"))
         {
             // Reached only when the text lacks "checkconventionmode", which is tested first
             // because it also contains this word.
@@ -308,7 +308,7 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             PlayerPrefs.SetInt("isConventionMode", PreferencesEdit.instance.isConventionMode ? 1 : 0);
         
         }
-        else if (s.Contains("changelangto "))
+        else if (cmd.Contains("changelangto "))
         {
             // "changelangto " is 13 characters, so "changelangto en" gives "en". A matching .txt
             // file must exist under StreamingAssets/Languages.
@@ -324,11 +324,11 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
                 addComand(lang + " language is not exists!");
             }
         }
-        else if (s.Contains("refreshscene"))
+        else if (cmd.Contains("refreshscene"))
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
-        else if (s.Contains("isileg"))
+        else if (cmd.Contains("isileg"))
         {
             bool res;
 
@@ -339,18 +339,18 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             addComand("" + res);
 
         }
-        else if (s.Contains("startws"))
+        else if (cmd.Contains("startws"))
         {
             Call911.GameLogic.LevelData.careerMode = true;
             // Starts career mode on a fixed scenario id.
             Preferences.currentScenario = new Call911.GameLogic.Scenario("Washington", "158368533");
             GUIMenuManager.instance.StartOnMap("158368533");
         }
-        else if(s.Contains("startevent "))
+        else if(cmd.Contains("startevent "))
         {
             // "startevent " is 11 characters, so "startevent 3" looks up "event_3". An unknown id
             // does nothing and prints nothing.
-            string eventId = s.Substring(11);
+            string eventId = cmd.Substring(11);
             string fullId = "event_" + eventId;
 
             Call911.GameLogic.ScenarioEvent scenarioEvent = Call911.GameLogic.ScenarioEvent.getEventByID(fullId);
@@ -362,11 +362,11 @@ public class ConsoleManager : Call911.General.Singleton<ConsoleManager>
             }            
 
         }
-        else if (s.Contains("downloadcity ") && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game")
+        else if (cmd.Contains("downloadcity ") && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game")
         {
             // "downloadcity " is 13 characters. Nothing is downloaded when the map XML already
             // exists.
-            string id = s.Substring(13);
+            string id = cmd.Substring(13);
 
             if (!System.IO.File.Exists(Application.persistentDataPath + "/Maps/" + id + ".xml"))
             {
