@@ -267,8 +267,8 @@ public class GameContent : Singleton<GameContent> {
 	public void loadVehicles() {
 		XmlDocument doc = new XmlDocument();
 		doc.XmlResolver = null;
-		var voo = Resources.Load("vehicleTypes2") as TextAsset;
-		doc.LoadXml(voo.text);
+		var vehicleTypesAsset = Resources.Load("vehicleTypes2") as TextAsset;
+		doc.LoadXml(vehicleTypesAsset.text);
 		XmlElement root = doc.DocumentElement;
 		XmlNode vehicleTypes = root.SelectSingleNode ("vehicleTypes");
 		foreach(XmlElement node in vehicleTypes.ChildNodes) {
