@@ -340,7 +340,7 @@ public class GameContent : Singleton<GameContent> {
 	/// equals attribute, or null. The file is reopened and scanned on every call.
 	/// </summary>
 	public string getValueFromXML(string xmlPath, string attribute) {
-		string envValue = null;
+		string tagValue = null;
 		XmlReaderSettings settings = new XmlReaderSettings();
 		settings.IgnoreWhitespace=true;
 		using XmlReader xmlReader = XmlReader.Create(xmlPath,settings);
@@ -352,7 +352,7 @@ public class GameContent : Singleton<GameContent> {
 			if(tagsSubtree.Name=="tag") {
 				string k = tagsSubtree.GetAttribute("k");
 				if(k==attribute) {
-					envValue = tagsSubtree.GetAttribute("v");
+					tagValue = tagsSubtree.GetAttribute("v");
 					// Closing the subtree ends the loop at the first match, so later duplicate
 					// keys are ignored.
 					tagsSubtree.Close();
@@ -360,6 +360,6 @@ public class GameContent : Singleton<GameContent> {
 			}
 		}
 		xmlReader.Close();
-		return envValue;
+		return tagValue;
 	}
 }
