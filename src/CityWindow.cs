@@ -267,21 +267,21 @@ public class CityWindow : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
     /// Creates ui element for a singel city
     /// </summary>
     /// <param name="cityname"></param>
-    /// <param name="sm"></param>
-	public void addCityLevels(string cityname, Scenario sm) {
-        GameObject cObj = Singleton<PrefabsDatabase>.instance.Spawn(cityPrefabName);
+    /// <param name="scenario"></param>
+	public void addCityLevels(string cityname, Scenario scenario) {
+        GameObject cityObject = Singleton<PrefabsDatabase>.instance.Spawn(cityPrefabName);
         
-        sm.menuUIelement = cObj.GetComponent<City>(); //Add City script in City Obj for later reference
+        scenario.menuUIelement = cityObject.GetComponent<City>(); //Add City script in City Obj for later reference
 
-        Transform headerTxt = cObj.transform.FindChild("Title");
+        Transform headerTxt = cityObject.transform.FindChild("Title");
         headerTxt.GetComponent<Text>().text = cityname;
-        sm.menuUIelement.cityId = sm.cityId;
+        scenario.menuUIelement.cityId = scenario.cityId;
 
-        if(sm.locked) {
-            sm.menuUIelement.lockImg();
+        if(scenario.locked) {
+            scenario.menuUIelement.lockImg();
         }
 
-        cObj.transform.SetParent(screensContainer, false);
+        cityObject.transform.SetParent(screensContainer, false);
        
 
     }
