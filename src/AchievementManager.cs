@@ -228,11 +228,11 @@ public class AchievementManager : Singleton<AchievementManager> {
 		});
 	}
 		
-	internal void unlockAchievement (string v)
+	internal void unlockAchievement (string achivID)
 	{
 		// 100 reports full progress, which unlocks the achievement.
-		Social.ReportProgress (AchievementsHelper.toMobileAchievementID [v], 100.0, (bool success) => {
-			Debug.Log ("Google Play Games Service " + success + ": On Achievement Unlock - id = "+ v);
+		Social.ReportProgress (AchievementsHelper.toMobileAchievementID [achivID], 100.0, (bool success) => {
+			Debug.Log ("Google Play Games Service " + success + ": On Achievement Unlock - id = "+ achivID);
 		});
 	}
 
