@@ -211,8 +211,7 @@ public class AchievementManager : Singleton<AchievementManager> {
 	/// <param name="stat_ID">Stat I.</param>
 	public int getAchievementStat (string stat_ID)
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	/// <summary>
