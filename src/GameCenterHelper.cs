@@ -41,7 +41,7 @@ public class GameCenterHelper
 		double originPercentCompleted = AchievementManager.instance.allAchievements [ID].percentCompleted;
 		// The step is a percentage of valueCondition: with valueCondition 20 and value 5,
 		// stepProgress is 25, added to the stored percentCompleted.
-		double stepProgress = ( double ) value / ( double ) AchievementManager.instance.allAchievements [ID].valueCondition * 100;
+		double stepProgress = ( double ) value / AchievementManager.instance.allAchievements [ID].valueCondition * 100;
 		double fullProgress = originPercentCompleted + stepProgress;
 
 		// ID is looked up in toMobileAchievementID here, so an id missing from that map throws
