@@ -19,8 +19,7 @@ public class CityButton : MonoBehaviour, IPointerEnterHandler {
     void Start() {
         Button button = GetComponent<Button>();
         button.onClick.AddListener(chooseCity);
-        Transform closeButton = transform.Find("CloseButton").GetComponent<Button>().transform;
-        closeButton.GetComponent<Button>().onClick.AddListener(confirmDelete);
+        transform.Find("CloseButton").GetComponent<Button>().onClick.AddListener(confirmDelete);
     }
 
     private void confirmDelete() {
