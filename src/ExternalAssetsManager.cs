@@ -18,7 +18,7 @@ public class ExternalAssetsManager : Singleton< ExternalAssetsManager >
 		if( !isInitialized )
 		{	
 			requiredMaps.Add( new ContentInfo( "default city", "150921582", Application.persistentDataPath + "/Maps/150921582.xml" ) );
-			requiredAssetBundles.Add( new ContentInfo( "calls", "0", AssetBundleManager.instance.assetBundleDir + "/calls" ) );
+			requiredAssetBundles.Add( new ContentInfo( "calls", "0", AssetBundleManager.instance.assetBundleDir + "/" + AssetBundleManager.REQUIRED_BUNDLE_NAME ) );
 		
 			isInitialized = true;
 		}
