@@ -211,8 +211,7 @@ public class AchievementManager : Singleton<AchievementManager> {
 	/// <param name="stat_ID">Stat I.</param>
 	public int getAchievementStat (string stat_ID)
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	/// <summary>
@@ -228,11 +227,11 @@ public class AchievementManager : Singleton<AchievementManager> {
 		});
 	}
 		
-	internal void unlockAchievement (string v)
+	internal void unlockAchievement (string achivID)
 	{
 		// 100 reports full progress, which unlocks the achievement.
-		Social.ReportProgress (AchievementsHelper.toMobileAchievementID [v], 100.0, (bool success) => {
-			Debug.Log ("Google Play Games Service " + success + ": On Achievement Unlock - id = "+ v);
+		Social.ReportProgress (AchievementsHelper.toMobileAchievementID [achivID], 100.0, (bool success) => {
+			Debug.Log ("Google Play Games Service " + success + ": On Achievement Unlock - id = "+ achivID);
 		});
 	}
 

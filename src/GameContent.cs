@@ -267,8 +267,8 @@ public class GameContent : Singleton<GameContent> {
 	public void loadVehicles() {
 		XmlDocument doc = new XmlDocument();
 		doc.XmlResolver = null;
-		var voo = Resources.Load("vehicleTypes2") as TextAsset;
-		doc.LoadXml(voo.text);
+		var vehicleTypesAsset = Resources.Load("vehicleTypes2") as TextAsset;
+		doc.LoadXml(vehicleTypesAsset.text);
 		XmlElement root = doc.DocumentElement;
 		XmlNode vehicleTypes = root.SelectSingleNode ("vehicleTypes");
 		foreach(XmlElement node in vehicleTypes.ChildNodes) {
@@ -340,7 +340,7 @@ public class GameContent : Singleton<GameContent> {
 	/// equals attribute, or null. The file is reopened and scanned on every call.
 	/// </summary>
 	public string getValueFromXML(string xmlPath, string attribute) {
-		string envValue = null;
+		string tagValue = null;
 		XmlReaderSettings settings = new XmlReaderSettings();
 		settings.IgnoreWhitespace=true;
 		using XmlReader xmlReader = XmlReader.Create(xmlPath,settings);
@@ -352,7 +352,7 @@ public class GameContent : Singleton<GameContent> {
 			if(tagsSubtree.Name=="tag") {
 				string k = tagsSubtree.GetAttribute("k");
 				if(k==attribute) {
-					envValue = tagsSubtree.GetAttribute("v");
+					tagValue = tagsSubtree.GetAttribute("v");
 					// Closing the subtree ends the loop at the first match, so later duplicate
 					// keys are ignored.
 					tagsSubtree.Close();
@@ -360,6 +360,6 @@ public class GameContent : Singleton<GameContent> {
 			}
 		}
 		xmlReader.Close();
-		return envValue;
+		return tagValue;
 	}
 }
